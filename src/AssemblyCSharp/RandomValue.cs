@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace AssemblyCSharp
+{
+	/// <summary>
+	/// Empty class with no members.
+	/// </summary>
+	public class RandomValue
+	{
+	}
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BtnMap : MonoBehaviour
+{
+    public string mapId;
+    private bool isLocked;
+
+    public GameObject[] yellowStars;
+    public Sprite sprLock;
+    public Sprite sprUnlock;
+
+    // Use this for initialization
+    void Start()
+    {
+        // Start resets the lock, so a SetLock(true) made before Start is overwritten.
+        isLocked = false;
+    }
+
+    public void btnOnClick()
+    {
+        if (!isLocked)
+        {
+            PersistentSingleton<GlobalManager>.Instance.CurrentMapId = mapId;
+
+            PersistentSingleton<GlobalManager>.Instance.LoadLevel("DemoGamePlay");
+        }
+    }
+
+    public void SetStar(int star)
+    {
+        // star must not exceed yellowStars.Length. Stars are only switched on, so a lower count
+        // later leaves extra stars shown.
+        for (int i = 0; i < star; i++)
+        {
+            yellowStars[i].gameObject.SetActive(true);
+        }
+    }
+
+    public void SetLock(bool _isLocked)
+    {
+        this.gameObject.GetComponent<Image>().sprite = _isLocked ? sprLock : sprUnlock;
+        this.isLocked = _isLocked;
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class DiscountScrollList : DynamicScrollView {
+
+	public ObjDiscount objDiscount;
+
+	/// <summary>
+	/// Adds one copy of the discount prefab to the grid, reset to local origin and unit scale. The
+	/// JSON is not read here.
+	/// </summary>
+	protected override void InitializeNewItem<JObject>(JObject json)
+	{
+		ObjDiscount discount = Instantiate (objDiscount);
+		discount.transform.SetParent (gridLayout.transform);
+		discount.rect.localPosition = new Vector3 (0,0,0);
+		discount.transform.localScale = Vector3.one;
+		discount.gameObject.SetActive (true);
+	}
+
+}
