@@ -236,7 +236,7 @@ public class InboxPageManager : MonoBehaviour
                 // read mark happen either way.
                 if (Uri.TryCreate(realPrizeModel.ImgUrl, UriKind.Absolute, out uriRP) && null != uriRP)
                 {
-                    StartCoroutine(canvasManager.ShowPanelRedeemPrize(realPrizeModel.Title, realPrizeModel.OutletName, uriRP, realPrizeModel.ExpireTime, realPrizeModel.Description, (RedeemStatus)realPrizeModel.Status, realPrizeModel));
+                    StartCoroutine(canvasManager.ShowPanelRedeemPrize(realPrizeModel.Title, realPrizeModel.OutletName, uriRP, realPrizeModel.ExpireTime, realPrizeModel.Description, realPrizeModel.Status, realPrizeModel));
                 }
                 JsonManager.Instance.ViewPromoCodeNotification(ViewPromoCodeNotificationCallback, GlobalManager.Instance.Customer.Id, realPrizeModel.Id);
                 notiObj.readNotification();
@@ -244,7 +244,7 @@ public class InboxPageManager : MonoBehaviour
                 break;
             case 5:
                 RealPrizeModel realPrizeModel1 = (RealPrizeModel)notiObj.NotiModel;
-                StartCoroutine(canvasManager.ShowPanelRedeemPrizeHelperItem(realPrizeModel1.Title, realPrizeModel1.OutletName, realPrizeModel1.ItemImage, realPrizeModel1.Description, (RedeemStatus)realPrizeModel1.Status, realPrizeModel1));
+                StartCoroutine(canvasManager.ShowPanelRedeemPrizeHelperItem(realPrizeModel1.Title, realPrizeModel1.OutletName, realPrizeModel1.ItemImage, realPrizeModel1.Description, realPrizeModel1.Status, realPrizeModel1));
                     JsonManager.Instance.ViewPromoCodeNotification(ViewPromoCodeNotificationCallback, GlobalManager.Instance.Customer.Id, realPrizeModel1.Id);
                 notiObj.readNotification();
                 notiObj.setRead = 1;
@@ -252,7 +252,7 @@ public class InboxPageManager : MonoBehaviour
 
             case 6:
                 RealPrizeModel rp = (RealPrizeModel)notiObj.NotiModel;
-                StartCoroutine(canvasManager.ShowPanelRedeemPrizeHelperItem(rp.Title, rp.OutletName, rp.ItemImage, rp.Description, (RedeemStatus)rp.Status, rp));
+                StartCoroutine(canvasManager.ShowPanelRedeemPrizeHelperItem(rp.Title, rp.OutletName, rp.ItemImage, rp.Description, rp.Status, rp));
                     JsonManager.Instance.ViewPromoCodeNotification(ViewPromoCodeNotificationCallback, GlobalManager.Instance.Customer.Id, rp.Id);
                 notiObj.readNotification();
                 notiObj.setRead = 1;

@@ -1,5 +1,3 @@
-using App42;
-using App42.DocABaseDB;
 using DG.Tweening;
 using System;
 using System.Collections;

@@ -23,6 +23,13 @@ public class PopupFeedback : MonoBehaviour {
 
 	public Sprite[] sprImages;
 
+	/// <summary>
+	/// Image ids (indexes into sprImages) of the popups, by the name their callers use.
+	/// </summary>
+	public static class POPUPTYPE { public const int INFO = 0, LOCATION = 6, COMPLETE = 8; }
+	public static class PopupTypeEnum { public const int BoldedTitle = 0, ThreeButton = 8; }
+	public static class PopupType { public const int _1BTN = 0, _1BTNG = 1, _1BTNR = 2, _2BTNG = 1, _2BTNR = 2; }
+
 	public delegate void FunctionOk();
 	public delegate void FunctionCancel();
 

@@ -15,6 +15,11 @@ public class SoundController : PersistentSingleton<SoundController>
     public float volumeBG = 1.0f; // thay đổi volume cho music
     public float fadeTime = 3.0f; // thời gian fade 
 
+    /// <summary>
+    /// Indexes into randomList of the pet's voices.
+    /// </summary>
+    public static class Galnotor { public const int Idle = 0, No = 1, Wey = 2, Discust = 3, Tat = 4, Ah = 5, Wak = 6, Hith = 7; }
+
     #region Sound effect
     private AudioSource GetSourceFromPool()
     {
