@@ -44,7 +44,7 @@ public static class Host
         }
         SceneTable.Register();
         SceneManager.LoadNow(FirstScene);
-        Frames(1);
+        Wait(1f);
     }
 
     public static void Stop() { Server?.Dispose(); Server = null; }
@@ -78,6 +78,7 @@ public static class Host
             Frames(1);
             return result;
         }
+        catch (TargetInvocationException e) { return "error: " + e.InnerException; }
         catch (Exception e) { return "error: " + e.Message; }
     }
 

@@ -50,6 +50,7 @@ public static class SceneTable
         var canvas = Make(canvasName, typeof(Canvas)).GetComponent<Canvas>();
         var fader = Child<Image>(canvas, "FaderPanel");
         fader.tag = "FaderPanel";
+        fader.gameObject.AddComponent<CanvasGroup>();
         Child<Image>(fader, "LoadingCircle");
         return canvas;
     }
@@ -89,6 +90,7 @@ public static class SceneTable
         scroll._screensContainer = screens;
         Child<RectTransform>(screens, "Top");
         page.galnotors = page.strGalnotorNames.Select(n => Child<SelectGalnotorController>(screens, n)).ToArray();
+        Make("TwilioMessaging").AddComponent<TwilioMessaging>();
     }
 
     static void Tutorial()
