@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class SceneTable
+public static partial class SceneTable
 {
     static readonly string[] SoundNames =
     {
@@ -27,7 +27,19 @@ public static class SceneTable
         SceneManager.SceneTable["Select"] = Select;
         SceneManager.SceneTable["Tutorial"] = Tutorial;
         SceneManager.SceneTable["HomePage"] = Empty;
+        RegisterHomePage();
+        RegisterNomPage();
+        RegisterExplorerAndShop();
+        RegisterGetHigh();
+        RegisterGalbeRio();
     }
+
+    // Each group of scenes registers itself in its own file (SceneTable.NAME.cs).
+    static partial void RegisterHomePage();
+    static partial void RegisterNomPage();
+    static partial void RegisterExplorerAndShop();
+    static partial void RegisterGetHigh();
+    static partial void RegisterGalbeRio();
 
     static GameObject Make(string name, params Type[] components) { return new GameObject(name, components); }
 

@@ -16,5 +16,7 @@ public class OnlineMaps : MonoBehaviour
 
     public OnlineMapsMarker AddMarker(OnlineMapsMarker marker) { markers.Add(marker); return marker; }
 
+    public void RemoveAllMarkers() { markers.Clear(); }
+
     public void Redraw() { }
 }

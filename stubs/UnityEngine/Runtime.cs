@@ -109,6 +109,8 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> KeysUp = new HashSet<KeyCode>();
         public static readonly List<Touch> Touches = new List<Touch>();
         public static Vector3 mousePosition;
+        /// <summary>The device tilt (x: -1 left to 1 right); the host and tests set it.</summary>
+        public static Vector3 acceleration;
         public static readonly HashSet<int> MouseDown = new HashSet<int>(), MouseUp = new HashSet<int>(), MouseHeld = new HashSet<int>();
         public static bool GetKeyUp(KeyCode key) { return KeysUp.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return KeysUp.Contains(key); }

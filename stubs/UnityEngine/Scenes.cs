@@ -24,6 +24,9 @@ namespace UnityEngine
         public static int ArraySize = 32;
         /// <summary>Sizes for particular fields ("Type.field" → size), set by the host where a job needs it.</summary>
         public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
+        /// <summary>Fields ("Type.field") that the current scene leaves empty, as a saved scene may; set by the scene's
+        /// builder, cleared when the next scene loads.</summary>
+        public static readonly HashSet<string> LeftEmpty = new HashSet<string>();
         /// <summary>Called for every frame after Update and the coroutines (the tween library hooks in here).</summary>
         public static event Action Updating;
         public static int FrameCount { get; private set; }
@@ -183,6 +186,7 @@ namespace UnityEngine
 
         internal static void UnloadScene()
         {
+            LeftEmpty.Clear();
             foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.persistent).ToList()) DestroyNow(g);
             toDestroy.Clear();
         }
@@ -209,7 +213,7 @@ namespace UnityEngine
             {
                 Type ft = f.FieldType;
                 object current = f.GetValue(c);
-                if (current is Object o && o) continue;
+                if (current is Object o && o || LeftEmpty.Contains(f.DeclaringType.Name + "." + f.Name)) continue;
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
                     f.SetValue(c, Make(ft, f.Name, c, depth, true));

@@ -1,0 +1,211 @@
+using System;
+using UnityEngine;
+using DG.Tweening;
+using TMPro;
+using SimpleJSON;
+using BestHTTP;
+
+/// <summary>
+/// The home page: loads the customer from the server and shows the name, level, credits, owned items and the
+/// unread inbox count, dresses the galnotor in its equipped items, and opens the leaderboard, the inbox and the
+/// profile page. A "complete your profile" popup of another page marks fromInboxClick, fromLeaderBoardClick or
+/// fromGalbeRioClick before it loads this scene; the mark is read here once the customer is shown, and it opens
+/// the profile page.
+/// </summary>
+public class HomePageManager : MonoBehaviour
+{
+    public CanvasManager canvasManager;
+    public InventoryManager inventoryManager;
+    public InboxPageManager inboxPageManager;
+    public PopupFeedback popupFeedback;
+
+    [Header("Customer")]
+    public TextMeshProUGUI txtName;
+    public TextMeshProUGUI txtLevel;
+    public TextMeshProUGUI txtCredit;
+    public TextMeshProUGUI txtOwned;
+    public Sprite defaultAvatar;
+
+    [Header("Inbox")]
+    public TextMeshProUGUI txtInboxNumber;
+    public GameObject objInboxNumber;
+
+    [Header("Leaderboard")]
+    public RectTransform panelLeaderboard;
+
+    /// <summary>
+    /// False until the customer is first shown; the galnotor stays still until then.
+    /// </summary>
+    public bool ReadyForAnimate { get; set; }
+
+    Vector2 oldPosLeaderboard;
+    bool isLeaderboardOpen;
+
+    void Start()
+    {
+        oldPosLeaderboard = panelLeaderboard.anchoredPosition;
+        UpdateInboxNumber();
+        PersistentSingleton<JsonManager>.Instance.GetCustomer(GetCustomerDataCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
+        PersistentSingleton<JsonManager>.Instance.GetCustomerNotifications(GetNotificationsCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
+    }
+
+    #region Customer
+    /// <summary>
+    /// On failure nothing changes. An avatar URL is downloaded first and cropped to a square; "null" or a failed
+    /// download gives defaultAvatar.
+    /// </summary>
+    public void GetCustomerDataCallback(bool success, JObject json)
+    {
+        if (!success)
+            return;
+
+        string avatarUrl = (string)json["avatar"];
+        if (avatarUrl == null || avatarUrl.Equals("null"))
+        {
+            SetCustomer(json, defaultAvatar);
+            return;
+        }
+        new HTTPRequest(new Uri(avatarUrl), (request, response) =>
+        {
+            if (request.State != HTTPRequestStates.Finished)
+            {
+                SetCustomer(json, defaultAvatar);
+                return;
+            }
+            Texture2D texture = response.DataAsTexture2D;
+            int cropSize = texture.width > texture.height ? texture.height : texture.width;
+            SetCustomer(json, Sprite.Create(texture, new Rect(0, 0, cropSize, cropSize), new Vector2(0.5f, 0.5f)));
+        }).Send();
+    }
+
+    void SetCustomer(JObject json, Sprite avatar)
+    {
+        PersistentSingleton<GlobalManager>.Instance.Customer.SetData(
+            (string)json["full_name"], (string)json["nickname"],
+            json["level"].AsInt, json["experience"].AsFloat, json["exp_week"].AsFloat, json["current_level"]["experience"].AsFloat, json["next_level"]["experience"].AsFloat,
+            json["hp"].AsInt, json["max_hp"].AsInt, (long)json["credits"].AsFloat, (long)json["jellies"].AsFloat,
+            new JArray(), json["album"].AsArray, avatar,
+            json["list_friends"].AsArray, json["rank"].AsInt, json["items"].AsArray, json["item_capacity"].AsInt,
+            json["galnotor_type"].AsInt, json["job"].AsObject, SetValueCallback, json["is_guest"].AsInt);
+    }
+
+    /// <summary>
+    /// Shows the stored customer and rebuilds the item list. The first time, it also puts the equipped items on the
+    /// galnotor, lets it move, and opens the profile page if another page sent the player here for it.
+    /// </summary>
+    public void SetValueCallback()
+    {
+        CustomerModel customer = PersistentSingleton<GlobalManager>.Instance.Customer;
+        txtName.text = customer.NickName;
+        txtLevel.text = customer.Level.ToString();
+        txtCredit.text = customer.Credits.ToString();
+        txtOwned.text = string.Format("Owned {0}/{1}", customer.ItemsCount, customer.ItemCapacity);
+
+        inventoryManager.panelItem.ClearCells();
+        inventoryManager.panelItem.totalCount = customer.Items.Count;
+        inventoryManager.panelItem.RefillCells();
+
+        if (ReadyForAnimate)
+            return;
+
+        if (customer.CurrentItemHead >= 0)
+            inventoryManager.EquipItem(customer.CurrentItemHead, "Top");
+        if (customer.CurrentItemHand >= 0)
+            inventoryManager.EquipItem(customer.CurrentItemHand, "RightHand");
+        ReadyForAnimate = true;
+
+        if (PlayerPrefs.GetInt(GalnotorConstant.SIGNUP_FROM_INBOX, 0) == 1 || PlayerPrefs.GetInt(GalnotorConstant.SIGNUP_FROM_LEADERBOARD, 0) == 1
+            || PlayerPrefs.GetInt(GalnotorConstant.SIGNUP_FROM_GALBERIO, 0) == 1)
+        {
+            PlayerPrefs.SetInt(GalnotorConstant.SIGNUP_FROM_INBOX, 0);
+            PlayerPrefs.SetInt(GalnotorConstant.SIGNUP_FROM_LEADERBOARD, 0);
+            PlayerPrefs.SetInt(GalnotorConstant.SIGNUP_FROM_GALBERIO, 0);
+            canvasManager.ActiveProfilePage();
+        }
+    }
+    #endregion
+
+    #region Inbox
+    /// <summary>
+    /// Counts the notifications not yet viewed.
+    /// </summary>
+    public void GetNotificationsCallback(bool success, JObject json)
+    {
+        if (!success)
+            return;
+
+        JArray notifications = json.AsArray;
+        int unread = 0;
+        for (int i = 0; i < notifications.Count; i++)
+        {
+            if (notifications[i]["view"].AsInt == 0)
+                unread++;
+        }
+        PersistentSingleton<GlobalManager>.Instance.Customer.RemainNoticeNumber = unread;
+        UpdateInboxNumber();
+    }
+
+    /// <summary>
+    /// The badge shows only while something is unread.
+    /// </summary>
+    public void UpdateInboxNumber()
+    {
+        int number = PersistentSingleton<GlobalManager>.Instance.Customer.RemainNoticeNumber;
+        txtInboxNumber.text = number.ToString();
+        objInboxNumber.SetActive(number > 0);
+    }
+
+    /// <summary>
+    /// Opens the inbox on its notification tab and fetches the notifications for it; the unread badge clears.
+    /// </summary>
+    public void BtnInboxClick()
+    {
+        canvasManager.ActiveInboxPage(true);
+        PersistentSingleton<JsonManager>.Instance.GetCustomerNotifications(inboxPageManager.GetCustomerNotificationCallBack, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
+        PersistentSingleton<GlobalManager>.Instance.Customer.RemainNoticeNumber = 0;
+        UpdateInboxNumber();
+    }
+    #endregion
+
+    #region Leaderboard
+    public void BtnOpenLeaderboardClick()
+    {
+        if (isLeaderboardOpen)
+            return;
+        PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
+        isLeaderboardOpen = true;
+        panelLeaderboard.DOAnchorPos(Vector2.zero, 0.5f);
+    }
+
+    public void CloseLeaderboard()
+    {
+        if (!isLeaderboardOpen)
+            return;
+        isLeaderboardOpen = false;
+        panelLeaderboard.DOAnchorPos(oldPosLeaderboard, 0.5f);
+    }
+    #endregion
+
+    #region Popups
+    /// <summary>
+    /// Closes the feedback popup and the inventory's item, sell and buy-slot panels.
+    /// </summary>
+    public void DeactiveAllPopup()
+    {
+        popupFeedback.gameObject.SetActive(false);
+        inventoryManager.panelClick.gameObject.SetActive(false);
+        inventoryManager.popupSell.gameObject.SetActive(false);
+        inventoryManager.panelBuySlot.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// The "My Profile" answer of the "complete your profile" popup.
+    /// </summary>
+    public void GoToProfileSetting()
+    {
+        PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
+        popupFeedback.gameObject.SetActive(false);
+        canvasManager.ActiveProfilePage();
+    }
+    #endregion
+}
