@@ -71,6 +71,8 @@ public static class Host
                 case "call": result = Call(Find(words[1]), words[2], words[3], words.Skip(4).ToArray()); break;
                 case "type": result = Type(Find(words[1]), string.Join(" ", words.Skip(2))); break;
                 case "key": UnityEngine.Input.KeysUp.Add((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); result = "key " + words[1]; break;
+                case "tilt": UnityEngine.Input.acceleration = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), 0f, 0f); result = "tilt " + words[1]; break;
+                case "location": Input.location.lastData = new LocationInfo { latitude = float.Parse(words[1], CultureInfo.InvariantCulture), longitude = float.Parse(words[2], CultureInfo.InvariantCulture) }; result = "location " + words[1] + " " + words[2]; break;
                 case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return "waited " + words[1] + " s";
                 case "show": return Show(words.Length > 1 ? Find(words[1]) : null);
                 default: return "unknown command: " + words[0];
@@ -82,9 +84,12 @@ public static class Host
         catch (Exception e) { return "error: " + e.Message; }
     }
 
-    /// <summary>An object by its path of names, as GameObject.Find takes it; inactive objects are found too.</summary>
+    /// <summary>An object by its path of names, as GameObject.Find takes it; inactive objects are found too. A last
+    /// name ending in @N picks the N-th (from 0) of the objects of that name, as list cells share one name.</summary>
     public static GameObject Find(string path)
     {
+        int pick = 0, at = path.LastIndexOf('@');
+        if (at > path.LastIndexOf('/')) { pick = int.Parse(path.Substring(at + 1)); path = path.Substring(0, at); }
         string[] parts = path.Trim('/').Split('/');
         var found = Scenes.All().Where(g =>
         {
@@ -92,7 +97,7 @@ public static class Host
             Transform t = g.transform.parent;
             for (int i = parts.Length - 2; i >= 0; i--, t = t.parent) if (t == null || t.name != parts[i]) return false;
             return true;
-        }).OrderByDescending(g => g.activeInHierarchy).FirstOrDefault();
+        }).OrderByDescending(g => g.activeInHierarchy).Skip(pick).FirstOrDefault();
         if (found == null) throw new ArgumentException("no object " + path);
         return found;
     }

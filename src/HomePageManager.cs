@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
@@ -7,8 +8,8 @@ using BestHTTP;
 
 /// <summary>
 /// The home page: loads the customer from the server and shows the name, level, credits, owned items and the
-/// unread inbox count, dresses the galnotor in its equipped items, and opens the leaderboard, the inbox and the
-/// profile page. A "complete your profile" popup of another page marks fromInboxClick, fromLeaderBoardClick or
+/// unread inbox count, dresses the galnotor in its equipped items, fills the leaderboard, friend and achievement
+/// lists, and opens the leaderboard, the inbox and the profile page. A "complete your profile" popup of another page marks fromInboxClick, fromLeaderBoardClick or
 /// fromGalbeRioClick before it loads this scene; the mark is read here once the customer is shown, and it opens
 /// the profile page.
 /// </summary>
@@ -32,6 +33,11 @@ public class HomePageManager : MonoBehaviour
 
     [Header("Leaderboard")]
     public RectTransform panelLeaderboard;
+    public PanelLeaderboard panelTop;
+    public PanelFriend panelFriend;
+
+    [Header("Achievements")]
+    public PanelAchievement panelAchievement;
 
     /// <summary>
     /// False until the customer is first shown; the galnotor stays still until then.
@@ -45,8 +51,11 @@ public class HomePageManager : MonoBehaviour
     {
         oldPosLeaderboard = panelLeaderboard.anchoredPosition;
         UpdateInboxNumber();
+        // The loading overlay stays up until the customer is shown; GlobalManager keeps this scene's fader from here.
+        PersistentSingleton<GlobalManager>.Instance.ShowLoadingAnimation();
         PersistentSingleton<JsonManager>.Instance.GetCustomer(GetCustomerDataCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
         PersistentSingleton<JsonManager>.Instance.GetCustomerNotifications(GetNotificationsCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
+        PersistentSingleton<JsonManager>.Instance.GetAllFriendRequest(PersistentSingleton<PubnubManager>.Instance.GetAllFriendRequestCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
     }
 
     #region Customer
@@ -78,8 +87,28 @@ public class HomePageManager : MonoBehaviour
         }).Send();
     }
 
+    /// <summary>
+    /// SetValue keeps the profile (name, birthday, mobile, email) that the profile page shows; SetData the rest. The
+    /// achievements are kept first, as SetData may call SetValueCallback at once.
+    /// </summary>
     void SetCustomer(JObject json, Sprite avatar)
     {
+        List<AchievementModel> achievements = PersistentSingleton<GlobalManager>.Instance.Achievements;
+        achievements.Clear();
+        JArray achievementsArray = json["achievements"].AsArray;
+        for (int i = 0; i < achievementsArray.Count; i++)
+        {
+            AchievementModel achievement = new AchievementModel();
+            achievement.SetData(achievementsArray[i]["achievement_id"].AsInt, achievementsArray[i]["name"], achievementsArray[i]["description"],
+                achievementsArray[i]["credits"].AsDouble, achievementsArray[i]["jellies"].AsFloat, achievementsArray[i]["state"].AsInt);
+            achievement.Percent = achievementsArray[i]["percent"].AsInt;
+            achievements.Add(achievement);
+        }
+        PersistentSingleton<GlobalManager>.Instance.SortAchievement();
+
+        PersistentSingleton<GlobalManager>.Instance.Customer.SetValue(json["customer_id"].AsInt, json["first_name"], json["last_name"], json["full_name"],
+            json["nickname"], json["birthday"], json["gender"].AsInt, json["mobile"], json["email"], json["credits"].AsFloat, json["facebook_id"],
+            json["is_guest"].AsInt, json["password"]);
         PersistentSingleton<GlobalManager>.Instance.Customer.SetData(
             (string)json["full_name"], (string)json["nickname"],
             json["level"].AsInt, json["experience"].AsFloat, json["exp_week"].AsFloat, json["current_level"]["experience"].AsFloat, json["next_level"]["experience"].AsFloat,
@@ -90,12 +119,13 @@ public class HomePageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the stored customer and rebuilds the item list. The first time, it also puts the equipped items on the
+    /// Shows the stored customer and rebuilds the item, leaderboard, friend and achievement lists. The first time, it also puts the equipped items on the
     /// galnotor, lets it move, and opens the profile page if another page sent the player here for it.
     /// </summary>
     public void SetValueCallback()
     {
         CustomerModel customer = PersistentSingleton<GlobalManager>.Instance.Customer;
+        PersistentSingleton<GlobalManager>.Instance.HideLoadingAnimation();
         txtName.text = customer.NickName;
         txtLevel.text = customer.Level.ToString();
         txtCredit.text = customer.Credits.ToString();
@@ -104,6 +134,19 @@ public class HomePageManager : MonoBehaviour
         inventoryManager.panelItem.ClearCells();
         inventoryManager.panelItem.totalCount = customer.Items.Count;
         inventoryManager.panelItem.RefillCells();
+
+        // The leaderboard is the player's own row ("You", at index 0, as LeaderBoard.LeaderBoardItemClick reads it)
+        // followed by the friends in their weekly ranking.
+        List<FriendModel> leaderboard = PersistentSingleton<GlobalManager>.Instance.Leaderboards;
+        leaderboard.Clear();
+        FriendModel you = new FriendModel();
+        you.SetData(customer.Id, customer.Rank, customer.Level, customer.Avatar, "You", customer.WeekRP, customer.JobId, false,
+            customer.GalnotorType, customer.CurrentItemHead, customer.CurrentItemHand, true, 3);
+        leaderboard.Add(you);
+        leaderboard.AddRange(customer.Friends);
+        Refill(panelTop, leaderboard.Count);
+        Refill(panelFriend, customer.Friends.Count);
+        Refill(panelAchievement, PersistentSingleton<GlobalManager>.Instance.Achievements.Count);
 
         if (ReadyForAnimate)
             return;
@@ -122,6 +165,12 @@ public class HomePageManager : MonoBehaviour
             PlayerPrefs.SetInt(GalnotorConstant.SIGNUP_FROM_GALBERIO, 0);
             canvasManager.ActiveProfilePage();
         }
+    }
+    static void Refill(LoopScrollRect list, int count)
+    {
+        list.ClearCells();
+        list.totalCount = count;
+        list.RefillCells();
     }
     #endregion
 

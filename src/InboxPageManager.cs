@@ -48,7 +48,7 @@ public class InboxPageManager : MonoBehaviour
         canvasManager = GameObject.FindGameObjectWithTag("CanvasManager").GetComponent<CanvasManager>();
     }
 
-    private void update()
+    private void Update()
     {
         if (Input.GetKeyUp(KeyCode.Escape))
         {
@@ -280,9 +280,8 @@ public class InboxPageManager : MonoBehaviour
             case 1:
                 MessageModel messageModel = (MessageModel)notiObj.NotiModel;
                 GlobalManager.Instance.ShowLoadingAnimation();
-                // Messages go through the callback that searches only ListNotice. If the id is not
-                // found there, nothing is removed.
-                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedPCNotificationCallback, GlobalManager.Instance.Customer.Id, messageModel.Id);
+                // Messages stand in ListMessage, so their callback searches that list.
+                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedMessageCallback, GlobalManager.Instance.Customer.Id, messageModel.Id);
                 notiObj.setRead = 1;
                 break;
 
@@ -395,6 +394,24 @@ public class InboxPageManager : MonoBehaviour
             if (json["cn_id"].AsInt == GlobalManager.Instance.Customer.ListNotice[i].Id)
             {
                 GlobalManager.Instance.Customer.ListNotice.RemoveAt(i);
+                GlobalManager.Instance.Customer.SortNotification();
+                GlobalManager.Instance.HideLoadingAnimation();
+                panelNotification.ClearCells();
+                panelNotification.totalCount = GlobalManager.Instance.Customer.Notifications.Count;
+                panelNotification.RefillCells(0);
+                EmptyNotificationShow();
+                return;
+            }
+        }
+    }
+
+    public void HandleDeletedMessageCallback(bool success, JObject json)
+    {
+        for (int i = 0; i < GlobalManager.Instance.Customer.ListMessage.Count; i++)
+        {
+            if (json["cn_id"].AsInt == GlobalManager.Instance.Customer.ListMessage[i].Id)
+            {
+                GlobalManager.Instance.Customer.ListMessage.RemoveAt(i);
                 GlobalManager.Instance.Customer.SortNotification();
                 GlobalManager.Instance.HideLoadingAnimation();
                 panelNotification.ClearCells();

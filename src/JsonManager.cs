@@ -80,6 +80,7 @@ public class JsonManager : PersistentSingleton<JsonManager>
 
 	#region Friends, leaderboards, scores
 	public void RequestFriend(Callback cb, int customerId, int friendId, int action) { Post(GalnotorConstant.REST_CUSTOMER, "RequestFriend", cb.Invoke, "customer_id", customerId, "friend_id", friendId, "action", action); }
+	public void GetAllFriendRequest(Callback cb, int customerId) { Post(GalnotorConstant.REST_CUSTOMER, "GetAllFriendRequest", cb.Invoke, "customer_id", customerId); }
 	public void SearchFriends(Callback cb, string text) { Post(GalnotorConstant.REST_CUSTOMER, "SearchFriends", cb.Invoke, "text", text); }
 	public void GetInfoPage(Callback cb, int customerId, int gameId) { Post(GalnotorConstant.REST_CUSTOMER, "GetInfoPage", cb.Invoke, "customer_id", customerId, "game_id", gameId); }
 	public void GetHigh_GetLeaderboardWeekly(LeaderboardCallback cb, int gameId) { Post(GalnotorConstant.REST_CUSTOMER, "GetHigh_GetLeaderboardWeekly", (ok, json) => cb(ok, json, gameId), "game_id", gameId); }
@@ -114,5 +115,8 @@ public class JsonManager : PersistentSingleton<JsonManager>
 	public void GetClosestOutlet(Callback cb, int merchantId, float lat, float lon) { Post(GalnotorConstant.REST_OUTLET, "GetClosestOutlet", cb.Invoke, "merchant_id", merchantId, "lat", lat, "lon", lon); }
 	public void FilterOutletByOneCategory(Callback cb, List<int> ids, int kind) { Post(GalnotorConstant.REST_OUTLET, "FilterOutletByOneCategory", cb.Invoke, "ids", Ids(ids), "kind", kind); }
 	public void FilterOutlet(Callback cb, List<int> districts, List<int> cuisines, List<int> styles) { Post(GalnotorConstant.REST_OUTLET, "FilterOutlet", cb.Invoke, "district_ids", Ids(districts), "cuisine_ids", Ids(cuisines), "style_ids", Ids(styles)); }
+	public void GetDistricts(Callback cb) { Post(GalnotorConstant.REST_OUTLET, "GetDistricts", cb.Invoke); }
+	public void GetCuisines(Callback cb) { Post(GalnotorConstant.REST_OUTLET, "GetCuisines", cb.Invoke); }
+	public void GetServiceStyles(Callback cb) { Post(GalnotorConstant.REST_OUTLET, "GetServiceStyles", cb.Invoke); }
 	#endregion
 }

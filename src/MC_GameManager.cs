@@ -338,7 +338,7 @@ public class MC_GameManager : MonoBehaviour
         // Both effects share txtX2, so toggling either effect also switches txtX2.
         Seq.Join(txtX2.DOFade(0, 0.5f)).OnComplete(() =>
         {
-            ActiveFasterEffect(false);
+            ActiveSlowEffect(false);
         }
          );
     }

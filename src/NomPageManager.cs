@@ -39,6 +39,9 @@ public class NomPageManager : MonoBehaviour
 	void Start()
 	{
 		canBack = true;
+		PersistentSingleton<JsonManager>.Instance.GetDistricts(GetDistrictsCallback);
+		PersistentSingleton<JsonManager>.Instance.GetCuisines(GetCuisinesCallback);
+		PersistentSingleton<JsonManager>.Instance.GetServiceStyles(GetStylesCallback);
 		if (PersistentSingleton<GlobalManager>.Instance.PreviousPage2.Equals("HomePage"))
 		{
 			canvasManager.SwitchToResPage();
@@ -127,8 +130,8 @@ public class NomPageManager : MonoBehaviour
 				outlets.Add(OutletLoader.ParseOutlet(list[i]));
 			}
 			PersistentSingleton<GlobalManager>.Instance.HasRequestedAllOulets = true;
-			ShowOutlets();
 			canvasManager.DeactiveSearchPage();
+			ShowOutlets();
 		}
 	}
 
@@ -174,6 +177,7 @@ public class NomPageManager : MonoBehaviour
 		for (int i = 0; i < models.Count; i++)
 		{
 			ObjLocation item = Instantiate(objLocation, list, false);
+			item.name = models[i].Name;
 			item.gameObject.SetActive(true);
 			item.SetValue(models[i]);
 		}

@@ -26,7 +26,7 @@ public class PlayerController : MonoBehaviour
 	private const string TAG_CLOUD			= "Obstacles";
 	private const string TAG_ENEMY			= "Enemy";
 
-	public float jumpSpeed = 16f;
+	public float jumpSpeed = 18f;
 	public float boostSpeed = 32f;
 	public float moveSpeed = 8f;
 	public float shieldTime = 3f;

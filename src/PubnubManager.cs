@@ -55,6 +55,8 @@ public class PubnubManager : PersistentSingleton<PubnubManager> {
 							Debug.Log ("REQUEST!");
 
 							PersistentSingleton<GlobalManager> .Instance.Customer.RemainNoticeNumber ++;
+							// The inbox lists the requests that GetAllFriendRequestCallback keeps.
+							PersistentSingleton<JsonManager>.Instance.GetAllFriendRequest (GetAllFriendRequestCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
 
 							if (homePageManager != null) {
 								homePageManager.UpdateInboxNumber ();

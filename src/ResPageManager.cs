@@ -1416,13 +1416,13 @@ public class ResPageManager : MonoBehaviour {
                 PersistentSingleton<JsonManager>.Instance.CheckIn (CheckInCallback, PersistentSingleton<GlobalManager>.Instance.CurrentResId,
                     PersistentSingleton<GlobalManager>.Instance.Customer.Id);
             } else {
-                redemtionPage.transform.DOShakePosition (0.5f, 40, 30, 60);
+                ShakeCheckInPage ();
 
                 popupFeedback.gameObject.SetActive (true);
                 popupFeedback.ShowPopup (0, "Whooops!", "Wrong code entered! Try again!", "OK",
                     new PopupFeedback.FunctionOk (DeactiveFeedbackPopup));
 
-                StartCoroutine (WaitForReEnterPinCode ());
+                StartCoroutine (WaitForReEnterPinCodeCheckIn ());
             }
         }
     }
@@ -1487,6 +1487,7 @@ public class ResPageManager : MonoBehaviour {
 
             ActiveRedemtionEffect (true, 0f, 120d);
 
+            SetValueCallback = new CustomerModel.SetValueCallback (SetValueCallbackRedemption);
             PersistentSingleton<JsonManager>.Instance.MakeRedemtion (MakeRedemtionCallback,
                 PersistentSingleton<GlobalManager>.Instance.CurrentDiscount.Id);
 

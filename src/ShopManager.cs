@@ -1089,7 +1089,7 @@ public class ShopManager : MonoBehaviour
                 popupFeedback.gameObject.SetActive(true);
                 popupFeedback.ShowPopup(
                                     PopupFeedback.PopupType._1BTN,
-                                    "You do not have enough credits!",
+                                    "Uh oh...",
                                     "You do not have enough jellies!",
                                     "OK",
                                     DeactiveFeedbackPopup);
@@ -1141,7 +1141,7 @@ public class ShopManager : MonoBehaviour
         if (success)
         {
             JObject itemObject = json["item"];
-            txtHeroName.text = string.Format("<color=white>\"</color><color=orange>{0}</color><color=white>\"</color>", itemObject["item_name"].ToString());
+            txtHeroName.text = string.Format("<color=white>\"</color><color=orange>{0}</color><color=white>\"</color>", (string)itemObject["item_name"]);
         }
     }
 

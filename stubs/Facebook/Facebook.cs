@@ -1,4 +1,4 @@
-// Stand-in of the Facebook SDK: no one is logged in, so a Graph call answers "not logged in" on the main loop.
+// Stand-in of the Facebook SDK: no one is logged in (unless a test sets IsLoggedIn), so a Graph call answers "not logged in" on the main loop.
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -23,7 +23,7 @@ namespace Facebook.Unity
             public string RawResult { get; set; }
         }
 
-        public static bool IsLoggedIn { get; private set; }
+        public static bool IsLoggedIn { get; set; }
 
         public static void LogOut() { IsLoggedIn = false; }
 

@@ -18,5 +18,6 @@ public class OnlineMaps : MonoBehaviour
 
     public void RemoveAllMarkers() { markers.Clear(); }
 
-    public void Redraw() { }
+    /// <summary>Nothing is drawn: the log says what the map would show.</summary>
+    public void Redraw() { Debug.Log("OnlineMaps: " + markers.Count + " markers"); }
 }

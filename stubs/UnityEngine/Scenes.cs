@@ -296,7 +296,9 @@ namespace UnityEngine
             foreach (var c in added) loadingAdded.Remove(c);
             clone.transform.SetParent(parent, false);
             if (loadingDepth == 0)
+            {
                 foreach (var m in added.OfType<MonoBehaviour>()) if (m.gameObject.activeInHierarchy) Awake(m);
+            }
             else loadingAdded.AddRange(added);
             return map[original];
         }

@@ -190,7 +190,9 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         string textValue = "";
-        public string text { get { return textValue; } set { textValue = value ?? ""; } }
+        /// <summary>The Text that shows what is typed (a script may read the typed text from it).</summary>
+        public Text textComponent;
+        public string text { get { return textValue; } set { textValue = value ?? ""; if (textComponent != null) textComponent.text = textValue; } }
         public bool isFocused { get; private set; }
         public override void Select() { ActivateInputField(); }
         public void ActivateInputField() { if (IsActive() && IsInteractable()) isFocused = true; }

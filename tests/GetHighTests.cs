@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using MarchingBytes;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[Collection("game")]
+public class GetHighTests
+{
+    /// <summary>Opens GetHigh for a fresh guest (5 HP on the server and here) wearing the given head item.</summary>
+    static UIController Open(int headItem = -1)
+    {
+        Game.Start();
+        ServerState state = Host.Server.State;
+        int id = (int)state.Call("Register", new Dictionary<string, string> { ["device_id"] = "gethigh-tests" })["data"]["customer_id"];
+        GlobalManager.Instance.Customer.Id = id;
+        GlobalManager.Instance.Customer.Hp = 5;
+        GlobalManager.Instance.Customer.GalnotorType = 1;
+        GlobalManager.Instance.Customer.CurrentItemHead = headItem;
+        GlobalManager.Instance.Customer.CurrentItemHand = -1;
+        Input.acceleration = Vector3.zero;
+        Advertisement.NextResult = ShowResult.Finished;
+        SceneManager.LoadNow("GetHigh");
+        Host.Frames(2);
+        return Game.Get<UIController>("UIController");
+    }
+
+    static JsonObject ServerCustomer()
+    {
+        lock (Host.Server.State)
+            return Host.Server.State.S["customers"].AsArray().Cast<JsonObject>().First(c => (int)c["customer_id"] == GlobalManager.Instance.Customer.Id);
+    }
+
+    /// <summary>Tap to play: the home screen goes and the player jumps off the ground.</summary>
+    static PlayerController Play(UIController ui)
+    {
+        ui.BtnStartClick();
+        Assert.True(Game.Until(() => ui.player.stateMachine.CurrentState == PlayerController.PLAYING));
+        return ui.player;
+    }
+
+    /// <summary>
+    /// Tilts towards the highest cloud below the player that it can reach sideways before falling to it (8 units a
+    /// second, gravity 2 × 9.81), so that it lands on it; runs until the condition holds.
+    /// </summary>
+    static bool Steer(PlayerController player, Func<bool> condition, float seconds)
+    {
+        return Game.Until(() =>
+        {
+            Vector3 p = player.transform.position;
+            float vy = player.GetComponent<Rigidbody2D>().velocity.y, g = 19.62f;
+            var cloud = UnityEngine.Object.FindObjectsOfType<Cloud>().Select(c => c.transform.position)
+                .Where(c => c.y < p.y - 0.6f && Mathf.Abs(c.x - p.x) < 1f + 8f * (vy + (float)Math.Sqrt(vy * vy + 2f * g * (p.y - c.y))) / g)
+                .OrderByDescending(c => c.y).DefaultIfEmpty(p).First();
+            Input.acceleration = new Vector3(Mathf.Clamp(cloud.x - p.x, -1f, 1f), 0f, 0f);
+            return condition();
+        }, seconds);
+    }
+
+    /// <summary>Puts the object where the player is, for one frame.</summary>
+    static void Touch(PlayerController player, GameObject thing)
+    {
+        thing.transform.position = player.transform.position;
+        Host.Frames(1);
+    }
+
+    static GameObject FromPool(string name) { return Game.Get<EasyObjectPool>("ObjectPool").GetObjectFromPool(name); }
+
+    /// <summary>A run that ends on a dragon, with the revive popup up.</summary>
+    static PlayerController Die(UIController ui)
+    {
+        var player = Play(ui);
+        Touch(player, player.ListDragons[0].gameObject);
+        Assert.Equal(PlayerController.DEAD, player.stateMachine.CurrentState);
+        return player;
+    }
+
+    [Fact]
+    public void ThePlayerClimbsFromCloudToCloudWearingItsItemAndTheCameraFollows()
+    {
+        var ui = Open(26);
+        var player = Play(ui);
+        Assert.NotNull(player.transform.Find("Galnotor1/Head/WizardHat(Clone)"));
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Gandalf(Clone)" && p.isPlaying);
+        player.isShield = true;
+        Assert.True(Steer(player, () => player.currentHeight >= 10f, 60f));
+        Assert.True(Camera.main.transform.position.y > 40f);
+        Assert.True(player.ListChicks.Count > 0 && player.ListDragons.Count > 0 && player.ListJellys.Count > 0);
+        Assert.True(player.ListChicks.All(c => c.transform.position.y > Camera.main.transform.position.y - 40f));
+    }
+
+    [Fact]
+    public void CoinsAndPowerUpsAreTakenOnTouch()
+    {
+        var ui = Open();
+        var player = Play(ui);
+        Touch(player, FromPool("Coin"));
+        Touch(player, FromPool("PU_Credits"));
+        Assert.Equal(11, player.currentCoins);
+        Assert.Equal("11", ui.txtCoinNumber.text);
+        Touch(player, FromPool("PU_Apple"));
+        Assert.True(player.isShield);
+        var enemy = FromPool("Dragon");
+        Touch(player, enemy);
+        Assert.Equal(PlayerController.PLAYING, player.stateMachine.CurrentState);
+        enemy.SetActive(false);
+        Assert.True(Steer(player, () => !player.isShield, 4f));
+
+        var chick = player.ListChicks[0];
+        var dragon = player.ListDragons[0];
+        Touch(player, FromPool("PU_Icecream"));
+        Assert.True(player.isFreezeEnemy);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<Ice>(), ice => ice.transform.position == chick.transform.position);
+        Touch(player, dragon.gameObject);
+        Assert.Equal(PlayerController.PLAYING, player.stateMachine.CurrentState);
+        Touch(player, FromPool("PU_Bomb"));
+        Assert.DoesNotContain(chick, player.ListChicks);
+        Assert.DoesNotContain(dragon, player.ListDragons);
+        Assert.False(chick.gameObject.activeInHierarchy || dragon.gameObject.activeInHierarchy);
+        Assert.True(Steer(player, () => !player.isFreezeEnemy, 5f));
+        Touch(player, FromPool("PU_Soda"));
+        Assert.True(player.GetComponent<Rigidbody2D>().velocity.y > 25f);
+    }
+
+    [Fact]
+    public void AnEnemyStopsTheRunAndTheAdvertRevivesItOnceThenAFallShowsTheResult()
+    {
+        var ui = Open();
+        var player = Die(ui);
+        Assert.True(Game.Until(() => ui.popupRevive.gameObject.activeSelf && ui.txtReviveTitle.text == "Revive!"));
+        ui.WatchAds();
+        Assert.True(Game.Until(() => player.stateMachine.CurrentState == PlayerController.PLAYING));
+        Assert.True(player.isShield);
+        Assert.True(Game.Until(() => !ui.popupRevive.gameObject.activeSelf, 1f));
+
+        player.currentHeight = 42.7f;
+        player.transform.position = new Vector3(0f, Camera.main.transform.position.y - 15f, 0f);
+        Assert.True(Game.Until(() => ui.objResult.gameObject.activeSelf));
+        Assert.False(ui.popupRevive.gameObject.activeSelf);
+        Assert.Equal("42", ui.txtScoreNumber.text);
+        Assert.NotNull(ui.imgScreenshot.sprite);
+    }
+
+    [Fact]
+    public void WithoutTheAdvertTheReviveCountdownEndsInTheResult()
+    {
+        var ui = Open();
+        Die(ui);
+        Assert.True(Game.Until(() => ui.popupRevive.gameObject.activeSelf));
+        Assert.False(ui.objResult.gameObject.activeSelf);
+        Assert.True(Game.Until(() => ui.objResult.gameObject.activeSelf, 8f));
+        Assert.Equal("0", ui.txtReviveCountdown.text);
+        Assert.Equal("5", ui.txtLivesNumber.text);
+    }
+
+    [Fact]
+    public void SendingTheScoreGivesTheRewardKeepsTheBestScoresAndCostsALife()
+    {
+        var ui = Open();
+        var player = Die(ui);
+        player.currentHeight = 700.4f;
+        player.currentCoins = 12;
+        ui.HideRevivePopup(false);
+        ui.BtnSendscoreClick();
+        Assert.True(Game.Until(() => ui.popupSendscore.gameObject.activeSelf));
+        Assert.Equal("You're Pretty Awesome!", ui.txtSendScoreTitle.text);
+        Assert.Contains("12</color> credits and <color=#FF9D21FF>70</color> exp", ui.txtSendScoreContent.text);
+        Assert.True(Game.Until(() => GlobalManager.Instance.Customer.Hp == 4, 4f));
+        Assert.Equal("4", ui.txtLivesNumber.text);
+        Assert.Equal(700, ui.highScoreAllTime);
+        Assert.Equal(700, GlobalManager.Instance.HighScoreWeekly);
+        JsonObject c = ServerCustomer();
+        Assert.Equal(4, (int)c["hp"]);
+        Assert.Equal(112, (int)c["credits"]);
+        Assert.False(ui.btnSendScore.interactable);
+    }
+
+    [Fact]
+    public void AScoreOfNothingIsNotSentAndWithoutEnergyARefillIsOffered()
+    {
+        var ui = Open();
+        Die(ui);
+        ui.HideRevivePopup(false);
+        ui.BtnSendscoreClick();
+        Assert.Equal("Hmm...", ui.popupFeedback.txtTitle.text);
+
+        ui.BtnRetryClick();
+        Assert.True(Game.Until(() => !ui.objResult.gameObject.activeSelf));
+        var player = Die(ui);
+        player.currentHeight = 300f;
+        ui.HideRevivePopup(false);
+        lock (Host.Server.State) ServerCustomer()["hp"] = 0;
+        ui.BtnSendscoreClick();
+        Assert.True(Game.Until(() => ui.popupFeedback.txtTitle.text == "Refill?"));
+        ui.popupFeedback.BtnOkClick();
+        Assert.True(Game.Until(() => ui.popupFeedback.txtTitle.text == "Recharged!"));
+        Assert.Equal(5, (int)ServerCustomer()["hp"]);
+        Assert.Equal(10, (int)ServerCustomer()["jellies"]);
+    }
+
+    [Fact]
+    public void RetryBringsTheCameraAndThePlayerBackForANewRunAndQuitGoesToExplorer()
+    {
+        var ui = Open();
+        var player = Play(ui);
+        player.isShield = true;
+        Assert.True(Steer(player, () => player.currentHeight >= 10f, 60f));
+        player.isShield = false;
+        player.currentCoins = 3;
+        Touch(player, FromPool("Dragon"));
+        ui.HideRevivePopup(false);
+        ui.BtnRetryClick();
+        Assert.True(Game.Until(() => ui.objHome.gameObject.activeSelf && !ui.objResult.gameObject.activeSelf, 3f));
+        Assert.Equal(0f, Camera.main.transform.position.y);
+        Assert.Equal(PlayerController.READY, player.stateMachine.CurrentState);
+        Assert.Equal(-5.5f, player.transform.position.y);
+        Assert.Equal(0, player.currentCoins);
+        Assert.Equal(0f, player.currentHeight);
+        Host.Frames(1);
+        Assert.True(UnityEngine.Object.FindObjectsOfType<Cloud>().Min(c => c.transform.position.y) < 1f);
+        Play(ui);
+
+        ui.BtnQuitClick();
+        Assert.True(Game.Until(() => Game.Scene == "Explorer"));
+    }
+
+    [Fact]
+    public void TheLeaderboardsListTheBestScoresWithTheBestsMarkAndAPlayersInfoPage()
+    {
+        var ui = Open();
+        ui.leaderboard.GetLeaderboard();
+        Assert.True(Game.Until(() => GlobalManager.Instance.WeeklyTopPlayers.Count > 1 && GlobalManager.Instance.AlltimeTopPlayers.Count > 1));
+        ui = Open();
+        var best = GlobalManager.Instance.AlltimeTopPlayers.First(p => p.Name != "You");
+        Assert.Equal((float)best.WeekRP * 5f, Host.Find("TopPlayerMark").transform.position.y);
+
+        ui.BtnLeaderboardClick();
+        var rows = ui.leaderboard.panelWeekly.content;
+        Assert.True(Game.Until(() => rows.childCount == GlobalManager.Instance.WeeklyTopPlayers.Count && rows.childCount > 1));
+        Assert.Equal("You", rows.GetChild(0).GetComponent<ObjFriend>().txtName.text);
+        var first = rows.GetChild(1).GetComponent<ObjFriend>();
+        ui.leaderboard.LeaderBoardItemClick(first);
+        Assert.True(Game.Until(() => ui.leaderboard.txtTitle.text == first.txtName.text + "'s Info"));
+        Assert.True(ui.leaderboard.panelInfo.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ShareSendsTheScreenToFacebook()
+    {
+        var ui = Open();
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            ui.BtnShareClick();
+            Host.Frames(2);
+        }
+        finally { Console.SetOut(console); }
+        Assert.Contains("FB.API POST me/photos", output.ToString());
+    }
+
+    [Fact]
+    public void TheNearestOutletIsShownAndOpensInNomPageButAGuestIsAskedForAProfile()
+    {
+        var ui = Open();
+        PlayerPrefs.SetInt("isGuest", 1);
+        ui.FindNearestOutlet();
+        Assert.Equal("Complete Your Profile", ui.popupFeedback.txtTitle.text);
+
+        ui = Open();
+        PlayerPrefs.SetInt("isGuest", 0);
+        ui.FindNearestOutlet();
+        Assert.True(Game.Until(() => ui.popupNearest.gameObject.activeSelf && ui.txtNearest.text != ""));
+        ui.GoToNearestOutlet();
+        Assert.True(Game.Until(() => Game.Scene == "NomPage"));
+        PlayerPrefs.SetInt("isGuest", 1);
+    }
+}
