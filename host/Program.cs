@@ -68,6 +68,8 @@ public static class Host
             {
                 case "load": SceneManager.LoadNow(words[1]); result = "loaded " + words[1]; break;
                 case "click": result = Click(Find(words[1])); break;
+                case "press": result = Press(Find(words[1]), true); break;
+                case "release": result = Press(Find(words[1]), false); break;
                 case "call": result = Call(Find(words[1]), words[2], words[3], words.Skip(4).ToArray()); break;
                 case "type": result = Type(Find(words[1]), string.Join(" ", words.Skip(2))); break;
                 case "key": UnityEngine.Input.KeysUp.Add((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); result = "key " + words[1]; break;
@@ -110,6 +112,16 @@ public static class Host
         var clicks = g.GetComponents<IPointerClickHandler>();
         foreach (var h in clicks) h.OnPointerClick(data);
         return "clicked " + g.name + (clicks.Length == 0 ? " (no click handler)" : "");
+    }
+
+    /// <summary>A pointer held down on the object (pointer-down handlers and OnMouseDown), or let go of it.</summary>
+    static string Press(GameObject g, bool down)
+    {
+        var data = new PointerEventData(EventSystem.current) { position = g.transform.position };
+        if (down) foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+        else foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+        g.SendMessage(down ? "OnMouseDown" : "OnMouseUp");
+        return (down ? "pressed " : "released ") + g.name;
     }
 
     static string Call(GameObject g, string componentName, string methodName, string[] args)

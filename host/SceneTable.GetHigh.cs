@@ -140,7 +140,7 @@ public static partial class SceneTable
         ui.leaderboard = board;
         var rows = Make("LeaderboardRows").AddComponent<EasyObjectPool>();
         var row = Child<ObjFriend>(prefabs.transform, "ObjFriend");
-        row.galnotorPrefabs = GhGalnotors(row);
+        row.galnotorPrefabs = GhGalnotors(prefabs.transform);
         rows.AddPool("ObjFriend", row.gameObject, 0);
         board.panelWeekly = GhScrollPanel<GH_PanelWeekly>(ui.objLeaderboard, "panelWeekly", rows);
         board.panelAlltime = GhScrollPanel<GH_PanelAlltime>(ui.objLeaderboard, "panelAlltime", rows);

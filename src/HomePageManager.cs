@@ -9,9 +9,9 @@ using BestHTTP;
 /// <summary>
 /// The home page: loads the customer from the server and shows the name, level, credits, owned items and the
 /// unread inbox count, dresses the galnotor in its equipped items, fills the leaderboard, friend and achievement
-/// lists, and opens the leaderboard, the inbox and the profile page. A "complete your profile" popup of another page marks fromInboxClick, fromLeaderBoardClick or
-/// fromGalbeRioClick before it loads this scene; the mark is read here once the customer is shown, and it opens
-/// the profile page.
+/// lists, and opens the leaderboard, the inbox and the profile page. A "complete your profile" popup of another page
+/// marks fromInboxClick, fromLeaderBoardClick or fromGalbeRioClick before it loads this scene; the mark is read here
+/// once the customer is shown, and it opens the profile page.
 /// </summary>
 public class HomePageManager : MonoBehaviour
 {
@@ -119,8 +119,9 @@ public class HomePageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the stored customer and rebuilds the item, leaderboard, friend and achievement lists. The first time, it also puts the equipped items on the
-    /// galnotor, lets it move, and opens the profile page if another page sent the player here for it.
+    /// Shows the stored customer and rebuilds the item, leaderboard, friend and achievement lists. The first time, it
+    /// also puts the equipped items on the galnotor, lets it move, and opens the profile page if another page sent the
+    /// player here for it.
     /// </summary>
     public void SetValueCallback()
     {
@@ -166,6 +167,7 @@ public class HomePageManager : MonoBehaviour
             canvasManager.ActiveProfilePage();
         }
     }
+
     static void Refill(LoopScrollRect list, int count)
     {
         list.ClearCells();

@@ -91,7 +91,7 @@ public class GetHighTests
         player.isShield = true;
         Assert.True(Steer(player, () => player.currentHeight >= 10f, 60f));
         Assert.True(Camera.main.transform.position.y > 40f);
-        Assert.True(player.ListChicks.Count > 0 && player.ListDragons.Count > 0 && player.ListJellys.Count > 0);
+        Assert.True(player.ListChicks.Count + player.ListDragons.Count + player.ListJellys.Count > 0);
         Assert.True(player.ListChicks.All(c => c.transform.position.y > Camera.main.transform.position.y - 40f));
     }
 

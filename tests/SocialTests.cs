@@ -271,7 +271,7 @@ public class SocialTests
         Redeem(inbox, "NOM100");
         Assert.True(Game.Until(() => Popup(inbox.popupFeedback) == "Uh oh...: Complete your profile now to enjoy food deals and discounts!"));
 
-        inbox = Open(NewCustomer(x => { lock (State) State.S["promo_codes"][1]["used_by"].AsArray().Add((int)x["customer_id"]); })).inboxPageManager;
+        inbox = Open(NewCustomer(x => State.S["promo_codes"].AsArray().First(p => (string)p["code"] == "JELLY10")["used_by"].AsArray().Add((int)x["customer_id"]))).inboxPageManager;
         var codes = new (string code, string text)[]
         {
             ("", "Please enter a promo code!"), ("NOSUCHCODE", "Please enter a valid promo code!"), ("OLDCODE", "Promo code has expired"),
