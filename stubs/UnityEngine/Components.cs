@@ -19,7 +19,6 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
         public byte[] EncodeToPNG() { return new byte[0]; }
-        public bool LoadImage(byte[] data) { return true; }
     }
 
     public class Sprite : Object
@@ -43,10 +42,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public void SetColor(string property, Color value) { color = value; }
     }
-
-    public class Shader : Object { }
-
-    public class Font : Object { }
 
     public class Gradient
     {
@@ -110,10 +105,8 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Parameters[name] = value; }
         public bool GetBool(string name) { return Parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public void SetInteger(string name, int value) { Parameters[name] = value; }
-        public int GetInteger(string name) { return Parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { Parameters[name] = value; }
         public void SetTrigger(string name) { Parameters[name] = "trigger"; }
-        public void ResetTrigger(string name) { Parameters.Remove(name); }
         public void Play(string state) { CurrentState = state; }
         public void Play(string state, int layer, float normalizedTime) { CurrentState = state; }
         public void PlayInFixedTime(string state) { CurrentState = state; }
@@ -160,24 +153,19 @@ namespace UnityEngine
     {
         public float startSpeed = 1f;
         public bool isPlaying { get; private set; }
-        public bool playOnAwake = true;
         public void Play() { isPlaying = true; }
         public void Play(bool withChildren) { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Stop(bool withChildren) { isPlaying = false; }
         public void Pause() { isPlaying = false; }
         public void Clear() { }
-        public void Simulate(float t) { }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
@@ -185,7 +173,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class MeshRenderer : Renderer { }
@@ -198,10 +185,8 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public bool orthographic = true;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public bool hdr;
         public bool allowHDR { get { return hdr; } set { hdr = value; } }
-        public Color backgroundColor;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public static Camera main
@@ -235,7 +220,6 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color;
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 

@@ -13,14 +13,10 @@ namespace UnityEngine
         public const float Step = 1f / 30f;
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return Step; } }
         public static float fixedDeltaTime { get { return Step * timeScale; } set { } }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        public static int frameCount { get { return Scenes.FrameCount; } }
-        internal static float levelLoadTime;
         internal static void Advance() { deltaTime = Step * timeScale; time += deltaTime; unscaledTime += Step; }
     }
 
@@ -37,27 +33,22 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return store.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return store.ContainsKey(key); }
-        public static void DeleteKey(string key) { store.Remove(key); }
         public static void DeleteAll() { store.Clear(); }
         public static void Save() { }
     }
 
     public static class Debug
     {
-        /// <summary>Every line logged, in order (the host and tests read it).</summary>
-        public static readonly List<string> Lines = new List<string>();
-        static void Write(string line) { lock (Lines) Lines.Add(line); Console.WriteLine(line); }
+        static void Write(string line) { Console.WriteLine(line); }
         public static void Log(object message) { Write(Convert.ToString(message, CultureInfo.InvariantCulture)); }
         public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { Write("Exception: " + e); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -65,12 +56,8 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
         public static int targetFrameRate { get; set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static string persistentDataPath { get { return System.IO.Path.GetTempPath(); } }
         public static string version { get { return "1.0"; } }
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public enum KeyCode { None, Escape, Space, Return, Mouse0 }
@@ -111,16 +98,12 @@ namespace UnityEngine
         public static Vector3 mousePosition;
         /// <summary>The device tilt (x: -1 left to 1 right); the host and tests set it.</summary>
         public static Vector3 acceleration;
-        public static readonly HashSet<int> MouseDown = new HashSet<int>(), MouseUp = new HashSet<int>(), MouseHeld = new HashSet<int>();
+        public static readonly HashSet<int> MouseDown = new HashSet<int>(), MouseUp = new HashSet<int>();
         public static bool GetKeyUp(KeyCode key) { return KeysUp.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return KeysUp.Contains(key); }
-        public static bool GetKey(KeyCode key) { return false; }
         public static int touchCount { get { return Touches.Count; } }
         public static Touch GetTouch(int index) { return Touches[index]; }
         public static bool GetMouseButtonDown(int b) { return MouseDown.Contains(b); }
         public static bool GetMouseButtonUp(int b) { return MouseUp.Contains(b); }
-        public static bool GetMouseButton(int b) { return MouseHeld.Contains(b); }
-        public static float GetAxis(string axis) { return 0f; }
         /// <summary>Called by the host after each frame: key and button edges last one frame.</summary>
         public static void EndFrame() { KeysUp.Clear(); MouseDown.Clear(); MouseUp.Clear(); }
     }
@@ -129,16 +112,11 @@ namespace UnityEngine
     {
         public static int width = 720;
         public static int height = 1280;
-        public static float dpi { get { return 320f; } }
-        public static int sleepTimeout { get; set; }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier = "device-0001";
-        public static string deviceModel { get { return "Stand-in"; } }
     }
 
     public static class Resources
@@ -148,9 +126,7 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float s) { seconds = s; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal readonly float seconds; public WaitForSecondsRealtime(float s) { seconds = s; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     /// <summary>A yieldable wait: the coroutine goes on when keepWaiting turns false.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -165,21 +141,13 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
     [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } public AddComponentMenu(string m, int order) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -187,11 +155,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get { return 0; } }
-        public bool isLoaded { get { return true; } }
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     /// <summary>Loads scenes from the table that the host registers (name → a method that builds the scene's objects).</summary>
     public static class SceneManager
@@ -200,12 +164,10 @@ namespace UnityEngine.SceneManagement
         static string active = "";
         static string pending;
         static AsyncOperation pendingOp;
-        public static event Action<string> Loaded;
 
         public static Scene GetActiveScene() { return new Scene { name = active }; }
 
         public static void LoadScene(string name) { LoadSceneAsync(name); }
-        public static void LoadScene(string name, LoadSceneMode mode) { LoadSceneAsync(name); }
         public static AsyncOperation LoadSceneAsync(string name)
         {
             if (!SceneTable.ContainsKey(name)) { Debug.LogError("Scene '" + name + "' couldn't be loaded: it is not in the scene table"); return null; }
@@ -213,17 +175,14 @@ namespace UnityEngine.SceneManagement
             pendingOp = new AsyncOperation();
             return pendingOp;
         }
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) { return LoadSceneAsync(name); }
 
         /// <summary>Loads a scene at once: the last scene's objects go, except those kept by DontDestroyOnLoad.</summary>
         public static void LoadNow(string name)
         {
             Scenes.UnloadScene();
             active = name;
-            Time.levelLoadTime = Time.time;
             Scenes.Build(SceneTable[name]);
             Debug.Log("Scene loaded: " + name);
-            Loaded?.Invoke(name);
         }
 
         internal static void RunPendingLoad()

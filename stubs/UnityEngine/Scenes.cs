@@ -164,12 +164,6 @@ namespace UnityEngine
         }
         static bool Ready(MonoBehaviour m) { return !m.destroyed && m.enabled && m.started && m.gameObject.activeInHierarchy; }
 
-        /// <summary>Sends a message to every live behaviour (OnApplicationPause and the like).</summary>
-        public static void Broadcast(string message, object arg)
-        {
-            foreach (var m in objects.Where(g => g.activeInHierarchy).SelectMany(Behaviours).ToList()) Messages.Call(m, message, arg);
-        }
-
         // ---- scene loading ----
         /// <summary>Builds objects as a saved scene would: everything is created and wired first, then woken.</summary>
         public static void Build(Action builder)
@@ -389,7 +383,6 @@ namespace UnityEngine
             {
                 case null: return false;
                 case WaitForSeconds w: return Time.time < resumeAt;
-                case WaitForSecondsRealtime w: return Time.realtimeSinceStartup < resumeAt;
                 case Coroutine c: return !c.Done;
                 case AsyncOperation op: return !op.isDone;
                 default: return false;
@@ -415,7 +408,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested && !(y is Coroutine)) { stack.Push(nested); continue; }
                 waitingOn = y ?? this;
                 if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
-                else if (y is WaitForSecondsRealtime r) resumeAt = Time.realtimeSinceStartup + r.seconds;
                 if (y == null) waitingOn = Next;
                 return;
             }
