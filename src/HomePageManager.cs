@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
@@ -54,8 +55,7 @@ public class HomePageManager : MonoBehaviour
         // The loading overlay stays up until the customer is shown; GlobalManager keeps this scene's fader from here.
         PersistentSingleton<GlobalManager>.Instance.ShowLoadingAnimation();
         PersistentSingleton<JsonManager>.Instance.GetCustomer(GetCustomerDataCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
-        PersistentSingleton<JsonManager>.Instance.GetCustomerNotifications(GetNotificationsCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
-        PersistentSingleton<JsonManager>.Instance.GetAllFriendRequest(PersistentSingleton<PubnubManager>.Instance.GetAllFriendRequestCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
+        PersistentSingleton<JsonManager>.Instance.GetAllFriendRequest(GetAllFriendRequestCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
     }
 
     #region Customer
@@ -178,7 +178,16 @@ public class HomePageManager : MonoBehaviour
 
     #region Inbox
     /// <summary>
-    /// Counts the notifications not yet viewed.
+    /// PubnubManager keeps the pending friend requests; the notifications are counted once they are in.
+    /// </summary>
+    public void GetAllFriendRequestCallback(bool success, JObject json)
+    {
+        PersistentSingleton<PubnubManager>.Instance.GetAllFriendRequestCallback(success, json);
+        PersistentSingleton<JsonManager>.Instance.GetCustomerNotifications(GetNotificationsCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id);
+    }
+
+    /// <summary>
+    /// Counts the notifications and the friend requests not yet viewed.
     /// </summary>
     public void GetNotificationsCallback(bool success, JObject json)
     {
@@ -186,7 +195,7 @@ public class HomePageManager : MonoBehaviour
             return;
 
         JArray notifications = json.AsArray;
-        int unread = 0;
+        int unread = PersistentSingleton<GlobalManager>.Instance.Customer.ListFriendRequest.Count(r => r.Status == 0);
         for (int i = 0; i < notifications.Count; i++)
         {
             if (notifications[i]["view"].AsInt == 0)

@@ -343,7 +343,7 @@ public class InventoryManager : MonoBehaviour
             imgSellItemSprite.sprite = itemPanelManager.GetSpriteItem(CurrentItemHead.Id);
             // Shows half of Price. 2d forces floating division, so an integer price of 15 shows
             // 7.5.
-            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHead.Name, CurrentItemHead.Price / 2d, CurrentItemHead.TypeCurrency == 1 ? "Credits" : "Jellies");
+            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHead.Name, CurrentItemHead.Price / 2d, CurrentItemHead.TypeCurrency == 2 ? "Credits" : "Jellies");
         }
         else
         {
@@ -372,7 +372,7 @@ public class InventoryManager : MonoBehaviour
                 }
             }
             imgSellItemSprite.sprite = itemPanelManager.GetSpriteItem(CurrentItemHand.Id);
-            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHand.Name, CurrentItemHand.Price / 2, CurrentItemHand.TypeCurrency == 1 ? "Credits" : "Jellies");
+            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHand.Name, CurrentItemHand.Price / 2, CurrentItemHand.TypeCurrency == 2 ? "Credits" : "Jellies");
         }
 
 

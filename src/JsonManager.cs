@@ -53,7 +53,8 @@ public class JsonManager : PersistentSingleton<JsonManager>
 	#region Customer
 	public void GetAssetsBundleVersion(Callback cb) { Post(GalnotorConstant.REST_CUSTOMER, "GetAssetsBundleVersion", cb.Invoke); }
 	public void CheckNickNameValid(Callback cb, string nickname) { Post(GalnotorConstant.REST_CUSTOMER, "CheckNickNameValid", cb.Invoke, "nickname", nickname); }
-	public void Register(Callback cb, string deviceId) { Post(GalnotorConstant.REST_CUSTOMER, "Register", cb.Invoke, "device_id", deviceId); }
+	public void Register(Callback cb, string deviceId) { Post(GalnotorConstant.REST_CUSTOMER, "Register", cb.Invoke, "device_id", deviceId,
+		"nickname", PersistentSingleton<GlobalManager>.Instance.Customer.NickName, "galnotor_type", PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType); }
 	public void LoginAsGuest(Callback cb, int customerId, string deviceId) { Post(GalnotorConstant.REST_CUSTOMER, "LoginAsGuest", cb.Invoke, "customer_id", customerId, "device_id", deviceId); }
 	public void GetCustomer(GetCustomerCallback cb, int customerId) { Post(GalnotorConstant.REST_CUSTOMER, "GetCustomer", cb.Invoke, "customer_id", customerId); }
 	public void DeleteGuestAccount(Callback cb, int customerId) { Post(GalnotorConstant.REST_CUSTOMER, "DeleteGuestAccount", cb.Invoke, "customer_id", customerId); }

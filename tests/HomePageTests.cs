@@ -65,9 +65,14 @@ public class HomePageTests
                     ["content"] = "Hello", ["view"] = view, ["claim"] = 0,
                     ["data"] = new JsonObject { ["content_exist"] = true, ["header"] = "Hi", ["message"] = "Hello", ["cm_id"] = 1, ["credits"] = 0 },
                 });
+        lock (Host.Server.State)
+            Host.Server.State.S["friend_requests"].AsArray().Add(new JsonObject
+            {
+                ["fr_id"] = 9000 + id, ["customer_id"] = 3, ["friend_id"] = id, ["status"] = 0, ["notify"] = 0, ["action_at"] = "2024-05-01 09:00:00",
+            });
         var home = Open(c);
         var hp = Game.Get<HpBarRecharge>("Canvas/HpBar");
-        Assert.True(Game.Until(() => home.txtInboxNumber.text == "1"));
+        Assert.True(Game.Until(() => home.txtInboxNumber.text == "2"));
         Assert.True(home.objInboxNumber.activeSelf);
         Assert.Equal("345", home.txtCredit.text);
         Assert.Equal("2", hp.txtHp.text);
@@ -146,6 +151,7 @@ public class HomePageTests
         Assert.True(Game.Until(() => !inventory.panelClick.gameObject.activeSelf));
         Cell(inventory, m => m.Id == 3).BtnItemClick();
         inventory.BtnSellItemClick();
+        Assert.Equal("Sell Chef Hat for 75 Credits", inventory.txtSellQuestion.text);
         inventory.SellItem();
         Assert.True(Game.Until(() => home.txtOwned.text == "Owned 4/6" && Owned(c, 3) == null && (int)c["credits"] == 175));
         Assert.Equal(0, look.Find("Top").childCount);

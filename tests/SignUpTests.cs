@@ -75,6 +75,19 @@ public class SignUpTests
         Assert.Equal(1, PlayerPrefs.GetInt("isGuest"));
         Assert.Equal(PlayerPrefs.GetInt("customerID"), customer.Id);
         Assert.Equal(customer.MaxHp, customer.Hp);
+        lock (Host.Server.State)
+        {
+            var record = Host.Server.State.S["customers"].AsArray().First(x => (int)x["customer_id"] == customer.Id);
+            Assert.Equal("Newbie", (string)record["nickname"]);
+            Assert.Equal(3, (int)record["galnotor_type"]);
+        }
+        var home = Game.Get<HomePageManager>("HomePageManager");
+        Assert.True(Game.Until(() => home.txtName.text == "Newbie" && customer.GalnotorType == 3));
+
+        page = OpenSelect();
+        page.inputNickName.text = "Newbie";
+        page.BtnBeginClick();
+        Assert.True(Game.Until(() => Popup(page).Contains("already been taken")));
     }
 
     [Fact]

@@ -129,6 +129,7 @@ public class SocialTests
         lock (State) State.S["checkins"].AsArray().Add(new JsonObject { ["customer_id"] = Id(b), ["outlet_id"] = 5, ["time"] = "2024-05-01 12:30:00" });
         var home = Open(a);
         var board = home.panelLeaderboard.GetComponent<LeaderBoard>();
+        Assert.Same(home.popupFeedback, board.popupFeedback);
         Assert.Equal(new[] { "You", Nick(b) }, Names(home.panelTop));
         Assert.Equal(new[] { Nick(b) }, Names(home.panelFriend));
 
@@ -207,7 +208,7 @@ public class SocialTests
     {
         JsonObject c = NewCustomer(), a = NewCustomer();
         int notice = Notify(a, "pc_jellies", Batch, "You received 10 jellies!", new JsonObject { ["jellies"] = 10, ["pc_id"] = 2 });
-        int prize = Notify(a, "pc_items", Batch, "You won avatar items!", new JsonObject { ["pc_id"] = 3, ["item_ids"] = new JsonArray(24), ["merchant_name"] = "Galnotor" });
+        int prize = Notify(a, "pc_items", Batch, "You won avatar items!", new JsonObject { ["pc_id"] = 3, ["item_ids"] = new JsonArray(24), ["merchant_name"] = "Promo Prizes" });
         Request(c, a, Batch);
         var home = Open(a);
         Assert.True(Game.Until(() => GlobalManager.Instance.Customer.ListFriendRequest.Count == 1));
@@ -293,7 +294,7 @@ public class SocialTests
     public void AnItemPrizeAndADiscountPrizeAreClaimedAndTheNearestOutletOpens()
     {
         JsonObject a = NewCustomer();
-        Notify(a, "pc_items", Batch, "You won avatar items!", new JsonObject { ["pc_id"] = 3, ["item_ids"] = new JsonArray(24), ["merchant_name"] = "Galnotor" });
+        Notify(a, "pc_items", Batch, "You won avatar items!", new JsonObject { ["pc_id"] = 3, ["item_ids"] = new JsonArray(24), ["merchant_name"] = "Promo Prizes" });
         int deal = Notify(a, "pc_discount", Batch, "You won a deal!", new JsonObject
         {
             ["pc_id"] = 4, ["title"] = "Free Bento", ["description"] = "One free bento.", ["image"] = "http://img.example/deal_bento.png",
@@ -328,7 +329,7 @@ public class SocialTests
     [Fact]
     public void AnItemPrizeClaimedAlreadySaysSoAndOneThatDoesNotFitIsOutOfSpace()
     {
-        var items = new JsonObject { ["pc_id"] = 3, ["item_ids"] = new JsonArray(24, 25), ["merchant_name"] = "Galnotor" };
+        var items = new JsonObject { ["pc_id"] = 3, ["item_ids"] = new JsonArray(24, 25), ["merchant_name"] = "Promo Prizes" };
         JsonObject a = NewCustomer();
         Notify(a, "pc_items", Batch, "You won avatar items!", (JsonObject)items.DeepClone());
         var home = Open(a);
@@ -345,6 +346,7 @@ public class SocialTests
         Assert.True(Game.Until(() => prize.txtRedeem.text == "Redeemed"));
         Claim("Halo");
         Assert.True(Game.Until(() => Popup(prize.popupFeedback) == "Oops!: You have claimed this item"));
+        Assert.Same(home.popupFeedback, prize.popupFeedback);
 
         JsonObject full = NewCustomer(x => x["item_capacity"] = 1);
         Notify(full, "pc_items", Batch, "You won avatar items!", (JsonObject)items.DeepClone());

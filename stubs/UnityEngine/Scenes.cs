@@ -243,7 +243,9 @@ namespace UnityEngine
             {
                 if (useExisting && IsProjectType(t))
                 {
-                    var existing = objects.Where(g => !g.destroyed).SelectMany(g => g.components).FirstOrDefault(t.IsInstanceOfType);
+                    // The scene's own instance before one kept across loads.
+                    var existing = objects.Where(g => !g.destroyed).OrderBy(g => g.transform.root.gameObject.persistent)
+                        .SelectMany(g => g.components).FirstOrDefault(t.IsInstanceOfType);
                     if (existing != null) return existing;
                 }
                 if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
