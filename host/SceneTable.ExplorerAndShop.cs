@@ -1,4 +1,4 @@
-// The Explorer lobby (ExplorerManager with its tutorial and popup) and the Shop (ShopManager: the item list, the preview
+// The Explorer lobby (ExplorerManager with its tutorial and popup, and the demo game's BtnMap) and the Shop (ShopManager: the item list, the preview
 // galnotors, the gachapon machine and the hero collection filled from the item pool, the jelly and credits packs, the
 // lives popup, and the pet tagged GalnotorAnimation that the hero collection dresses).
 using System.Collections.Generic;
@@ -34,6 +34,12 @@ public static partial class SceneTable
         explorer.panelTutorial.gameObject.SetActive(false);
         explorer.btnShop = Child<Button>(canvas, "BtnShop");
         explorer.btnGalbeRio = Child<Button>(canvas, "BtnGalbeRio");
+        // The demo game's map button, with its three stars off.
+        var map = Child<BtnMap>(canvas, "BtnMap");
+        map.gameObject.AddComponent<Image>();
+        map.mapId = "1";
+        map.yellowStars = Enumerable.Range(0, 3).Select(i => Child<Image>(map, "YellowStar" + i).gameObject).ToArray();
+        foreach (GameObject star in map.yellowStars) star.SetActive(false);
     }
 
     static void Shop()

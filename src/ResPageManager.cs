@@ -1794,7 +1794,6 @@ public class ResPageManager : MonoBehaviour {
 		effectButtonGlow.gameObject.SetActive(false);
         effectButtonGlow.Stop();
         rarity = RandomWeighted();
-        rarity = 3; //change rarity test
 		if(rarity == 0){
 			int itemCommon = commonItems[UnityEngine.Random.Range(0,commonItems.Length)];
 			CheckCustomerBuyGachapon(itemCommon);

@@ -477,6 +477,8 @@ public class ShopManager : MonoBehaviour
                 GachaponItemsByRarity.Add(GachaponItems[i]);
             }
         }
+        foreach (ObjShopItem shown in gridGachaponItems.GetComponentsInChildren<ObjShopItem>(true))
+            objPool.ReturnObjectToPool(shown.gameObject);
         for (int i = 0; i < GachaponItemsByRarity.Count; i++)
         {
             RectTransform heroItem = objPool.GetObjectFromPool("HeroItem").GetComponent<RectTransform>();

@@ -176,12 +176,12 @@ public class GalbeRioTests
         PlayerPrefs.SetInt("TutorialEnterGalbeRio", 1);
         PlayerPrefs.SetInt("bestScore", 2);
         PlayerPrefs.SetInt("diamondCount", 5);
-        var map = new GameObject("BtnMap").AddComponent<BtnMap>();
-        map.mapId = "3";
+        GlobalManager.Instance.CurrentMapId = "";
+        SceneManager.LoadNow("Explorer");
         Host.Frames(1);
-        map.btnOnClick();
+        Game.Get<BtnMap>("Canvas/BtnMap").btnOnClick();
         Assert.True(Game.Until(() => Game.Scene == "DemoGamePlay"));
-        Assert.Equal("3", GlobalManager.Instance.CurrentMapId);
+        Assert.Equal("1", GlobalManager.Instance.CurrentMapId);
         Host.Frames(1);
         var demo = Game.Get<GameManagerScript>("GameManagerScript");
         Assert.Equal("2", demo.mainMenuBestScore.text);

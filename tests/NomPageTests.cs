@@ -162,7 +162,7 @@ public class NomPageTests : IDisposable
     [Fact]
     public void CheckInNearTheOutletRewardsAndASecondTheSameDayShowsItsPopup()
     {
-        JsonObject c = NewCustomer();
+        JsonObject c = NewCustomer(x => x["hp"] = 1);
         var res = OpenOutlet(Open(c), 5);
         At(5);
         res.CheckIn();
@@ -171,6 +171,7 @@ public class NomPageTests : IDisposable
         Assert.True(Game.Until(() => res.redemtionPopup.activeSelf, 10f));
         Assert.Contains("gained 5", res.txtContent.text);
         Assert.Equal(110, Credits(c));
+        lock (Host.Server.State) Assert.Equal(new[] { 5, 5 }, new[] { (int)c["experience"], (int)c["hp"] });
 
         res.DeactiveRedemtionPopup();
         res.CheckIn();
@@ -182,7 +183,7 @@ public class NomPageTests : IDisposable
     [Fact]
     public void RedeemingADealTakesCreditsGainsExperienceAndItsCountdownRunsToItsEnd()
     {
-        JsonObject c = NewCustomer();
+        JsonObject c = NewCustomer(x => x["hp"] = 1);
         var res = OpenOutlet(Open(c), 4);
         At(4);
         Deal(res, 0).BtnNomClick();
@@ -190,8 +191,8 @@ public class NomPageTests : IDisposable
         res.MakeRedemption();
         var countdown = res.redemtionPage.GetComponent<RedemtionPage>();
         Assert.True(Game.Until(() => countdown.HasClickRedeem && GlobalManager.Instance.Customer.Credits == 50));
-        Assert.Equal("50", res.txtExpGain.text);
-        lock (Host.Server.State) Assert.Equal(50, (int)c["experience"]);
+        Assert.Equal("20", res.txtExpGain.text);
+        lock (Host.Server.State) Assert.Equal(new[] { 20, 5 }, new[] { (int)c["experience"], (int)c["hp"] });
         Assert.True(Game.Until(() => !res.redemtionPage.gameObject.activeSelf, 140f));
         Assert.False(countdown.HasClickRedeem);
     }
@@ -214,6 +215,14 @@ public class NomPageTests : IDisposable
         lock (Host.Server.State) name = (string)Server("items").First(i => (int)i["item_id"] == won)["item_name"];
         Assert.Equal(name, res.txtHeroName.text);
         Assert.True(Game.Until(() => GlobalManager.Instance.Customer.Items.Any(i => i.Id == won)));
+
+        // Owning both curry items, the draw falls back to the other rarities.
+        lock (Host.Server.State) c["items"].AsArray().Clear();
+        GlobalManager.Instance.Customer.Items.Add(new ItemModel { Id = 22 });
+        GlobalManager.Instance.Customer.Items.Add(new ItemModel { Id = 23 });
+        Assert.Equal(0, res.checkExistingMerchantItem());
+        Assert.True(Game.Until(() => { lock (Host.Server.State) return c["items"].AsArray().Count == 1; }));
+        lock (Host.Server.State) Assert.DoesNotContain((int)c["items"].AsArray()[0]["item_id"], new[] { 22, 23 });
     }
 
     // ---- the rules those jobs rest on ----

@@ -152,11 +152,12 @@ public class ShopTests
         Assert.Equal("10", shop.txtJelly.text);
 
         shop.HideNewLevel();
-        // The win itself already added one batch of cells to the grid; the collection adds its own after it.
-        int before = shop.gridGachaponItems.transform.childCount;
+        // The win filled the grid already; each opening fills it again, each item once.
         shop.BtnHeroCollection();
-        Assert.True(Game.Until(() => shop.gridGachaponItems.transform.childCount == before + gachaponIds.Count));
-        var cells = shop.gridGachaponItems.GetComponentsInChildren<ObjShopItem>().Skip(before).ToList();
+        shop.BtnHeroCollection();
+        Host.Wait(1f);
+        var cells = shop.gridGachaponItems.GetComponentsInChildren<ObjShopItem>().ToList();
+        Assert.Equal(gachaponIds.Count, cells.Count);
         Assert.True(cells.Select(c => c.ItemModel.Id).ToHashSet().SetEquals(gachaponIds));
         Assert.True(cells.Single(c => c.ItemModel.Id == won.Id).LightBright.gameObject.activeSelf);
     }

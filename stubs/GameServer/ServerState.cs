@@ -584,6 +584,7 @@ namespace GameServer
             Add(c, "credits", Price("checkin_credits"));
             Add(c, "experience", Price("checkin_exp"));
             Add(c, "exp_week", Price("checkin_exp"));
+            c["hp"] = I(c["max_hp"]);
             A("checkins").Add(new JsonObject { ["customer_id"] = Id(c), ["outlet_id"] = Id(o), ["time"] = Now() });
             return Ok(new JsonObject { ["credits_gained"] = Price("checkin_credits"), ["credits"] = I(c["credits"]) });
         }
@@ -600,6 +601,7 @@ namespace GameServer
             Add(c, "credits", -I(d["credits"]));
             Add(c, "experience", exp);
             Add(c, "exp_week", exp);
+            c["hp"] = I(c["max_hp"]);
             A("redemptions").Add(new JsonObject { ["customer_id"] = Id(c), ["outlet_id"] = I(d["outlet_id"]), ["discount_id"] = I(d["discount_id"]), ["time"] = Now() });
             return Ok(new JsonObject { ["exp_gained"] = exp, ["credits"] = I(c["credits"]) });
         }
