@@ -119,10 +119,24 @@ public class PlayerController : MonoBehaviour
 		Jump(jumpSpeed);
 	}
 
+	/// <summary>The run stops; the game's best scores (all-time, then weekly) are fetched before the revive popup
+	/// and the result, as GalbeRio does at the end of its round.</summary>
 	void OnDieIn()
 	{
 		rigid.simulated = false;
 		rigid.velocity = Vector2.zero;
+		PersistentSingleton<JsonManager>.Instance.GetHigh_GetHighScore(GetHighScoreCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id, uiController.GAME_ID, 1);
+	}
+
+	public void GetHighScoreCallback(int highScore)
+	{
+		uiController.highScoreAllTime = highScore;
+		PersistentSingleton<JsonManager>.Instance.GetHigh_GetHighScore(GetHighScoreWeeklyCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id, uiController.GAME_ID, 2);
+	}
+
+	public void GetHighScoreWeeklyCallback(int highScore)
+	{
+		uiController.highScoreWeekly = highScore;
 		StartCoroutine(HandOverRun());
 	}
 

@@ -54,6 +54,7 @@ public class ShieldScript : MonoBehaviour
     public void initShield()
     {
         destroyed = false;
+        gameObject.SetActive(true);
     }
 
     public void deActivateShield()

@@ -78,6 +78,12 @@ public class GalbeRioTests
         Assert.Equal(700, ui.highScoreAllTime);
         Assert.Equal(300, ui.highScoreWeekly);
         Assert.Equal(manager.score.ToString(), ui.txtScoreNumber.text);
+
+        // A second game in the same visit starts with its shield up and ends the same way.
+        manager.Restart();
+        manager.StartNewGame();
+        Assert.True(loop.shield.gameObject.activeSelf);
+        Assert.True(Game.Until(() => loop.gameOver && ui.objResult.gameObject.activeSelf, 60));
         manager.BtnBackClick();
         Assert.True(Game.Until(() => Game.Scene == "Explorer"));
     }

@@ -179,6 +179,19 @@ public class GetHighTests
         Assert.Equal(4, (int)c["hp"]);
         Assert.Equal(112, (int)c["credits"]);
         Assert.False(ui.btnSendScore.interactable);
+
+        // A new visit fetches the best scores at the end of its round, so a lower score is no new best.
+        SceneManager.LoadNow("GetHigh");
+        Host.Frames(2);
+        ui = Game.Get<UIController>("UIController");
+        player = Die(ui);
+        Assert.True(Game.Until(() => ui.highScoreAllTime == 700 && ui.highScoreWeekly == 700 && ui.popupRevive.gameObject.activeSelf));
+        player.currentHeight = 3f;
+        ui.HideRevivePopup(false);
+        Assert.Equal(700, GlobalManager.Instance.HighScoreAllTime);
+        ui.BtnSendscoreClick();
+        Assert.True(Game.Until(() => ui.popupSendscore.gameObject.activeSelf));
+        Assert.NotEqual("You're Pretty Awesome!", ui.txtSendScoreTitle.text);
     }
 
     [Fact]
