@@ -88,10 +88,9 @@ public class GetHighTests
         var player = Play(ui);
         Assert.NotNull(player.transform.Find("Galnotor1/Head/WizardHat(Clone)"));
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Gandalf(Clone)" && p.isPlaying);
-        player.isShield = true;
-        Assert.True(Steer(player, () => player.currentHeight >= 10f, 60f));
+        // An apple's shield runs out, so the test keeps it up; enemies come at random, so it climbs until one is there.
+        Assert.True(Steer(player, () => (player.isShield = true) && player.currentHeight >= 10f && player.ListChicks.Count + player.ListDragons.Count + player.ListJellys.Count > 0, 60f));
         Assert.True(Camera.main.transform.position.y > 40f);
-        Assert.True(player.ListChicks.Count + player.ListDragons.Count + player.ListJellys.Count > 0);
         Assert.True(player.ListChicks.All(c => c.transform.position.y > Camera.main.transform.position.y - 40f));
     }
 
@@ -222,8 +221,7 @@ public class GetHighTests
     {
         var ui = Open();
         var player = Play(ui);
-        player.isShield = true;
-        Assert.True(Steer(player, () => player.currentHeight >= 10f, 60f));
+        Assert.True(Steer(player, () => (player.isShield = true) && player.currentHeight >= 10f, 60f));
         player.isShield = false;
         player.currentCoins = 3;
         Touch(player, FromPool("Dragon"));
@@ -286,6 +284,7 @@ public class GetHighTests
         PlayerPrefs.SetInt("isGuest", 1);
         ui.FindNearestOutlet();
         Assert.Equal("Complete Your Profile", ui.popupFeedback.txtTitle.text);
+        PlayerPrefs.SetInt("fromGalbeRioClick", 0);
 
         ui = Open();
         PlayerPrefs.SetInt("isGuest", 0);

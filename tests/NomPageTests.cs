@@ -48,6 +48,7 @@ public class NomPageTests : IDisposable
         PlayerPrefs.SetInt("GalnotorMakeRedemptionOutlet", 0);
         PlayerPrefs.SetInt("RedeemFreeGachapon", 0);
         GlobalManager.Instance.Customer.Id = (int)c["customer_id"];
+        GlobalManager.Instance.PreviousPage2 = string.Empty;
         SceneManager.LoadNow("NomPage");
         var nom = Game.Get<NomPageManager>("Canvas/NomPageManager");
         Assert.True(Game.Until(() => GlobalManager.Instance.HasRequestedAllOulets && Cards(nom).Count == GlobalManager.Instance.Outlets.Count));

@@ -40,6 +40,7 @@ public class ShopTests
     {
         // As on the way back from GetHigh, the Explorer loads the customer itself.
         GlobalManager.Instance.PreviousPage = "GetHigh";
+        GlobalManager.Instance.Customer.NickName = null;
         SceneManager.LoadNow("Explorer");
         var explorer = Game.Get<ExplorerManager>("ExplorerManager");
         int id = GlobalManager.Instance.Customer.Id;
