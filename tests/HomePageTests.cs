@@ -124,13 +124,13 @@ public class HomePageTests
     [Fact]
     public void InventoryEquipsUnequipsSellsDeletesAndBuysASlotAndThePanelAgreesWithTheServer()
     {
-        JsonObject c = NewCustomer(x => { Own(x, 2, true); Own(x, 12, true); Own(x, 3, false); Own(x, 13, false); Own(x, 23, false); });
+        JsonObject c = NewCustomer(x => { Own(x, 2, true); Own(x, 12, true); Own(x, 3, false); Own(x, 13, false); Own(x, 23, false); Own(x, 53, false); });
         var home = Open(c);
         var inventory = home.inventoryManager;
         Transform look = GameObject.FindGameObjectWithTag("GalnotorAnimation").transform;
         Assert.Equal("Item2(Clone)", look.Find("Top").GetChild(0).name);
         Assert.Equal("Item12(Clone)", look.Find("RightHand").GetChild(0).name);
-        Assert.Equal("Owned 5/6", home.txtOwned.text);
+        Assert.Equal("Owned 6/6", home.txtOwned.text);
 
         Cell(inventory, m => m.Id == 3).BtnItemClick();
         inventory.BtnEquipClick();
@@ -153,8 +153,15 @@ public class HomePageTests
         inventory.BtnSellItemClick();
         Assert.Equal("Sell Chef Hat for 75 Credits", inventory.txtSellQuestion.text);
         inventory.SellItem();
-        Assert.True(Game.Until(() => home.txtOwned.text == "Owned 4/6" && Owned(c, 3) == null && (int)c["credits"] == 175));
+        Assert.True(Game.Until(() => home.txtOwned.text == "Owned 5/6" && Owned(c, 3) == null && (int)c["credits"] == 175));
         Assert.Equal(0, look.Find("Top").childCount);
+        int jellies = (int)c["jellies"];
+        Cell(inventory, m => m.Id == 53).BtnItemClick();
+        inventory.BtnSellItemClick();
+        Assert.Equal("Sell Rare Capsule Toy 53 for 2000 Jellies", inventory.txtSellQuestion.text);
+        inventory.SellItem();
+        Assert.True(Game.Until(() => home.txtOwned.text == "Owned 4/6" && Owned(c, 53) == null && (int)c["jellies"] == jellies + 2000));
+        Assert.Equal(175, (int)c["credits"]);
         Cell(inventory, m => m.Id == 23).BtnItemClick();
         Assert.True(inventory.panelClickDeleteBtn.gameObject.activeSelf);
         inventory.BtnDeleteItemClick();
