@@ -341,7 +341,7 @@ public class GalnotorConstant
 
 
     //Server
-    public const string SERVER_URL = "http://api.example/";
+    public const string SERVER_URL = "https://api.example/";
     public const string REST_CUSTOMER = "RestCustomer/";
     public const string REST_DISCOUNT = "RestDiscount/";
     public const string REST_OUTLET = "RestOutlet/";

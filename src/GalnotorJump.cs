@@ -63,7 +63,7 @@ public class GalnotorJump : MonoBehaviour
             galnotorManager.State = GalnotorManager.GalnotorState.Idle;
             galnotorManager.playTime = 0;
             galnotor.velocity = new Vector2(0f, 0f);
-            CalculateShadownSize();
+            galnotorShadow.localScale = new Vector3(scale, scale, 1f);
         }        
     }
 

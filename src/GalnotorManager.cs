@@ -119,9 +119,8 @@ public class GalnotorManager : MonoBehaviour
         {
             System.DateTime date = System.DateTime.Parse(nomGo);
             System.TimeSpan diff = System.DateTime.Now.Subtract(date);
-            // diff.Hours is only the hours component, so a gap of a day plus thirty minutes also
-            // counts as under an hour here.
-            if (diff.Hours < 1)
+            // Happy for one hour after the redemption.
+            if (diff.TotalHours < 1)
             {
                 IsMakeRedemption = true;
                 // Remaining happy time in seconds, e.g. a redemption 20 minutes ago leaves 3600 -
@@ -423,8 +422,7 @@ public class GalnotorManager : MonoBehaviour
                 }
                 countWalkTime = 30f;
             }
-
-            if ((countBoredTime -= Time.deltaTime) <= 0f)
+            else if ((countBoredTime -= Time.deltaTime) <= 0f)
             {
                 State = GalnotorState.Bored;
                 countBoredTime = 15f;

@@ -267,8 +267,14 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 	public void FastLoadingAnimation()
 	{
 		// Needs an object tagged FaderPanel; otherwise this throws. No tween: the fader is set
-		// straight to 80% black.
-		imgFader = GameObject.FindGameObjectWithTag("FaderPanel").GetComponent<Image>();
+		// straight to 80% black. A fader hidden earlier is inactive, which the tag search skips.
+		if(imgFader == null)
+		{
+			imgFader = GameObject.FindGameObjectWithTag("FaderPanel").GetComponent<Image>();
+		}
+		imgFader.gameObject.SetActive(true);
+		// A fade-out still running from HideLoadingAnimation would deactivate the fader at its end.
+		imgFader.DOKill();
 		if(GameObject.Find("Canvas") != null)
 		{
 			// The fader is parented to the first canvas found, so it draws over that canvas.
@@ -295,6 +301,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 			imgFader = GameObject.FindGameObjectWithTag("FaderPanel").GetComponent<Image>();
 		}
 		imgFader.gameObject.SetActive(true);
+		imgFader.DOKill();
 		
 		// Canvases are tried in this order and only the first match is used.
 		if(GameObject.Find("Canvas") != null)
@@ -339,6 +346,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 			imgFader = GameObject.FindGameObjectWithTag("FaderPanel").GetComponent<Image>();
 		}
 		imgFader.gameObject.SetActive(true);
+		imgFader.DOKill();
 		
 		if(GameObject.Find("Canvas") != null)
 		{
@@ -605,7 +613,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 						// Only the first 80 characters are read; a shorter body leaves '\0'
 						// characters in the result.
 						char[] cs = new char[80];
-						sr.Read(cs, 0, cs.Length);
+						sr.ReadBlock(cs, 0, cs.Length);
 						foreach(char ch in cs)
 						{
 							html += ch;

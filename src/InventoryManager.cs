@@ -158,7 +158,7 @@ public class InventoryManager : MonoBehaviour
         item.transform.SetParent(item_parent.transform);
         item.transform.localScale = Vector3.one;
         item.transform.localPosition = new Vector3(0, 0, 0);
-        item.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        item.transform.localRotation = Quaternion.identity;
         item.gameObject.SetActive(true);
 
 
@@ -169,6 +169,13 @@ public class InventoryManager : MonoBehaviour
         // Some items also carry a piece on the "Behind" anchor. -1 means the item has none. Only
         // the first child there is replaced.
         int backId = itemPanelManager.GetBackItemId(id);
+        // The item replaced in this slot (the customer's id is updated after this) takes its back
+        // piece with it, even when the new item has none.
+        int oldBackId = itemPanelManager.GetBackItemId(type.Equals("Top") ? PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHead : PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHand);
+        if (oldBackId >= 0 && item_parent2.transform.childCount > 0)
+        {
+            Destroy(item_parent2.transform.GetChild(0).gameObject);
+        }
 
         if (backId >= 0)
         {

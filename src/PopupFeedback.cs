@@ -134,7 +134,7 @@ public class PopupFeedback : MonoBehaviour {
 			txtFeedbackLong.text = feedback;
 		} else {
 			txtFeedback.gameObject.SetActive (true);
-			img.gameObject.SetActive (true);
+			img.gameObject.SetActive (imgId != -1);
 			txtFeedbackLong.gameObject.SetActive (false);
 			txtFeedback.text = feedback;
 		}

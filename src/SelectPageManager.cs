@@ -427,7 +427,7 @@ public class SelectPageManager : MonoBehaviour {
         if (success)
         {
             // A missing key or the literal text "null" both count as no avatar; only then is the
-            // profile applied and HomePage opened.
+            // profile applied here. With an avatar, HomePage's own fetch applies it with the picture.
             string avatarUrl = customerDataJson["avatar"]; //For initialize
 
             if (avatarUrl == null || avatarUrl.Equals("null"))
@@ -439,6 +439,10 @@ public class SelectPageManager : MonoBehaviour {
                 // Credits and jellies are read as float and truncated to long, e.g. 12.7 becomes
                 // 12.
                 PersistentSingleton<GlobalManager>.Instance.Customer.SetData(customerDataJson["full_name"], customerDataJson["nickname"], customerDataJson["level"].AsInt, customerDataJson["experience"].AsFloat, customerDataJson["exp_week"].AsFloat, customerDataJson["current_level"]["experience"].AsFloat, customerDataJson["next_level"]["experience"].AsFloat, customerDataJson["hp"].AsInt, customerDataJson["max_hp"].AsInt, (long)customerDataJson["credits"].AsFloat, (long)customerDataJson["jellies"].AsFloat, new JArray(), customerDataJson["album"].AsArray, defaultAvatar, customerDataJson["list_friends"].AsArray, customerDataJson["rank"].AsInt, customerDataJson["items"].AsArray, customerDataJson["item_capacity"].AsInt, customerDataJson["galnotor_type"].AsInt, customerDataJson["job"].AsObject, GoToHomePage, customerDataJson["is_guest"].AsInt);
+            }
+            else
+            {
+                GoToHomePage();
             }
         }
         else

@@ -14,6 +14,7 @@ public class SoundController : PersistentSingleton<SoundController>
     public float volume = 1.0f; // thay đổi volume cho sound effect
     public float volumeBG = 1.0f; // thay đổi volume cho music
     public float fadeTime = 3.0f; // thời gian fade 
+    private float volumeBeforeMute = 1.0f; // sound effect volume given back by UnMuted
 
     /// <summary>
     /// Indexes into randomList of the pet's voices.
@@ -200,13 +201,14 @@ public class SoundController : PersistentSingleton<SoundController>
         if (bgSource.isPlaying)
         {
             bgSource.Stop();
-            volume = 0;
         }
+        volumeBeforeMute = volume;
+        volume = 0;
     }
 
     public void UnMuted()
     {
-        volume = volumeBG;
+        volume = volumeBeforeMute;
         bgSource.Play();
     }
 

@@ -17,7 +17,9 @@ public class TutorialGlow : MonoBehaviour
 		}
 		else
 		{
-			imgGlow.material.color = Color.white;
+			// An image without its own material shares the default one, so the image's colour
+			// is faded instead.
+			imgGlow.color = Color.white;
 		}
 	}
 	
@@ -30,12 +32,12 @@ public class TutorialGlow : MonoBehaviour
 	{
 		if (isSprite)
 		{
-			// Kills tweens on the material, ending the FadeIn/FadeOut loop.
+			// Kills the fade tweens, ending the FadeIn/FadeOut loop.
 			DOTween.Kill(sprGlow.material);
 		}
 		else
 		{
-			DOTween.Kill(imgGlow.material);
+			DOTween.Kill(imgGlow);
 		}
 	}
 	
@@ -47,7 +49,7 @@ public class TutorialGlow : MonoBehaviour
 		}
 		else
 		{
-			imgGlow.material.DOFade(1f, 1f).OnComplete(FadeOut);
+			imgGlow.DOFade(1f, 1f).OnComplete(FadeOut);
 		}
 	}
 	/// <summary>
@@ -61,7 +63,7 @@ public class TutorialGlow : MonoBehaviour
 		}
 		else
 		{
-			imgGlow.material.DOFade(0.5f, 1f).OnComplete(FadeIn);
+			imgGlow.DOFade(0.5f, 1f).OnComplete(FadeIn);
 		}
 	}
 }

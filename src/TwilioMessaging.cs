@@ -41,6 +41,12 @@ public class TwilioMessaging : MonoBehaviour
 
 	void OnSendCodeComplete(BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response)
 	{
+		// A failed or timed-out request has no response; no testing number was reported.
+		if(response == null)
+		{
+			GlobalManager.Instance.TestingRegisterProcess = false;
+			return;
+		}
 		Debug.Log("Request Finished! Text received: " + response.DataAsText);
 		
 		JObject sendResult = JSON.Parse(response.DataAsText);

@@ -54,4 +54,11 @@ public class WolverineSlash : MonoBehaviour
         });
         seqMoveIn.OnComplete(MoveOut);
     }
+
+    // The sequences have no target, so they end with this object only when killed here.
+    void OnDestroy()
+    {
+        if (seqMoveOut != null) seqMoveOut.Kill();
+        if (seqMoveIn != null) seqMoveIn.Kill();
+    }
 }

@@ -82,6 +82,17 @@ public class GetHighTests
     }
 
     [Fact]
+    public void TheMusicButtonMutesTheSoundsEvenWithNoMusicPlaying()
+    {
+        var ui = Open();
+        SoundController.Instance.bgSource.Stop();
+        ui.BtnMusicClick();
+        Assert.Equal(0f, SoundController.Instance.volume);
+        ui.BtnMusicClick();
+        Assert.Equal(1f, SoundController.Instance.volume);
+    }
+
+    [Fact]
     public void ThePlayerClimbsFromCloudToCloudWearingItsItemAndTheCameraFollows()
     {
         var ui = Open(26);

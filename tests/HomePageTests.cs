@@ -124,7 +124,7 @@ public class HomePageTests
     [Fact]
     public void InventoryEquipsUnequipsSellsDeletesAndBuysASlotAndThePanelAgreesWithTheServer()
     {
-        JsonObject c = NewCustomer(x => { Own(x, 2, true); Own(x, 12, true); Own(x, 3, false); Own(x, 13, false); Own(x, 23, false); Own(x, 53, false); });
+        JsonObject c = NewCustomer(x => { Own(x, 2, true); Own(x, 12, true); Own(x, 3, false); Own(x, 18, false); Own(x, 23, false); Own(x, 53, false); });
         var home = Open(c);
         var inventory = home.inventoryManager;
         Transform look = GameObject.FindGameObjectWithTag("GalnotorAnimation").transform;
@@ -140,11 +140,17 @@ public class HomePageTests
         Assert.True(Game.Until(() => (int)Owned(c, 12)["current_item"] == 0 && look.Find("RightHand").childCount == 0));
         inventory.BtnPanelClickClose();
         Assert.True(Game.Until(() => !inventory.panelClick.gameObject.activeSelf));
-        Cell(inventory, m => m.Id == 13).BtnItemClick();
+        // The rolling pin has a back piece, which goes when the spoon (without one) takes its place.
+        Cell(inventory, m => m.Id == 18).BtnItemClick();
         inventory.BtnEquipClick();
-        Assert.True(Game.Until(() => (int)Owned(c, 13)["current_item"] == 1));
+        Assert.True(Game.Until(() => (int)Owned(c, 18)["current_item"] == 1 && look.Find("Behind").childCount == 1));
+        inventory.BtnPanelClickClose();
+        Assert.True(Game.Until(() => !inventory.panelClick.gameObject.activeSelf));
+        Cell(inventory, m => m.Id == 12).BtnItemClick();
         inventory.BtnEquipClick();
-        Assert.True(Game.Until(() => (int)Owned(c, 13)["current_item"] == 0));
+        Assert.True(Game.Until(() => (int)Owned(c, 12)["current_item"] == 1 && look.Find("Behind").childCount == 0));
+        inventory.BtnEquipClick();
+        Assert.True(Game.Until(() => (int)Owned(c, 12)["current_item"] == 0));
         Assert.Equal(-1, GlobalManager.Instance.Customer.CurrentItemHand);
 
         inventory.BtnPanelClickClose();
@@ -174,7 +180,7 @@ public class HomePageTests
         Assert.True(Game.Until(() => home.txtOwned.text == "Owned 3/7" && (int)c["item_capacity"] == 7));
         int[] shown = inventory.panelItem.content.GetComponentsInChildren<ObjItem>().Where(o => o.ItemModel.SlotType <= 1).Select(o => o.ItemModel.Id).OrderBy(i => i).ToArray();
         lock (Host.Server.State) Assert.Equal(c["items"].AsArray().Select(x => (int)x["item_id"]).OrderBy(i => i).ToArray(), shown);
-        Assert.Equal(new[] { 2, 12, 13 }, shown);
+        Assert.Equal(new[] { 2, 12, 18 }, shown);
     }
 
     [Fact]

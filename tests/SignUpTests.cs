@@ -88,6 +88,14 @@ public class SignUpTests
         page.inputNickName.text = "Newbie";
         page.BtnBeginClick();
         Assert.True(Game.Until(() => Popup(page).Contains("already been taken")));
+
+        // A guest who has picked an avatar is fetched again: HomePage still opens, with that customer.
+        lock (Host.Server.State)
+            Host.Server.State.S["customers"].AsArray().First(x => (int)x["customer_id"] == customer.Id)["avatar"] = "http://img.example/avatar2.png";
+        page.GetCustomerRegister(customer.Id);
+        Assert.True(Game.Until(() => Game.Scene == "HomePage"));
+        home = Game.Get<HomePageManager>("HomePageManager");
+        Assert.True(Game.Until(() => home.txtName.text == "Newbie"));
     }
 
     [Fact]
@@ -111,5 +119,15 @@ public class SignUpTests
         lock (GameServerHost.Sms) Assert.Contains(GameServerHost.Sms, m => m.To == "+6591234567" && m.Body.Contains("4821"));
         twilio.SendPinCode("12", "1111");
         Assert.True(Game.Until(() => GlobalManager.Instance.TestingRegisterProcess));
+
+        // With the SMS API out of reach, the flag is cleared again.
+        string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
+        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
+        try
+        {
+            twilio.SendPinCode("+6591234567", "4821");
+            Assert.True(Game.Until(() => !GlobalManager.Instance.TestingRegisterProcess));
+        }
+        finally { Environment.SetEnvironmentVariable("HTTP_PROXY", proxy); }
     }
 }
