@@ -11,9 +11,9 @@ public class BtnMap : MonoBehaviour
     public Sprite sprUnlock;
 
     // Use this for initialization
-    void Start()
+    void Awake()
     {
-        // Start resets the lock, so a SetLock(true) made before Start is overwritten.
+        // Awake runs at instantiation, so a SetLock made right after it is kept.
         isLocked = false;
     }
 

@@ -134,7 +134,7 @@ public class ExplorerManager : MonoBehaviour
     /// </summary>
     public void GetCustomerDataCallback(bool success, JObject customerDataJson) {
         if (success) {
-            Sprite avatar = null;
+            Sprite avatar = defaultAvatar;
 
             string avatarUrl = (string)customerDataJson["avatar"];
             // The avatar can come back as JSON null or as the text "null". Both use defaultAvatar.
@@ -151,9 +151,11 @@ public class ExplorerManager : MonoBehaviour
                     (request, response) => {
                         // Crops a square whose side is the shorter edge, measured from the
                         // texture's bottom-left corner. For example, a 200x150 image becomes a
-                        // 150x150 sprite.
-                        int cropSize = request.Response.DataAsTexture2D.width > request.Response.DataAsTexture2D.height ? request.Response.DataAsTexture2D.height : request.Response.DataAsTexture2D.width;
-                        avatar = Sprite.Create(request.Response.DataAsTexture2D, new Rect(0, 0, cropSize, cropSize), new Vector2(0.5f, 0.5f));
+                        // 150x150 sprite. A failed download keeps defaultAvatar.
+                        if (response != null) {
+                            int cropSize = request.Response.DataAsTexture2D.width > request.Response.DataAsTexture2D.height ? request.Response.DataAsTexture2D.height : request.Response.DataAsTexture2D.width;
+                            avatar = Sprite.Create(request.Response.DataAsTexture2D, new Rect(0, 0, cropSize, cropSize), new Vector2(0.5f, 0.5f));
+                        }
 
                         PersistentSingleton<GlobalManager>.Instance.Customer.SetData(
                             (string)customerDataJson["full_name"], (string)customerDataJson["nickname"],
@@ -323,6 +325,7 @@ public class ExplorerManager : MonoBehaviour
         imageDownloadedAmount = 0;
         imageAmount = 0;
         isLeaderboardLoaded2 = false;
+        isLeaderboardLoaded = false;
     }
 
     public void GoToMiniGame(int gameId)

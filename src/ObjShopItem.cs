@@ -49,6 +49,7 @@ public class ObjShopItem : MonoBehaviour
 				// For example levelRequire 5 gives "Reach Lvl 5, To Unlock".
 				txtUnlock.text = string.Format (UNLOCK_REQUIRE, levelRequire);
 				imgCoin.gameObject.SetActive (false);
+				imgJelly.gameObject.SetActive (false);
 
 				// Grey tint marks a locked item; the unlocked branch resets it to white because
 				// pooled items get reused.
@@ -73,6 +74,9 @@ public class ObjShopItem : MonoBehaviour
 			if (item.Owned == 1) {
 				LightBright.gameObject.SetActive (true);
 				Light.gameObject.SetActive (false);
+			} else {
+				LightBright.gameObject.SetActive (false);
+				Light.gameObject.SetActive (true);
 			}
 
 			//light rarity

@@ -260,7 +260,7 @@ public class ShopManager : MonoBehaviour
     {
         if (success)
         {
-            Sprite avatar = null;
+            Sprite avatar = defaultAvatar;
 
             string url = (string)customerDataJson["avatar"];
             if (url == null || url.Equals("null"))
@@ -294,18 +294,21 @@ public class ShopManager : MonoBehaviour
             {
                 HTTPRequest request = new HTTPRequest(new Uri(url), (requestDownload, responseDownload) =>
                 {
-                    int m_width = requestDownload.Response.DataAsTexture2D.width;
-                    int m_height = requestDownload.Response.DataAsTexture2D.height;
-                    int m_textureSize;
-                    if (m_width > m_height)
+                    if (responseDownload != null)
                     {
-                        m_textureSize = m_height;
+                        int m_width = requestDownload.Response.DataAsTexture2D.width;
+                        int m_height = requestDownload.Response.DataAsTexture2D.height;
+                        int m_textureSize;
+                        if (m_width > m_height)
+                        {
+                            m_textureSize = m_height;
+                        }
+                        else
+                        {
+                            m_textureSize = m_width;
+                        }
+                        avatar = Sprite.Create(requestDownload.Response.DataAsTexture2D, new Rect(0, 0, m_textureSize, m_textureSize), new Vector2(0.5f, 0.5f));
                     }
-                    else
-                    {
-                        m_textureSize = m_width;
-                    }
-                    avatar = Sprite.Create(requestDownload.Response.DataAsTexture2D, new Rect(0, 0, m_textureSize, m_textureSize), new Vector2(0.5f, 0.5f));
                     PersistentSingleton<GlobalManager>.Instance.Customer.SetData(
                         (string)customerDataJson["full_name"],
                         (string)customerDataJson["nickname"],

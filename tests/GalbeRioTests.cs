@@ -185,6 +185,12 @@ public class GalbeRioTests
         GlobalManager.Instance.CurrentMapId = "";
         SceneManager.LoadNow("Explorer");
         Host.Frames(1);
+        // A copy locked right after instantiation stays locked once its first frame has run.
+        var locked = Object.Instantiate(Game.Get<BtnMap>("Canvas/BtnMap"));
+        locked.SetLock(true);
+        Host.Frames(1);
+        locked.btnOnClick();
+        Assert.Equal("", GlobalManager.Instance.CurrentMapId);
         Game.Get<BtnMap>("Canvas/BtnMap").btnOnClick();
         Assert.True(Game.Until(() => Game.Scene == "DemoGamePlay"));
         Assert.Equal("1", GlobalManager.Instance.CurrentMapId);

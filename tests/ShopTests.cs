@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Facebook.Unity;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -109,12 +110,42 @@ public class ShopTests
     }
 
     [Fact]
+    public void ACustomerRefreshWhoseAvatarDownloadFailsIsStoredWithTheDefaultAvatar()
+    {
+        int id = NewCustomer(c => c["avatar"] = "http://img.example/avatar.png");
+        var shop = OpenShop(id);
+        RefreshWithoutNetwork(id, shop.GetCustomerDataCallback, shop.defaultAvatar);
+        var explorer = OpenExplorer();
+        RefreshWithoutNetwork(id, explorer.GetCustomerDataCallback, explorer.defaultAvatar);
+    }
+
+    /// <summary>Hands the server's customer to the scene's callback while nothing answers (port 9), so the avatar
+    /// download fails.</summary>
+    static void RefreshWithoutNetwork(int id, Action<bool, JObject> callback, Sprite defaultAvatar)
+    {
+        var data = Host.Server.State.Call("GetCustomer", new Dictionary<string, string> { ["customer_id"] = id.ToString() })["data"];
+        GlobalManager.Instance.Customer.NickName = null;
+        string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
+        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
+        try
+        {
+            callback(true, JSON.Parse(data.ToJsonString()));
+            Assert.True(Game.Until(() => GlobalManager.Instance.Customer.NickName == "Guest" + id));
+            Assert.Same(defaultAvatar, GlobalManager.Instance.Customer.Avatar);
+        }
+        finally { Environment.SetEnvironmentVariable("HTTP_PROXY", proxy); }
+    }
+
+    [Fact]
     public void ShopItemBoughtWithCreditsOrJelliesIsPaidAndOwned()
     {
         int id = NewCustomer(c => { c["experience"] = 100; c["jellies"] = 400; });
         var shop = OpenShop(id);
         shop.BtnItemClick();
         Assert.Equal(shop.Items[0].Name, shop.txtBuyingItemName.text);
+        // Item 27 costs jellies and needs level 3: locked, it shows no price icon.
+        var locked = shop.panelShopItem.content.GetComponentsInChildren<ObjShopItem>().First(c => c.ItemModel.Id == 27);
+        Assert.False(locked.imgJelly.gameObject.activeSelf || locked.imgCoin.gameObject.activeSelf);
 
         Buy(shop, 2);
         Assert.Equal("Red Cap", shop.popupBuyItem.txtTitle.text);
@@ -160,7 +191,7 @@ public class ShopTests
         var cells = shop.gridGachaponItems.GetComponentsInChildren<ObjShopItem>().ToList();
         Assert.Equal(gachaponIds.Count, cells.Count);
         Assert.True(cells.Select(c => c.ItemModel.Id).ToHashSet().SetEquals(gachaponIds));
-        Assert.True(cells.Single(c => c.ItemModel.Id == won.Id).LightBright.gameObject.activeSelf);
+        Assert.Equal(new[] { won.Id }, cells.Where(c => c.LightBright.gameObject.activeSelf).Select(c => c.ItemModel.Id));
     }
 
     [Fact]
