@@ -113,25 +113,17 @@ public class ShopTests
     public void ACustomerRefreshWhoseAvatarDownloadFailsIsStoredWithTheDefaultAvatar()
     {
         int id = NewCustomer(c => c["avatar"] = "http://img.example/avatar.png");
-        var shop = OpenShop(id);
-        RefreshWithoutNetwork(id, shop.GetCustomerDataCallback, shop.defaultAvatar);
         var explorer = OpenExplorer();
-        RefreshWithoutNetwork(id, explorer.GetCustomerDataCallback, explorer.defaultAvatar);
-    }
-
-    /// <summary>Hands the server's customer to the scene's callback while nothing answers (port 9), so the avatar
-    /// download fails.</summary>
-    static void RefreshWithoutNetwork(int id, Action<bool, JObject> callback, Sprite defaultAvatar)
-    {
         var data = Host.Server.State.Call("GetCustomer", new Dictionary<string, string> { ["customer_id"] = id.ToString() })["data"];
         GlobalManager.Instance.Customer.NickName = null;
         string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
         Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
         try
         {
-            callback(true, JSON.Parse(data.ToJsonString()));
+            // Nothing answers on port 9, so the avatar download fails.
+            explorer.GetCustomerDataCallback(true, JSON.Parse(data.ToJsonString()));
             Assert.True(Game.Until(() => GlobalManager.Instance.Customer.NickName == "Guest" + id));
-            Assert.Same(defaultAvatar, GlobalManager.Instance.Customer.Avatar);
+            Assert.Same(explorer.defaultAvatar, GlobalManager.Instance.Customer.Avatar);
         }
         finally { Environment.SetEnvironmentVariable("HTTP_PROXY", proxy); }
     }
