@@ -68,6 +68,7 @@ public class GameLoopScript : MonoBehaviour {
 	public SpriteRenderer layerBgFast;
 	public SpriteRenderer layerBgSlow;
 	float lightSpeed, redSpeed;
+	float levelRotationRatio = 1f;
 	public bool CanSpawnMiddleDragon{ get; set;}
 	float count6DragonsTime;
 	public GameObject sixDragonsEffect;
@@ -239,7 +240,7 @@ public class GameLoopScript : MonoBehaviour {
 			shield.initShield();
 			// setting monsters' variant properties: speed, spawned time
 		
-			IncreaseRotationTime(1.25f);
+			IncreaseRotationTime(levelRotationRatio = 1.25f);
 			IncreaseSpawnTime(1f);
 			IncreaseMovingSpeed (1f);
 		
@@ -380,20 +381,20 @@ public class GameLoopScript : MonoBehaviour {
 		CancelInvoke();
 		switch(level){
 		case 1:
-			IncreaseRotationTime (1f);
+			IncreaseRotationTime (levelRotationRatio = 1f);
 			InvokeRepeating("CreateDragon", 0f, SPEED_SPAWN_DRAGON);
 			InvokeRepeating("CreateCharcoal", SPEED_SPAWN_CHARCOAL - 7, 13f);
 			InvokeRepeating ("CreateRainbow", timePerRainbow, timePerRainbow);
 			break;
 		case 2:
-			IncreaseRotationTime (1.25f);
+			IncreaseRotationTime (levelRotationRatio = 1.25f);
 			InvokeRepeating("CreateDragon", 0f, 7f);
 			InvokeRepeating("CreateCharcoal", SPEED_SPAWN_CHARCOAL - 7, 9f);
 			InvokeRepeating("CreateEgg", SPEED_SPAWN_EGG - 11, 10f);
 			InvokeRepeating ("CreateRainbow", timePerRainbow, timePerRainbow);
 			break;
 		case 3:	
-			IncreaseRotationTime (1.5f);	
+			IncreaseRotationTime (levelRotationRatio = 1.5f);	
 			InvokeRepeating("CreateDragon", 0f, 5f);	
 			InvokeRepeating("CreateBabyDragon", 0f, 18f);
 			InvokeRepeating("CreateEgg", SPEED_SPAWN_EGG - 11, 13f);
@@ -402,7 +403,7 @@ public class GameLoopScript : MonoBehaviour {
 			break;
 		case 4:			
 		case 5:
-			IncreaseRotationTime (1.75f);			
+			IncreaseRotationTime (levelRotationRatio = 1.75f);			
 			InvokeRepeating("CreateDragon", SPEED_SPAWN_DRAGON - 6, 5f);
 			InvokeRepeating("CreateBabyDragon", 0f, SPEED_SPAWN_BABYDRAGON - 14f + 13.5f);
 			InvokeRepeating("CreateEgg", SPEED_SPAWN_EGG - 11, 9.75f);
@@ -461,12 +462,12 @@ public class GameLoopScript : MonoBehaviour {
 		DOTween.Kill (layerLight, false);
 		int tempRd = Random.Range (0, 2);
 		SpriteRenderer targetLayer = tempRd == 0 ? layerRed : layerBlue;
-		Sequence sequence = DOTween.Sequence ();
+		Sequence sequence = DOTween.Sequence ().SetId (targetLayer);
 		sequence.Append (targetLayer.DOFade (0.6f, redSpeed));
 		sequence.Append (targetLayer.DOFade (0f, redSpeed));
 		sequence.SetLoops (10);
 		if (tempRd == 0) {
-			Sequence sequence2 = DOTween.Sequence ();
+			Sequence sequence2 = DOTween.Sequence ().SetId (layerBlue);
 			sequence2.Append (layerBlue.DOFade (0.6f, redSpeed));
 			sequence2.Append (layerBlue.DOFade (0f, redSpeed));
 			sequence2.SetLoops (2);
@@ -475,7 +476,7 @@ public class GameLoopScript : MonoBehaviour {
 				MakeItHotHelper (tempRd);
 			});
 		} else {
-			Sequence sequence2 = DOTween.Sequence ();
+			Sequence sequence2 = DOTween.Sequence ().SetId (layerBlue);
 			sequence2.AppendInterval (2f);
 
 			sequence2.OnComplete (()=>{
@@ -520,11 +521,11 @@ public class GameLoopScript : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Sets every speed back to ratio 1, whatever ratio was in effect before.
+	/// Sets the moving speeds back to ratio 1 and the rotation back to the current level's ratio.
 	/// </summary>
 	private void ChangeToNormalSpeed(){
 		IncreaseMovingSpeed (1f);
-		IncreaseRotationTime (1f);
+		IncreaseRotationTime (levelRotationRatio);
 		layerBgFast.DOFade (1f, 1f);
 		layerBgSlow.DOFade (0f, 1f);
 	}

@@ -111,7 +111,7 @@ public class MC_GameManager : MonoBehaviour
             gameLoop.KillerMonster.transform.position = new Vector3(20, 0, 0);
         }
 
-        // Kills tweens whose target is this GameObject.
+        // Kills the effect sequences, whose id is this GameObject.
         DOTween.Kill(this.gameObject);
 
         curryCompleted.SetActive(false);
@@ -255,7 +255,7 @@ public class MC_GameManager : MonoBehaviour
         txtFaster.color = c;
         groupCircleFaster.alpha = 0;
 
-        Sequence Seq = DOTween.Sequence();
+        Sequence Seq = DOTween.Sequence().SetId(gameObject);
 
         // Order matters: the speed change fires only after the x2 fade, shrink and punch, about
         // 1.6 s in; total run is about 4.1 s, then the elements hide.
@@ -304,7 +304,7 @@ public class MC_GameManager : MonoBehaviour
         // pulse between 1 and 1.1, 1.4 s in all.
         txtSlow.rectTransform.localScale = Vector3.zero;
 
-        Sequence Seq = DOTween.Sequence();
+        Sequence Seq = DOTween.Sequence().SetId(gameObject);
 
         Seq.Append(txtX2.DOFade(1, 0.5f));
         Seq.Join(txtX2.rectTransform.DOScale(3, 0.5f));

@@ -56,13 +56,13 @@ public class MC_Ingredient : MonoBehaviour
         spriteRenderer.color = Color.white;
 
         gameObject.transform.position = rainbowMonsterPosition;
+        startPosition = rainbowMonsterPosition;
 
         // Stops tweens left from a previous use so they cannot move the reused object.
         transform.DOKill();
 
-        // startPosition is never assigned in this class, so it stays at its default while the pot
-        // offset is taken from it. The angle is offset by 90 degrees so the sprite's up axis lines
-        // up with that vector.
+        // The angle of the spawn point from the pot is offset by 90 degrees so the sprite's up axis
+        // lines up with that vector.
         Vector3 targetDir = startPosition - pot.transform.position;
         if (targetDir != Vector3.zero)
         {

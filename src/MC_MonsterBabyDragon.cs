@@ -255,6 +255,11 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
                     gameManager.IncreaseCredit(15);
                     return;
                 }
+                // A retreating dragon ignores further hits.
+                if (!isMoveIn)
+                {
+                    return;
+                }
                 MoveOut();
                 if (isEvent)
                 {
@@ -285,6 +290,7 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
     public void MoveIn(float delayTime)
     {
         isActive = true;
+        isMoveIn = true;
 
         // The first leg stops a third of the way to the pot. For a spawn 9 units away the dragon
         // stops 3 units in.
@@ -319,6 +325,9 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
 
     public void MoveOut()
     {
+        isMoveIn = false;
+        // Stops the flashing too, so it cannot send the dragon back to the pot.
+        StopAllCoroutines();
         transform.DOKill();
         // Turns the dragon 180 degrees to face away from the pot, back toward its spawn point.
         gameObject.transform.eulerAngles = new Vector3(0f, 0f, gameObject.transform.eulerAngles.z + 180f);

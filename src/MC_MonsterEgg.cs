@@ -228,6 +228,11 @@ public class MC_MonsterEgg : MonoBehaviour {
                     gameManager.IncreaseCredit(15);
                     return;
                 }
+                // A retreating egg ignores further hits.
+                if (!isMoveIn)
+                {
+                    return;
+                }
                 MoveOut();
                 // Score is given only on the second approach; the first hit just starts the
                 // retreat.
@@ -255,12 +260,14 @@ public class MC_MonsterEgg : MonoBehaviour {
     public void MoveIn()
     {
         isActive = true;
+        isMoveIn = true;
         transform.DOMove(pot.transform.position, gameLoop.SpeedEgg);
     }
 
     public void MoveOut()
     {
         transform.DOKill();
+        isMoveIn = false;
         animator.SetTrigger("Idle");
         gameObject.transform.eulerAngles = new Vector3(0f, 0f, gameObject.transform.eulerAngles.z + 180f);
         // After the retreat, MoveSecondTime decides whether the egg returns to the pot or
@@ -278,6 +285,8 @@ public class MC_MonsterEgg : MonoBehaviour {
         if (!hasMoveSecondTime)
         {
             hasMoveSecondTime = true;
+            isMoveIn = true;
+            gameObject.transform.eulerAngles = new Vector3(0f, 0f, gameObject.transform.eulerAngles.z + 180f);
             animator.SetTrigger("Walk");
             transform.DOMove(pot.transform.position, gameLoop.SpeedEgg);
         }

@@ -168,7 +168,7 @@ public class MC_Tentacles : MonoBehaviour
         tentaclesFlash.DOFade(0.7f, 0.3f).SetLoops(6, LoopType.Yoyo).SetEase(Ease.Linear)
             .SetDelay(UnityEngine.Random.Range(0f, 0.5f)).OnComplete(HideFlash);
         
-        var seq = DOTween.Sequence();
+        var seq = DOTween.Sequence().SetId(this);
         
         seq.AppendInterval(2.3f);
         
@@ -211,7 +211,7 @@ public class MC_Tentacles : MonoBehaviour
         
         if (isRed)
         {
-            var seq = DOTween.Sequence();
+            var seq = DOTween.Sequence().SetId(this);
             
             seq.AppendCallback(()=>{ ActiveFlash(true); });
             
@@ -286,12 +286,16 @@ public class MC_Tentacles : MonoBehaviour
     }
     
     /// <summary>
-    /// Abandons the tentacle mid-cycle; tweens started on the transform or sprites are not killed
-    /// here.
+    /// Abandons the tentacle mid-cycle, killing its sequences and the tweens on its transform and
+    /// sprites.
     /// </summary>
     public void Hide()
     {
         sequenceGoIn.Kill();
+        DOTween.Kill(this);
+        transform.DOKill();
+        tentacles.transform.DOKill();
+        tentaclesFlash.DOKill();
         
         StopAllCoroutines();
         

@@ -140,9 +140,57 @@ public class GalbeRioTests
         Assert.True(manager.txtFaster.gameObject.activeSelf);
         Assert.True(Game.Until(() => loop.SpeedCharcoal == 5f, 3));
         Assert.True(Game.Until(() => loop.SpeedCharcoal == 10f && !manager.txtFaster.gameObject.activeSelf, 6));
+        // The guardian turns at the new run's ratio again (1.25 times 2.5 degrees a step), not at ratio 1.
+        Assert.Equal(3.125f, loop.rotationSetp);
         manager.SlowEffect();
         Assert.True(Game.Until(() => loop.SpeedCharcoal == 20f, 3));
         Assert.True(Game.Until(() => loop.SpeedCharcoal == 10f && !manager.txtSlow.gameObject.activeSelf, 10));
+    }
+
+    [Fact]
+    public void AHitEggOrBabyDragonRetreatsIgnoringBlastsOnTheWayAndAFlashingDragonIsNotSentBackToThePot()
+    {
+        var loop = Open(true);
+        var manager = loop.gameManager;
+        manager.StartNewGame();
+        loop.CancelInvoke();
+        loop.Invoke("CreateEgg", 0f);
+        loop.Invoke("CreateBabyDragon", 0f);
+        Host.Frames(1);
+        var egg = loop.monsterEggs.Single();
+        var dragon = loop.monsterBabyDragons.Single();
+        Collider2D blast = loop.bullet.GetComponent<BulletScript>().explosionColliderSmall;
+        // The egg's first hit sends it back for 10 s and pays nothing.
+        egg.SendMessage("OnTriggerEnter2D", blast);
+        // The dragon stops a third of the way in and flashes; hit then, and again on its way out, it pays 4 once.
+        Assert.True(Game.Until(() => !dragon.spriteRenderer.color.Equals(Color.white), 8));
+        dragon.SendMessage("OnTriggerEnter2D", blast);
+        Host.Wait(0.5f);
+        dragon.SendMessage("OnTriggerEnter2D", blast);
+        Assert.Equal(4, manager.score);
+        Assert.True(Game.Until(() => !dragon.gameObject.activeSelf, 7));
+        Assert.False(loop.gameOver);
+        // The egg is back on its second approach: hit there, and again on its last way out, it pays 3 once.
+        egg.SendMessage("OnTriggerEnter2D", blast);
+        Host.Wait(0.5f);
+        egg.SendMessage("OnTriggerEnter2D", blast);
+        Assert.Equal(7, manager.score);
+    }
+
+    [Fact]
+    public void TentaclesHiddenMidSweepByTheRitualStopWhereTheyAreAndNeverFire()
+    {
+        var loop = Open(true);
+        loop.gameManager.StartNewGame();
+        loop.CreateTentacles();
+        Assert.True(Game.Until(() => loop.tentacles.Count > 0 && !loop.tentacles[0].tentaclesMask.gameObject.activeSelf, 8));
+        Host.Wait(1f);
+        for (int i = 0; i < 3; i++) loop.IncreaseIngredients();
+        var hidden = loop.tentacles.Select(t => t.transform.position).ToList();
+        // Unhidden, the red ones would fire at the pot 2.9 s after their 3 s sweep.
+        Host.Wait(6f);
+        Assert.Empty(loop.metiors);
+        Assert.Equal(hidden, loop.tentacles.Select(t => t.transform.position));
     }
 
     [Fact]
