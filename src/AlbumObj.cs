@@ -57,7 +57,7 @@ public class AlbumObj : MonoBehaviour {
     
     public void GetCustomerDataCallback(bool success, JObject customerDataJson) {
         if (success) {
-            Sprite avatar = null;
+            Sprite avatar = defaultAvatar;
             string avatarFileId = (string)customerDataJson["avatar"];
             // The server may send the avatar as JSON null or as the literal string "null"; both
             // fall back to the default avatar sprite.
@@ -90,9 +90,12 @@ public class AlbumObj : MonoBehaviour {
                 // not absolute.
                 HTTPRequest wwwAvatarFile = new HTTPRequest(new Uri(avatarFileId), delegate(HTTPRequest request, HTTPResponse response) {
                     // Crops the downloaded texture to a square from its bottom-left corner using
-                    // the shorter side; a 300x200 picture gives a 200x200 sprite.
-                    int size = (request.Response.DataAsTexture2D.width > request.Response.DataAsTexture2D.height) ? request.Response.DataAsTexture2D.height : request.Response.DataAsTexture2D.width;
-                    avatar = Sprite.Create(request.Response.DataAsTexture2D, new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f));
+                    // the shorter side; a 300x200 picture gives a 200x200 sprite. A failed download
+                    // keeps the default avatar.
+                    if (response != null) {
+                        int size = (request.Response.DataAsTexture2D.width > request.Response.DataAsTexture2D.height) ? request.Response.DataAsTexture2D.height : request.Response.DataAsTexture2D.width;
+                        avatar = Sprite.Create(request.Response.DataAsTexture2D, new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f));
+                    }
                     // Same call as the no-avatar branch except for the sprite; keep the argument
                     // lists in step when either changes.
                     PersistentSingleton<GlobalManager>.Instance.Customer.SetData((string)customerDataJson["full_name"],

@@ -516,7 +516,7 @@ public class CanvasManager : MonoBehaviour
 
     public void GotoResPage(bool success)
     {
-        // When success is false this does nothing, and the inbox stays in place.
+        // When success is false the inbox stays in place and the overlay shown for the check is hidden.
         if(success)
         {
             nomPageManager.gameObject.SetActive(false);
@@ -531,7 +531,10 @@ public class CanvasManager : MonoBehaviour
               });
             resPageManager.CheckInternetConnection();
         }
-       
+        else
+        {
+            PersistentSingleton<GlobalManager>.Instance.HideLoadingAnimation();
+        }
     }
 
     public void ShowLoadingAnimation()
@@ -597,6 +600,8 @@ public class CanvasManager : MonoBehaviour
 
     public IEnumerator GetPanelNoticeImage(Uri uri)
     {
+        // The last notice's texture was destroyed on close, so its sprite is not shown again.
+        panelNoticeImage.sprite = null;
         PersistentSingleton<UIUtility>.Instance.PopOut(panelNotice, 0.2f);
         yield return new WaitForSeconds(0.2f);
 

@@ -136,12 +136,13 @@ public class HomePageSwipeController : MonoBehaviour
 
 
     /// <summary>
-    /// True when the press lies over any of the three panels.
+    /// True when the press lies over any of the three panels; the panels sit on a screen-space
+    /// canvas, so the press is tested as a screen point.
     /// </summary>
     private bool CheckMousePosition()
     {
-        return AreCoordsWithinUiObject((Vector2) GetMousePosition(), panelFriend) || AreCoordsWithinUiObject((Vector2) GetMousePosition(), panelLeaderboard)
-        || AreCoordsWithinUiObject((Vector2)GetMousePosition(), objInventory);
+        return AreCoordsWithinUiObject((Vector2) Input.mousePosition, panelFriend) || AreCoordsWithinUiObject((Vector2) Input.mousePosition, panelLeaderboard)
+        || AreCoordsWithinUiObject((Vector2)Input.mousePosition, objInventory);
     }
     public bool AreCoordsWithinUiObject(Vector2 coords, RectTransform rectTransform)
     {  

@@ -143,12 +143,13 @@ public class LeaderBoard : MonoBehaviour {
 
 	/// <summary>
 	/// The page is cleared before the popup animates in so stale data from the previous player
-	/// never shows while the response is applied.
+	/// never shows while the response is applied. A failed request leaves the popup closed.
 	/// </summary>
 	public void GetInfoPageCallback (bool success, JObject json) {
+		if (!success)
+			return;
 		ClearInfoPage();
 		PersistentSingleton<UIUtility>.Instance.PopOut (panelInfo, 0.2f, panelDarken);
-		// The callback ignores success, so the helper runs on any response.
 		StartCoroutine (GetInfoPageCallbackHelper (json));
 	}
 

@@ -148,9 +148,13 @@ public class NotificationObj : MonoBehaviour
                 }
 
                 break;
-            // Unlike 5 and 6, this kind leaves the button and delete visibility as the last reused
-            // row left it.
             case 4:
+                imgButton1.gameObject.SetActive(true);
+                txtButton1.gameObject.SetActive(true);
+                imgButton2.gameObject.SetActive(true);
+                txtButton2.gameObject.SetActive(true);
+                imgDelete.gameObject.SetActive(false);
+                txtDelete.gameObject.SetActive(false);
                 imgAvatar.sprite = sprNotis[3];
                 imgButton1.sprite = sprBtns[0];
                 // Throws InvalidCastException if the model for type 4 is not a RealPrizeModel, and
@@ -198,8 +202,8 @@ public class NotificationObj : MonoBehaviour
                 txtDelete.gameObject.SetActive(false);
                 imgAvatar.sprite = sprNotis[3];
                 imgButton1.sprite = sprBtns[0];
-                // Same prize handling as type 4, but with explicit button visibility, so a pooled
-                // row that was last a delete-only row still shows its buttons.
+                // Same prize handling as type 4; the explicit button visibility means a pooled row
+                // that was last a delete-only row still shows its buttons.
                 tempModel = (RealPrizeModel)NotiModel;
                 if (tempModel.Status == 0)
                 {

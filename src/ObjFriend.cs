@@ -44,10 +44,12 @@ public class ObjFriend : MonoBehaviour
 
 	/// <summary>
 	/// Rows named "You" take the local sprite path and finish at once; every other row loads its
-	/// avatar from a URL and runs as a coroutine, so this object must be active.
+	/// avatar from a URL and runs as a coroutine, so this object must be active. A download still
+	/// running for the row's last player is stopped, so it cannot overwrite this avatar.
 	/// </summary>
 	public void SetValue(FriendModel model)
 	{
+		StopAllCoroutines();
 		// Looked up on every call; a scene object tagged ItemPanelManager must exist or the next
 		// lines throw.
 		itemPanelManager = GameObject.FindGameObjectWithTag("ItemPanelManager").GetComponent<ItemPanelManager>();
@@ -143,8 +145,9 @@ public class ObjFriend : MonoBehaviour
 			}
 		}
 
-		// Overwrites the yellow set for rank 1 above, so the number always ends up white.
-		txtNumber.color = Color.white;
+		// Every rank but 1 is white; rank 1 keeps the yellow set above.
+		if (number != 1)
+			txtNumber.color = Color.white;
 		// Ranks outside 1..100 hide the number even where the type branch turned it on.
 		if (number > 100 || number <= 0)
 		{
@@ -246,6 +249,9 @@ public class ObjFriend : MonoBehaviour
 				switch (request.State)
 				{
 				case HTTPRequestStates.Finished:
+					// An error status carries no picture, so the default avatar stays.
+					if (!request.Response.IsSuccess)
+						break;
 					int sizeAvatar = request.Response.DataAsTexture2D.width > request.Response.DataAsTexture2D.height ? request.Response.DataAsTexture2D.height : request.Response.DataAsTexture2D.width;
 					tempSprite = Sprite.Create(request.Response.DataAsTexture2D, new Rect(0, 0, sizeAvatar, sizeAvatar), Vector2.zero);
 					break;
@@ -332,7 +338,8 @@ public class ObjFriend : MonoBehaviour
 			}
 		}
 
-		txtNumber.color = Color.white;
+		if (number != 1)
+			txtNumber.color = Color.white;
 		if (number > 100 || number <= 0)
 		{
 			txtNumber.gameObject.SetActive (false);

@@ -405,7 +405,7 @@ public class PanelPrizeRedeem : MonoBehaviour
 
     /// <summary>
     /// Reports through callback whether a fix is available. When location is turned off by the
-    /// user, the popup is shown and callback is never called, so hasClickedNearestButton stays set.
+    /// user, the popup is shown, callback is never called and hasClickedNearestButton is released.
     /// </summary>
     public IEnumerator StartLocationService(System.Action<bool> callback)
     {
@@ -413,6 +413,7 @@ public class PanelPrizeRedeem : MonoBehaviour
         {
             popupFeedback.gameObject.SetActive(true);
             popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.LOCATION, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
+            hasClickedNearestButton = false;
 
             yield break;
         }
@@ -540,7 +541,7 @@ public class PanelPrizeRedeem : MonoBehaviour
         {
             PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
             // The popup is shown before the image loads. An invalid image URI skips
-            // GetOutletImage, so FlagNearestButton never runs and the guard stays set.
+            // GetOutletImage, so the name is set and the guard released here.
             PersistentSingleton<GlobalManager>.Instance.CurrentResId = json["outlet_id"].AsInt;
 
             popupNearest.gameObject.SetActive(true);
@@ -552,6 +553,11 @@ public class PanelPrizeRedeem : MonoBehaviour
             if (Uri.TryCreate(imgUri, UriKind.Absolute, out uri) && null != uri)
             {
                 StartCoroutine(GetOutletImage(uri, name));
+            }
+            else
+            {
+                txtNearest.text = name;
+                StartCoroutine(FlagNearestButton());
             }
         }
         else
@@ -680,7 +686,7 @@ public class PanelPrizeRedeem : MonoBehaviour
 
         item.transform.localScale = Vector3.one;
         item.transform.localPosition = new Vector3(0, 0, 0);
-        item.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        item.transform.localRotation = Quaternion.identity;
         item.gameObject.SetActive(true);
 
         //***** If the item has a back part, it replaces what is behind the character *****//

@@ -40,6 +40,7 @@ public class TopBar : MonoBehaviour
 			// check data null or not
 			if (json.Value == null || json.Value.ToString().Equals("null"))
 			{
+				PersistentSingleton<GlobalManager>.Instance.HideLoadingAnimation();
 				return;
 			}
 			
@@ -47,12 +48,15 @@ public class TopBar : MonoBehaviour
 			string url = json["rpa_image"].Value;
 			
 			System.Uri uri = null;
-			// Only an absolute URI starts a download; relative or malformed values are ignored.
+			// Only an absolute URI starts a download; relative or malformed values only hide the
+			// loading animation, as a failed request does.
 			if (System.Uri.TryCreate(url, System.UriKind.Absolute, out uri) && uri != null)
 			{
 				StartCoroutine(GetPanelPrizeAdsImage(uri));
+				return;
 			}
 		}
+		PersistentSingleton<GlobalManager>.Instance.HideLoadingAnimation();
 	}
 	
 	public IEnumerator GetPanelPrizeAdsImage(System.Uri uri)
@@ -77,15 +81,16 @@ public class TopBar : MonoBehaviour
 		{
 			request.Send ();
 			// Yielding on the request waits until it stops processing; only Finished produces a
-			// sprite.
+			// sprite, and any other end hides the loading animation.
 			yield return StartCoroutine (request);
 			if (request.State == HTTPRequestStates.Finished)
 			{
 				sprite = Sprite.Create(request.Response.DataAsTexture2D, new Rect(0, 0, request.Response.DataAsTexture2D.width, request.Response.DataAsTexture2D.height), Vector2.zero);			
 				GetPanelPrizeAdsImageHelper(sprite);
 			}
-			else if (request.State == HTTPRequestStates.Error)
+			else
 			{
+				PersistentSingleton<GlobalManager>.Instance.HideLoadingAnimation();
 			}
 		}
 		

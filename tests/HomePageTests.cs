@@ -260,6 +260,22 @@ public class HomePageTests
         top.BtnRealPrizeClick();
         Assert.True(Game.Until(() => top.panelTopRealPrize.gameObject.activeSelf && top.panelTopRealPrizeImage.sprite != null));
         Assert.True(Game.Until(() => !top.panelTopRanking.gameObject.activeSelf));
+
+        // An advert link that is not absolute, or whose image cannot be fetched, still takes the loading overlay away.
+        var fader = Host.Find("Canvas/FaderPanel");
+        string ad;
+        lock (Host.Server.State) ad = (string)Host.Server.State.S["real_prize_ad"];
+        try
+        {
+            foreach (string link in new[] { "prize_ad.png", "http://down.invalid/prize_ad.png" })
+            {
+                lock (Host.Server.State) Host.Server.State.S["real_prize_ad"] = link;
+                top.BtnRealPrizeClick();
+                Assert.True(fader.activeSelf);
+                Assert.True(Game.Until(() => !fader.activeSelf), link);
+            }
+        }
+        finally { lock (Host.Server.State) Host.Server.State.S["real_prize_ad"] = ad; }
     }
 
     [Fact]

@@ -122,7 +122,8 @@ public class SocialTests
     [Fact]
     public void LeaderboardAndFriendsAreListedTheInfoPageShowsItemsAndLatestActionAndARequestIsSentOrAcceptedInstead()
     {
-        JsonObject b = NewCustomer(x => x["items"].AsArray().Add(new JsonObject { ["ci_id"] = 900000 + (int)x["customer_id"], ["item_id"] = 5, ["current_item"] = 1 }));
+        JsonObject b = NewCustomer(x => { x["items"].AsArray().Add(new JsonObject { ["ci_id"] = 900000 + (int)x["customer_id"], ["item_id"] = 5, ["current_item"] = 1 });
+            x["avatar"] = "http://img.example/avatar" + x["customer_id"] + ".png"; });
         JsonObject c = NewCustomer(), d = NewCustomer();
         JsonObject a = NewCustomer(x => { x["friends"].AsArray().Add(Id(b)); b["friends"].AsArray().Add((int)x["customer_id"]); });
         Request(c, a, Batch);
@@ -132,6 +133,18 @@ public class SocialTests
         Assert.Same(home.popupFeedback, board.popupFeedback);
         Assert.Equal(new[] { "You", Nick(b) }, Names(home.panelTop));
         Assert.Equal(new[] { Nick(b) }, Names(home.panelFriend));
+
+        // A row set again while its last player's avatar is still downloading keeps the new player's avatar.
+        ObjFriend row = Cells<ObjFriend>(home.panelFriend)[0];
+        FriendModel friend = GlobalManager.Instance.Customer.Friends[0];
+        string avatar = friend.AvatarUrl;
+        Assert.True(Game.Until(() => row.imgAvatar.sprite?.name == avatar));
+        friend.AvatarUrl = "http://img.example/other" + Id(b) + ".png";
+        row.SetValue(friend);
+        friend.AvatarUrl = avatar;
+        row.SetValue(friend);
+        Host.Wait(1f);
+        Assert.Equal(avatar, row.imgAvatar.sprite.name);
 
         board.FriendsItemClick(Cells<ObjFriend>(home.panelFriend)[0]);
         Assert.True(Game.Until(() => board.txtTitle.text == Nick(b) + "'s Info"));
@@ -154,9 +167,10 @@ public class SocialTests
     }
 
     [Fact]
-    public void ANameThatFindsNobodyYourselfAndARepeatedRequestEachShowTheirPopup()
+    public void ANameThatFindsNobodyYourselfAndARepeatedRequestEachShowTheirPopupAndAGoneFriendsInfoPageStaysClosed()
     {
-        JsonObject d = NewCustomer(), a = NewCustomer();
+        JsonObject d = NewCustomer(), f = NewCustomer();
+        JsonObject a = NewCustomer(x => { x["friends"].AsArray().Add(Id(f)); f["friends"].AsArray().Add((int)x["customer_id"]); });
         var home = Open(a);
         var board = home.panelLeaderboard.GetComponent<LeaderBoard>();
         Search(board, "Nobody-at-all");
@@ -171,6 +185,34 @@ public class SocialTests
         Assert.True(Game.Until(() => Popup(home.popupFeedback).StartsWith("Request Sent!")));
         board.AddFriend(Found(board, Nick(d)));
         Assert.True(Game.Until(() => Popup(home.popupFeedback) == "You're too Friendly!: Friend request was sent already."));
+
+        // The info page of a friend whose account is gone since the list loaded stays closed.
+        lock (State) State.S["customers"].AsArray().Remove(f);
+        board.FriendsItemClick(Cells<ObjFriend>(home.panelFriend)[0]);
+        Host.Wait(1f);
+        Assert.False(board.panelInfo.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ASwipeDownOpensTheLeaderboardButNotOneThatStartsOverTheInventory()
+    {
+        var home = Open(NewCustomer());
+        // A screen-space canvas spans the screen, its centre at the screen's centre; the inventory sits there.
+        home.panelLeaderboard.parent.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        void Swipe(float x, float y)
+        {
+            Input.mousePosition = new Vector3(x, y, 0);
+            Input.MouseDown.Add(0);
+            Host.Frames(1);
+            Input.mousePosition = new Vector3(x, y - 300, 0);
+            Input.MouseUp.Add(0);
+            Host.Frames(1);
+        }
+        Swipe(Screen.width / 2, Screen.height / 2);
+        Host.Wait(1f);
+        Assert.Equal(new Vector2(0, 1500), home.panelLeaderboard.anchoredPosition);
+        Swipe(100, Screen.height - 100);
+        Assert.True(Game.Until(() => home.panelLeaderboard.anchoredPosition == Vector2.zero));
     }
 
     [Fact]
@@ -226,7 +268,8 @@ public class SocialTests
     [Fact]
     public void TheAlbumTabUnpinsAnOutletAndGoesToItsRestaurantPage()
     {
-        JsonObject a = NewCustomer(x => { x["album"].AsArray().Add(4); x["album"].AsArray().Add(5); });
+        // The avatar cannot be fetched, so the reload after an unpin keeps the default one.
+        JsonObject a = NewCustomer(x => { x["album"].AsArray().Add(4); x["album"].AsArray().Add(5); x["avatar"] = "http://down.invalid/avatar.png"; });
         var home = Open(a);
         var inbox = OpenInbox(home, 0);
         inbox.ShowNotification(false);
@@ -239,6 +282,17 @@ public class SocialTests
         cells[1].BtnRestaurantClick();
         Assert.True(Game.Until(() => Game.Scene == "NomPage"));
         Assert.Equal(5, GlobalManager.Instance.CurrentResId);
+
+        // From this scene's inbox, an outlet without a location fix takes the loading overlay away again.
+        var fader = Host.Find("Canvas/FaderPanel");
+        Input.location.noFix = true;
+        try
+        {
+            Game.Get<CanvasManager>("CanvasManager").SwitchToResPageFromInbox();
+            Assert.True(fader.activeSelf);
+            Assert.True(Game.Until(() => !fader.activeSelf));
+        }
+        finally { Input.location.noFix = false; }
     }
 
     static void Redeem(InboxPageManager inbox, string code)
@@ -259,6 +313,12 @@ public class SocialTests
         Assert.True(Game.Until(() => inbox.imgPromoBanner.gameObject.activeSelf && Rows(inbox).SequenceEqual(new[] { "You received 100 credits!" })));
         Assert.True(Game.Until(() => !inbox.panelPromoCode.gameObject.activeSelf && inbox.panelNotification.gameObject.activeSelf
             && !inbox.imgPromoBanner.gameObject.activeSelf, 10f));
+
+        // A deal won next takes the credits notice's row, and shows its own buttons.
+        Redeem(inbox, "BENTODEAL");
+        Assert.True(Game.Until(() => Rows(inbox).Any(r => r.StartsWith("Free Bento")) && !inbox.imgPromoBanner.gameObject.activeSelf, 10f));
+        Assert.True(Row(inbox, "Free Bento").imgButton1.gameObject.activeSelf);
+        Assert.False(Row(inbox, "Free Bento").imgDelete.gameObject.activeSelf);
     }
 
     [Fact]
@@ -319,8 +379,25 @@ public class SocialTests
         prize.BtnRedeemClick();
         Assert.True(Game.Until(() => prize.txtRedeem.text == "Redeemed" && prize.imgStamp.gameObject.activeSelf && (int)Notification(deal)["claim"] == 1));
 
+        // Location turned off asks for it; the button works again once it is on, and again after an outlet without a picture.
+        Input.location.isEnabledByUser = false;
+        try { prize.BtnFindNearestOutletClick(); }
+        finally { Input.location.isEnabledByUser = true; }
+        Assert.StartsWith("Psst!", Popup(prize.popupFeedback));
+        JsonObject outlet;
+        lock (State) outlet = State.S["outlets"].AsArray().Select(o => o.AsObject()).First(o => (int)o["outlet_id"] == 4);
+        string picture = (string)outlet["image1"];
+        lock (State) outlet["image1"] = "";
+        try
+        {
+            prize.BtnFindNearestOutletClick();
+            Assert.True(Game.Until(() => prize.popupNearest.gameObject.activeSelf && prize.txtNearest.text == "Sakura Bento"));
+        }
+        finally { lock (State) outlet["image1"] = picture; }
+        prize.DeactiveNearestPopup();
+        Host.Wait(1.5f);
         prize.BtnFindNearestOutletClick();
-        Assert.True(Game.Until(() => prize.popupNearest.gameObject.activeSelf && prize.txtNearest.text == "Sakura Bento"));
+        Assert.True(Game.Until(() => prize.popupNearest.gameObject.activeSelf && prize.imgNearest.sprite?.name == picture));
         prize.GotoNearestOutlet();
         Assert.True(Game.Until(() => Game.Scene == "NomPage"));
         Assert.Equal(4, GlobalManager.Instance.CurrentResId);

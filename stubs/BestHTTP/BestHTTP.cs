@@ -58,6 +58,8 @@ namespace BestHTTP
             b.UserName = b.Password = "";
             if (proxy != null && b.Scheme == "https") { bool defaultPort = b.Port == 443; b.Scheme = "http"; if (defaultPort) b.Port = -1; }
             if (proxy == null && !b.Uri.IsLoopback) throw new HttpRequestException("No network: HTTP_PROXY is not set (" + b.Host + ")");
+            // A host under the reserved .invalid domain never resolves, as on a device; the proxy is not asked.
+            if (b.Host.EndsWith(".invalid")) throw new HttpRequestException("No such host is known (" + b.Host + ")");
             using (var msg = new HttpRequestMessage(new HttpMethod(method), b.Uri))
             {
                 if (form != null) msg.Content = new FormUrlEncodedContent(form);

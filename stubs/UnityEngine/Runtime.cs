@@ -84,7 +84,9 @@ namespace UnityEngine
         public LocationServiceStatus status = LocationServiceStatus.Stopped;
         public bool isEnabledByUser = true;
         public LocationInfo lastData = new LocationInfo { latitude = 1.3000f, longitude = 103.8500f };
-        public void Start() { status = LocationServiceStatus.Running; }
+        /// <summary>Stand-in only: the device gets no fix, so a started service ends Failed (tests set it).</summary>
+        public bool noFix;
+        public void Start() { status = noFix ? LocationServiceStatus.Failed : LocationServiceStatus.Running; }
         public void Start(float accuracy, float distance) { Start(); }
         public void Stop() { status = LocationServiceStatus.Stopped; }
     }
