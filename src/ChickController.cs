@@ -157,7 +157,7 @@ public class ChickController : MonoBehaviour {
 	}
 	/// <summary>
 	/// Each frame casts 1-unit rays up, then left and right; a hit on top takes priority, and the
-	/// side rays are only cast when nothing is above.
+	/// side rays are only cast when no obstacle is above.
 	/// </summary>
 	void OnChasing()
 	{
@@ -168,12 +168,9 @@ public class ChickController : MonoBehaviour {
 		else
 		{
 			hitTop = Physics2D.Raycast(transform.position, Vector3.up, 1f);
-			if (hitTop.collider != null)
+			if (hitTop.collider != null && hitTop.collider.gameObject.CompareTag("Obstacles"))
 			{
-				if (hitTop.collider.gameObject.CompareTag("Obstacles"))
-				{
-					isCollideTop = true;
-				}
+				isCollideTop = true;
 			}
 			else
 			{
@@ -184,6 +181,7 @@ public class ChickController : MonoBehaviour {
 				hitRight = Physics2D.Raycast(transform.position, Vector3.right, 1f);
 				if (hitLeft.collider != null)
 				{
+					isCollideRight = false;
 					if (hitLeft.collider.gameObject.CompareTag("Obstacles"))
 					{
 						isCollideLeft = true;
@@ -205,8 +203,8 @@ public class ChickController : MonoBehaviour {
 			}
 
 
-			// While blocked above, birds on the right half of the screen step left on the first
-			// frame, then topFlag forces right on later frames.
+			// While blocked above, the side is chosen on the first frame (left on the right half of
+			// the screen, else right) and topFlag keeps it on later frames.
 			if (isCollideTop)
 			{
 				if (Camera.main.WorldToScreenPoint(transform.position).x >(Screen.width / 2) && !topFlag)
@@ -214,7 +212,7 @@ public class ChickController : MonoBehaviour {
 					moveDirection = Vector3.left;
 					topFlag = true;
 				}
-				else
+				else if (!topFlag)
 				{
 					moveDirection = Vector3.right;
 					topFlag = true;

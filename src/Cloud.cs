@@ -64,8 +64,8 @@ public class Cloud : MonoBehaviour
 			player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
 		}
 		
-		// Pauses tweens left over from a previous use in the pool before the new animation starts.
-		transform.DOPause();
+		// Kills tweens left over from a previous use in the pool before the new animation starts.
+		transform.DOKill();
 		Animate();
 	}
 

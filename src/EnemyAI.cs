@@ -24,17 +24,12 @@ public class EnemyAI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Side rays are cast only when nothing is directly above, so a hit overhead takes
-        // priority.
+        // Side rays are cast only when no obstacle is directly above, so an obstacle overhead
+        // takes priority.
         hitTop = Physics2D.Raycast(transform.position, Vector3.up, 1f);
-        if (hitTop.collider != null)
+        if (hitTop.collider != null && hitTop.collider.gameObject.CompareTag("Obstacles"))
         {
-            // A non-obstacle collider above keeps the previous isCollideTop value rather than
-            // clearing it.
-            if (hitTop.collider.gameObject.CompareTag("Obstacles"))
-            {
-                isCollideTop = true;
-            }
+            isCollideTop = true;
         }
         else
         {
@@ -45,6 +40,7 @@ public class EnemyAI : MonoBehaviour
             hitRight = Physics2D.Raycast(transform.position, Vector3.right, 1f);
             if (hitLeft.collider != null)
             {
+                isCollideRight = false;
                 if (hitLeft.collider.gameObject.CompareTag("Obstacles"))
                 {
                     isCollideLeft = true;

@@ -92,8 +92,8 @@ public class GH_LeaderBoard : MonoBehaviour
     }
 
     /// <summary>
-    /// A JSON null body means there is no prize advert; the loading animation is then left on,
-    /// because only the image helper hides it.
+    /// A JSON null body means there is no prize advert; the loading animation is then hidden with
+    /// no panel shown.
     /// </summary>
     public void GetRealPrizeAdsClickCallback(bool success, JObject json)
     {
@@ -102,14 +102,24 @@ public class GH_LeaderBoard : MonoBehaviour
             // Both the node value and its text are checked, since an empty result can come back as
             // the literal "null".
             if (json.Value == null || json.Value.ToString().Equals("null"))
+            {
+                GlobalManager.Instance.HideLoadingAnimation();
                 return;
+            }
 
             var url = json["rpa_image"].Value;
             System.Uri uri = null;
             if (!System.Uri.TryCreate(url, UriKind.Absolute, out uri) || null == uri)
+            {
                 Debug.Log("Link broken");
+                GlobalManager.Instance.HideLoadingAnimation();
+            }
             else
                 StartCoroutine(GetPanelPrizeAdsImage(uri));
+        }
+        else
+        {
+            GlobalManager.Instance.HideLoadingAnimation();
         }
     }
 
@@ -137,9 +147,10 @@ public class GH_LeaderBoard : MonoBehaviour
                 sprite = Sprite.Create(request.Response.DataAsTexture2D, new Rect(0, 0, request.Response.DataAsTexture2D.width, request.Response.DataAsTexture2D.height), Vector2.zero);
                 GetPanelPrizeAdsImageHelper(sprite);
             }
-            else if (request.State == HTTPRequestStates.Error)
+            else
             {
                 Debug.Log("ERROR");
+                GlobalManager.Instance.HideLoadingAnimation();
             }
         }
         // The request is disposed on every path, including the cache hit where it was never sent.
@@ -168,12 +179,11 @@ public class GH_LeaderBoard : MonoBehaviour
 
     public void GetLeaderboardWeeklyCallback(bool success, JObject json, int gameId)
     {
-        // The weekly list is cleared even on failure, so a failed fetch leaves it empty and
-        // ShowWeeklyLeaderboard then returns early. The all-time list keeps its old entries on
-        // failure.
-        GlobalManager.Instance.WeeklyTopPlayers.Clear();
+        // Like the all-time list, the weekly list keeps its old entries on failure, matching the
+        // cells still shown.
         if (success)
         {
+            GlobalManager.Instance.WeeklyTopPlayers.Clear();
             GetLeaderboardCallbackHelper(json, GlobalManager.Instance.WeeklyTopPlayers, panelWeekly);
         }
     }
@@ -214,9 +224,8 @@ public class GH_LeaderBoard : MonoBehaviour
             string avatarString = leaderboardArr[i]["avatar"];
 
 
-            // "current_items" is read at the top level of the response, so every row gets the same
-            // head and hand items, and -1 means that slot is empty.
-            JArray itemArr = json["current_items"].AsArray;
+            // Each row reads its own player's "current_items"; -1 means that slot is empty.
+            JArray itemArr = leaderboardArr[i]["current_items"].AsArray;
             int itemHeadIndex = -1;
             int itemHandIndex = -1;
             for (int j = 0; j < itemArr.Count; j++)
@@ -245,7 +254,7 @@ public class GH_LeaderBoard : MonoBehaviour
                 FriendModel yourModel = new FriendModel();
                 yourModel.SetData(
                     GlobalManager.Instance.Customer.Id,
-                    GlobalManager.Instance.Rank,
+                    YourRank(topPlayers),
                     GlobalManager.Instance.Customer.Level,
                     GlobalManager.Instance.Customer.Avatar,
                     "You",
@@ -290,7 +299,7 @@ public class GH_LeaderBoard : MonoBehaviour
         FriendModel yourModel = new FriendModel();
         yourModel.SetData(
             GlobalManager.Instance.Customer.Id,
-            GlobalManager.Instance.Rank,
+            YourRank(GlobalManager.Instance.WeeklyTopPlayers),
             GlobalManager.Instance.Customer.Level,
             GlobalManager.Instance.Customer.Avatar,
             "You",
@@ -323,7 +332,7 @@ public class GH_LeaderBoard : MonoBehaviour
         FriendModel yourModel = new FriendModel();
         yourModel.SetData(
             GlobalManager.Instance.Customer.Id,
-            GlobalManager.Instance.Rank,
+            YourRank(GlobalManager.Instance.AlltimeTopPlayers),
             GlobalManager.Instance.Customer.Level,
             GlobalManager.Instance.Customer.Avatar,
             "You",
@@ -358,8 +367,10 @@ public class GH_LeaderBoard : MonoBehaviour
 
     public void GetInfoPageCallback(bool success, JObject json)
     {
-        // The popup opens with cleared fields and is filled in by the coroutine. The success flag
-        // is not checked here.
+        // The popup opens with cleared fields and is filled in by the coroutine; a failed request
+        // opens nothing.
+        if (!success)
+            return;
         ClearInfoPage();
         UIUtility.Instance.PopOut(panelInfo, 0.2f, panelDarken);
         StartCoroutine(GetInfoPageCallbackHelper(json));
@@ -573,6 +584,8 @@ public class GH_LeaderBoard : MonoBehaviour
 
                 new HTTPRequest(new Uri(avatarUrl), (request, response) =>
                 {
+                    if (response == null)
+                        return;
                     // The square crop uses the shorter side from the bottom-left corner, so a
                     // 300x200 image gives a 200x200 sprite.
                     int size = request.Response.DataAsTexture2D.width > request.Response.DataAsTexture2D.height ? request.Response.DataAsTexture2D.height : request.Response.DataAsTexture2D.width;
@@ -634,6 +647,16 @@ public class GH_LeaderBoard : MonoBehaviour
             GlobalManager.Instance.PreviousPage2 = "HomePage";
             GlobalManager.Instance.LoadLevel("NomPage");
         }
+    }
+
+    /// <summary>
+    /// The player's own rank on this board, read from its entry, or 0 when the player is not on it;
+    /// the weekly and all-time ranks differ, so one shared value cannot serve both "You" rows.
+    /// </summary>
+    private int YourRank(List<FriendModel> topPlayers)
+    {
+        FriendModel yours = topPlayers.Find(p => p.Id == GlobalManager.Instance.Customer.Id);
+        return yours != null ? yours.Number : 0;
     }
 
     /// <summary>

@@ -67,9 +67,9 @@ public class Jelly : MonoBehaviour {
             player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
         }
 
-        // Pauses tweens left on this pooled object from an earlier use before Animate starts new
+        // Kills tweens left on this pooled object from an earlier use before Animate starts new
         // ones.
-        transform.DOPause();
+        transform.DOKill();
         Animate();
         // If freeze is already on when spawned, an ice overlay is placed here. The Ice returns
         // itself to the pool.

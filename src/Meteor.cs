@@ -127,8 +127,7 @@ public class Meteor : MonoBehaviour
 
     public void PlayAnimation()
     {
-        // Re-enables the animator at speed 0, so it shows a still frame.
-        animator.speed = 0;
+        animator.speed = 1;
         animator.enabled = true;
     }
 }

@@ -249,6 +249,8 @@ public class UIController : MonoBehaviour
 
     public void HidePause()
     {
+        // Kills a pause fade still running, so its completion cannot stop time after the resume.
+        objBlack.GetComponent<Image>().DOKill();
         btnQuit.DOFade(0, 0.2f);
         btnPlay.DOFade(0, 0.2f);
         btnMusic.DOFade(0, 0.2f);
@@ -369,11 +371,15 @@ public class UIController : MonoBehaviour
 
     void ShowAdPlacement()
     {
-        // When no ad is ready nothing is shown and no callback runs; WatchAds has already stopped
-        // the countdown, so the revive popup stays open.
+        // When no ad is ready the revive popup closes on the result screen, since WatchAds has
+        // already stopped the countdown.
         if (Advertisement.IsReady())
         {
             Advertisement.Show(zoneId, new ShowOptions() { resultCallback = HandleShowResult});
+        }
+        else
+        {
+            HideRevivePopup(false);
         }
     }
 
@@ -1043,6 +1049,7 @@ public class UIController : MonoBehaviour
 
     public void GetClosestOutletCallback(bool success, SimpleJSON.JObject json)
     {
+        Input.location.Stop();
         if (success)
         {
             PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
@@ -1058,6 +1065,13 @@ public class UIController : MonoBehaviour
             {
                 StartCoroutine(GetOutletImage(url, outletName));
             }
+        }
+        else
+        {
+            string error = json["error_des"];
+            popupFeedback.gameObject.SetActive(true);
+            popupFeedback.ShowPopup(0, "Something went wrong", error, "Alright", DeactivePopupFeedback);
+            StartCoroutine(FlagNearestButton());
         }
     }
 

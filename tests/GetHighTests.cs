@@ -26,6 +26,8 @@ public class GetHighTests
         GlobalManager.Instance.Customer.CurrentItemHand = -1;
         Input.acceleration = Vector3.zero;
         Advertisement.NextResult = ShowResult.Finished;
+        Advertisement.Ready = true;
+        Time.timeScale = 1f;
         SceneManager.LoadNow("GetHigh");
         Host.Frames(2);
         return Game.Get<UIController>("UIController");
@@ -156,6 +158,15 @@ public class GetHighTests
         Assert.True(Game.Until(() => ui.objResult.gameObject.activeSelf, 8f));
         Assert.Equal("0", ui.txtReviveCountdown.text);
         Assert.Equal("5", ui.txtLivesNumber.text);
+
+        // Watch-ad with no advert ready goes to the result too.
+        ui.BtnRetryClick();
+        Assert.True(Game.Until(() => !ui.objResult.gameObject.activeSelf));
+        Die(ui);
+        Assert.True(Game.Until(() => ui.popupRevive.gameObject.activeSelf));
+        Advertisement.Ready = false;
+        ui.WatchAds();
+        Assert.True(Game.Until(() => ui.objResult.gameObject.activeSelf, 1f));
     }
 
     [Fact]
@@ -221,6 +232,13 @@ public class GetHighTests
     {
         var ui = Open();
         var player = Play(ui);
+        // A resume before the pause fade ends keeps the game running.
+        ui.BtnPauseClick();
+        Host.Frames(1);
+        ui.BtnResumeClick();
+        Host.Wait(1f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(ui.objPause.gameObject.activeSelf);
         Assert.True(Steer(player, () => (player.isShield = true) && player.currentHeight >= 10f, 60f));
         player.isShield = false;
         player.currentCoins = 3;
@@ -245,8 +263,19 @@ public class GetHighTests
     public void TheLeaderboardsListTheBestScoresWithTheBestsMarkAndAPlayersInfoPage()
     {
         var ui = Open();
+        int id = GlobalManager.Instance.Customer.Id;
+        lock (Host.Server.State) Host.Server.State.S["scores"].AsArray().Add(new JsonObject { ["customer_id"] = id, ["game_id"] = 1, ["alltime"] = 2000, ["weekly"] = 600 });
         ui.leaderboard.GetLeaderboard();
-        Assert.True(Game.Until(() => GlobalManager.Instance.WeeklyTopPlayers.Count > 1 && GlobalManager.Instance.AlltimeTopPlayers.Count > 1));
+        var weekly = GlobalManager.Instance.WeeklyTopPlayers;
+        var alltime = GlobalManager.Instance.AlltimeTopPlayers;
+        Assert.True(Game.Until(() => weekly.Any(p => p.Id == id) && alltime.Any(p => p.Id == id)));
+        // Each row wears its own player's items; each board's "You" row keeps the player's rank on that board.
+        var taken = weekly.First(p => p.Name == "Taken1");
+        Assert.Equal((5, 61), (taken.CurrentHeadItemId, taken.CurrentHandItemId));
+        ui.leaderboard.ShowLeaderboard();
+        Assert.Equal(2, alltime[0].Number);
+        Assert.Equal(weekly.First(p => p.Id == id && p.Name != "You").Number, weekly[0].Number);
+        Assert.True(weekly[0].Number > 2);
         ui = Open();
         var best = GlobalManager.Instance.AlltimeTopPlayers.First(p => p.Name != "You");
         Assert.Equal((float)best.WeekRP * 5f, Host.Find("TopPlayerMark").transform.position.y);
@@ -259,6 +288,22 @@ public class GetHighTests
         ui.leaderboard.LeaderBoardItemClick(first);
         Assert.True(Game.Until(() => ui.leaderboard.txtTitle.text == first.txtName.text + "'s Info"));
         Assert.True(ui.leaderboard.panelInfo.gameObject.activeSelf);
+
+        // A prize advert with a broken link, or whose image fails to download, takes the loading screen away.
+        string link;
+        lock (Host.Server.State) link = (string)Host.Server.State.S["real_prize_ad"];
+        try
+        {
+            foreach (string broken in new[] { "", "ftp://img.example/prize_ad.png" })
+            {
+                lock (Host.Server.State) Host.Server.State.S["real_prize_ad"] = broken;
+                ui.leaderboard.BtnPrizeClick();
+                var fader = GameObject.FindGameObjectWithTag("FaderPanel").GetComponent<CanvasGroup>();
+                Assert.True(fader.blocksRaycasts);
+                Assert.True(Game.Until(() => !fader.blocksRaycasts, 3f));
+            }
+        }
+        finally { lock (Host.Server.State) Host.Server.State.S["real_prize_ad"] = link; }
     }
 
     [Fact]
@@ -288,6 +333,16 @@ public class GetHighTests
 
         ui = Open();
         PlayerPrefs.SetInt("isGuest", 0);
+        // With no outlet found the request fails: its error shows and the button works again.
+        JsonNode outlets;
+        lock (Host.Server.State) { outlets = Host.Server.State.S["outlets"].DeepClone(); Host.Server.State.S["outlets"] = new JsonArray(); }
+        try
+        {
+            ui.FindNearestOutlet();
+            Assert.True(Game.Until(() => ui.popupFeedback.gameObject.activeSelf && ui.popupFeedback.txtTitle.text == "Something went wrong"));
+        }
+        finally { lock (Host.Server.State) Host.Server.State.S["outlets"] = outlets; }
+        Host.Wait(1.5f);
         ui.FindNearestOutlet();
         Assert.True(Game.Until(() => ui.popupNearest.gameObject.activeSelf && ui.txtNearest.text != ""));
         ui.GoToNearestOutlet();

@@ -1,4 +1,4 @@
-// Stand-in of the Unity Ads service: an advert is always ready and answers NextResult (Finished unless a test sets it) on the main loop.
+// Stand-in of the Unity Ads service: an advert is ready (unless a test says not) and answers NextResult (Finished unless a test sets it) on the main loop.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -15,8 +15,11 @@ namespace UnityEngine.Advertisements
         /// <summary>The result the next advert answers; only tests change it.</summary>
         public static ShowResult NextResult = ShowResult.Finished;
 
-        public static bool IsReady() { return true; }
-        public static bool IsReady(string zoneId) { return true; }
+        /// <summary>Whether an advert is ready; only tests change it.</summary>
+        public static bool Ready = true;
+
+        public static bool IsReady() { return Ready; }
+        public static bool IsReady(string zoneId) { return Ready; }
 
         public static void Show(string zoneId, ShowOptions options)
         {
