@@ -1049,7 +1049,6 @@ public class UIController : MonoBehaviour
 
     public void GetClosestOutletCallback(bool success, SimpleJSON.JObject json)
     {
-        Input.location.Stop();
         if (success)
         {
             PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
