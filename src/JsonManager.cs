@@ -108,6 +108,7 @@ public class JsonManager : PersistentSingleton<JsonManager>
 	public void GetRestaurant(Callback cb, int outletId) { Post(GalnotorConstant.REST_OUTLET, "GetRestaurant", cb.Invoke, "outlet_id", outletId); }
 	public void GetDiscountsByOutlet(Callback cb, int outletId) { Post(GalnotorConstant.REST_DISCOUNT, "GetDiscountsByOutlet", cb.Invoke, "outlet_id", outletId); }
 	public void PinOutlet(PinOutletCallback cb, int customerId, int outletId, int action) { Post(GalnotorConstant.REST_OUTLET, "PinOutlet", cb.Invoke, "customer_id", customerId, "outlet_id", outletId, "action", action); }
+	public void CheckOutletCode(Callback cb, int outletId, string code) { Post(GalnotorConstant.REST_OUTLET, "CheckOutletCode", cb.Invoke, "outlet_id", outletId, "code_no", code); }
 	public void CheckIn(Callback cb, int outletId, int customerId) { Post(GalnotorConstant.REST_OUTLET, "CheckIn", cb.Invoke, "outlet_id", outletId, "customer_id", customerId); }
 	public void SubCredits(Callback cb, double credits) { Post(GalnotorConstant.REST_CUSTOMER, "SubCredits", cb.Invoke, "customer_id", CustomerId, "credits", credits); }
 	public void MakeRedemtion(Callback cb, int discountId) { Post(GalnotorConstant.REST_DISCOUNT, "MakeRedemtion", cb.Invoke, "customer_id", CustomerId, "discount_id", discountId); }

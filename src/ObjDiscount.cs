@@ -262,6 +262,7 @@ public class ObjDiscount : MonoBehaviour
 			{
 				// The texture built from the cache stays on the RawImage; SetToDefault destroys it
 				// later.
+				Destroy(imgAvatarRaw.texture);
 				imgAvatarRaw.texture = cachedResponse.DataAsTexture2D;
 
 				cachedResponse.Dispose();
@@ -275,6 +276,7 @@ public class ObjDiscount : MonoBehaviour
 				// stays.
 				if (BestHTTP.HTTPRequestStates.Finished == request.State)
 				{
+					Destroy(imgAvatarRaw.texture);
 					imgAvatarRaw.texture = request.Response.DataAsTexture2D;
 				}
 				request.Dispose();

@@ -13,7 +13,7 @@ public class ObjLocation : MonoBehaviour {
 
 	public SearchItemModel searchItemModel;
 
-	public void Start()
+	public void Awake()
 	{
 		imgTick.gameObject.SetActive(false);
 	}

@@ -108,9 +108,8 @@ public class ResPageDiscountObj : MonoBehaviour
 		Id = _id;
 		txtName.text = _name;
 		txtDescription.text = _description;
-		// Descriptions of 40 characters or more get the "more" button, matching the 40-character
-		// ShortDescription cut.
-		if (_description.Length < 40)
+		// Only a description that ShortDescription has cut gets the "more" button.
+		if (_model == null || _description.Equals(_model.Description))
 		{
 			hasMoreBtn = false;
 		} else

@@ -194,7 +194,6 @@ public class ResPageManager : MonoBehaviour {
     [Header ("Others")]
     public Sprite defaultAvatar;
     float refreshTime = default(float);
-    string pincode = string.Empty;
     string fullDescription;
     string shortDescription;
     string outletDistrict;
@@ -487,7 +486,6 @@ public class ResPageManager : MonoBehaviour {
                 cuisinesString, servingHoursString, serviceStylesString, json["prices"]["op_des"],
                 images, json["contact_num"], json["website_url"], json["facebook_url"]);
 
-            pincode = json["code_no"];
             outletDistrict = json["districts"]["district_name"];
 
             resMap.SetPosition (json["longitude"].AsDouble, json["latitude"].AsDouble);
@@ -626,24 +624,26 @@ public class ResPageManager : MonoBehaviour {
 
                 TimeSpan remainTime = PersistentSingleton<UIUtility>.Instance.CountingEndTime (json["to_date"], json["to_time"]);
                 Texture2D texture = null;
-                BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri((string) json["image1"]));
-                BestHTTP.HTTPResponse response = BestHTTP.Caching.HTTPCacheService.GetFullResponse(request);
-                if (response != null)
-                {
-                    texture = response.DataAsTexture2D;
-                    response.Dispose();
-                    response = null;
-                }
-                else{
-                    request.Send();
-                    yield return StartCoroutine(request);
-                    if (request.State == BestHTTP.HTTPRequestStates.Finished)
+                if (!json["image1"].Value.Equals ("null")) {
+                    BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri((string) json["image1"]));
+                    BestHTTP.HTTPResponse response = BestHTTP.Caching.HTTPCacheService.GetFullResponse(request);
+                    if (response != null)
                     {
-                        texture = request.Response.DataAsTexture2D;
+                        texture = response.DataAsTexture2D;
+                        response.Dispose();
+                        response = null;
                     }
+                    else{
+                        request.Send();
+                        yield return StartCoroutine(request);
+                        if (request.State == BestHTTP.HTTPRequestStates.Finished)
+                        {
+                            texture = request.Response.DataAsTexture2D;
+                        }
+                    }
+                    request.Dispose();
+                    request = null;
                 }
-                request.Dispose();
-                request = null;
 
                 newModel.SetValue (json["discount_id"].AsInt, json["title"], texture,
                     json["credits"].AsFloat, outletDistrict, remainTime,
@@ -1342,9 +1342,7 @@ public class ResPageManager : MonoBehaviour {
     #region Map
     public void BtnMapClick () {
         PersistentSingleton<SoundController>.Instance.PlaySound ("Btn");
-        string url = string.Format (GOOGLE_MAP_DIRECTION_URL, Input.location.lastData.latitude,
-            Input.location.lastData.longitude, resMap.position.y, resMap.position.x);
-        Application.OpenURL (url);
+        StartCoroutine (StartLocationService (OpenGoogleMapCallback));
     }
 
     private void OpenGoogleMapCallback (bool success) {
@@ -1410,20 +1408,25 @@ public class ResPageManager : MonoBehaviour {
         }
 
         if (pincode.Length == 4) {
-            if (pincode.Equals (this.pincode)) {
-                PersistentSingleton<SoundController>.Instance.PlaySound ("AfterRedeem");
+            PersistentSingleton<JsonManager>.Instance.CheckOutletCode (CheckOutletCodeCheckInCallback,
+                PersistentSingleton<GlobalManager>.Instance.CurrentResId, pincode);
+        }
+    }
 
-                PersistentSingleton<JsonManager>.Instance.CheckIn (CheckInCallback, PersistentSingleton<GlobalManager>.Instance.CurrentResId,
-                    PersistentSingleton<GlobalManager>.Instance.Customer.Id);
-            } else {
-                ShakeCheckInPage ();
+    public void CheckOutletCodeCheckInCallback (bool success, JObject json) {
+        if (success) {
+            PersistentSingleton<SoundController>.Instance.PlaySound ("AfterRedeem");
 
-                popupFeedback.gameObject.SetActive (true);
-                popupFeedback.ShowPopup (0, "Whooops!", "Wrong code entered! Try again!", "OK",
-                    new PopupFeedback.FunctionOk (DeactiveFeedbackPopup));
+            PersistentSingleton<JsonManager>.Instance.CheckIn (CheckInCallback, PersistentSingleton<GlobalManager>.Instance.CurrentResId,
+                PersistentSingleton<GlobalManager>.Instance.Customer.Id);
+        } else {
+            ShakeCheckInPage ();
 
-                StartCoroutine (WaitForReEnterPinCodeCheckIn ());
-            }
+            popupFeedback.gameObject.SetActive (true);
+            popupFeedback.ShowPopup (0, "Whooops!", "Wrong code entered! Try again!", "OK",
+                new PopupFeedback.FunctionOk (DeactiveFeedbackPopup));
+
+            StartCoroutine (WaitForReEnterPinCodeCheckIn ());
         }
     }
 
@@ -1467,17 +1470,22 @@ public class ResPageManager : MonoBehaviour {
         string pincode = inputPINRedemption.text;
 
         if (pincode.Length == 4) {
-            if (pincode.Equals (this.pincode)) {
-                PersistentSingleton<JsonManager>.Instance.SubCredits (SubCreditsRedemtionCallback, 10d);
-            } else {
-                redemtionPage.transform.DOShakePosition (0.5f, 40, 30, 60);
+            PersistentSingleton<JsonManager>.Instance.CheckOutletCode (CheckOutletCodeRedemptionCallback,
+                PersistentSingleton<GlobalManager>.Instance.CurrentResId, pincode);
+        }
+    }
 
-                popupFeedback.gameObject.SetActive (true);
-                popupFeedback.ShowPopup (0, "Whooops!", "Wrong code entered! Try again!", "OK",
-                    new PopupFeedback.FunctionOk (DeactiveFeedbackPopup));
+    public void CheckOutletCodeRedemptionCallback (bool success, JObject json) {
+        if (success) {
+            PersistentSingleton<JsonManager>.Instance.SubCredits (SubCreditsRedemtionCallback, 10d);
+        } else {
+            redemtionPage.transform.DOShakePosition (0.5f, 40, 30, 60);
 
-                StartCoroutine (WaitForReEnterPinCode ());
-            }
+            popupFeedback.gameObject.SetActive (true);
+            popupFeedback.ShowPopup (0, "Whooops!", "Wrong code entered! Try again!", "OK",
+                new PopupFeedback.FunctionOk (DeactiveFeedbackPopup));
+
+            StartCoroutine (WaitForReEnterPinCode ());
         }
     }
 
@@ -1485,15 +1493,9 @@ public class ResPageManager : MonoBehaviour {
         if (success) {
             PersistentSingleton<SoundController>.Instance.PlaySound ("AfterRedeem");
 
-            ActiveRedemtionEffect (true, 0f, 120d);
-
             SetValueCallback = new CustomerModel.SetValueCallback (SetValueCallbackRedemption);
             PersistentSingleton<JsonManager>.Instance.MakeRedemtion (MakeRedemtionCallback,
                 PersistentSingleton<GlobalManager>.Instance.CurrentDiscount.Id);
-
-            //Add achievement
-            PersistentSingleton<JsonManager>.Instance.AddAchievement (AddAchievementMakeNom,
-                PersistentSingleton<GlobalManager>.Instance.Customer.Id, "Ach_MakeNom");
 
             PlayerPrefs.SetString ("GalnotorMakeRedemptionTime", System.DateTime.Now.ToString ("yyyy-MM-dd hh:mm:ss tt"));
         } else {
@@ -1809,7 +1811,7 @@ public class ResPageManager : MonoBehaviour {
             {
                 CheckCustomerBuyGachapon(22);
             }
-            else
+            else if (itemMerchant != 0)
             {
                 CheckCustomerBuyGachapon(itemMerchant);
             }

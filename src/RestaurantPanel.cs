@@ -6,6 +6,7 @@ public class RestaurantPanel : LoopVerticalScrollRect
 	public RectTransform scrollContent;
 	public LoopVerticalScrollRect scrollRect;
 	public NomPageManager nompageManager;
+	private bool isLoadingNextPage;
 
 	public void Update()
 	{
@@ -26,13 +27,14 @@ public class RestaurantPanel : LoopVerticalScrollRect
 		nextItem.transform.localScale = Vector3.one;
 		nextItem.GetComponent<ObjDiscount>().SetValue(PersistentSingleton<GlobalManager>.Instance.Outlets[itemIdx]);
 
-		// Reaching the last loaded outlet asks for the next page, unless all outlets are loaded;
-		// the feature outlet index is reset to -1 for the new page.
-		if(!PersistentSingleton<GlobalManager>.Instance.HasRequestedAllOulets && itemIdx == PersistentSingleton<GlobalManager>.Instance.Outlets.Count-1)
+		// Reaching the last loaded outlet asks for the next page, unless all outlets are loaded or
+		// that page is still on its way; the feature outlet index is reset to -1 for the new page.
+		if(!isLoadingNextPage && !PersistentSingleton<GlobalManager>.Instance.HasRequestedAllOulets && itemIdx == PersistentSingleton<GlobalManager>.Instance.Outlets.Count-1)
 		{
+			isLoadingNextPage = true;
 			PersistentSingleton<GlobalManager>.Instance.OutletPageIndex++;
 			PersistentSingleton<GlobalManager>.Instance.CurrentFeatureOutlet = -1;
-			PersistentSingleton<OutletLoader>.Instance.GetOutletsV2(nompageManager.AddOutletsCallback);
+			PersistentSingleton<OutletLoader>.Instance.GetOutletsV2(() => { isLoadingNextPage = false; nompageManager.AddOutletsCallback(); });
 		}
 		
 		return nextItem;

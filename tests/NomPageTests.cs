@@ -100,6 +100,16 @@ public class NomPageTests : IDisposable
         Assert.Equal(1, GlobalManager.Instance.OutletPageIndex);
         Assert.Equal(outlets, Cards(nom).Count);
         Assert.Equal("Ritual Curry House", Cards(nom).OrderBy(o => o.transform.GetSiblingIndex()).First().txtName.text);
+
+        // The first page shown, its end built twice before the next page comes asks for that page once.
+        GlobalManager.Instance.Outlets.RemoveRange(5, outlets - 5);
+        GlobalManager.Instance.OutletPageIndex = 0;
+        GlobalManager.Instance.HasRequestedAllOulets = false;
+        nom.restaurantPanel.totalCount = 5;
+        nom.restaurantPanel.RefillCells();
+        nom.restaurantPanel.RefillCells();
+        Assert.True(Game.Until(() => GlobalManager.Instance.HasRequestedAllOulets && Cards(nom).Count == outlets));
+        Assert.Equal(1, GlobalManager.Instance.OutletPageIndex);
     }
 
     [Fact]
@@ -123,6 +133,13 @@ public class NomPageTests : IDisposable
         Assert.True(Game.Until(() => Names(nom).SequenceEqual(new[] { "Ritual Curry House", "Sakura Bento", "Spice Route" })));
         search.BtnFilterClick();
         Assert.True(Game.Until(() => Names(nom).SequenceEqual(new[] { "Ritual Curry House" })));
+
+        // A cell filled with a chosen item in the frame it is made keeps its tick.
+        ObjLocation cell = UnityEngine.Object.Instantiate(nom.objLocation, search.listLocation, false);
+        cell.gameObject.SetActive(true);
+        cell.SetValue(new SearchItemModel { Id = 99, Name = "Chosen", IsChosen = true });
+        Host.Frames(1);
+        Assert.True(cell.imgTick.gameObject.activeSelf);
     }
 
     [Fact]
@@ -149,7 +166,9 @@ public class NomPageTests : IDisposable
             link();
             res.popupFeedback.BtnOkClick();
         }
+        Input.location.Stop();
         res.BtnMapClick();
+        Assert.Equal(LocationServiceStatus.Running, Input.location.status);
         Assert.Equal(new[] { "tel://+6560000004", "http://web.example/sakura", "http://social.example/sakura",
             "http://maps.google.com/maps?saddr=1.3,103.85&daddr=1.3048,103.8318" }, Application.OpenedUrls.TakeLast(4));
 
@@ -224,6 +243,17 @@ public class NomPageTests : IDisposable
         Assert.Equal(0, res.checkExistingMerchantItem());
         Assert.True(Game.Until(() => { lock (Host.Server.State) return c["items"].AsArray().Count == 1; }));
         lock (Host.Server.State) Assert.DoesNotContain((int)c["items"].AsArray()[0]["item_id"], new[] { 22, 23 });
+
+        // Bought from the merchant draw, that fallback is the only purchase: no item 0 is asked for (the draw is random, so a few tries).
+        for (int i = 0; i < 5; i++)
+        {
+            lock (Host.Server.State) c["items"].AsArray().Clear();
+            GlobalManager.Instance.Customer.Items.Add(new ItemModel { Id = 22 });
+            GlobalManager.Instance.Customer.Items.Add(new ItemModel { Id = 23 });
+            res.RandomSetup();
+            res.BtnBuyGachapon();
+            Assert.False(Game.Until(() => Popup(res.popupFeedback) != "", 1f), Popup(res.popupFeedback));
+        }
     }
 
     // ---- the rules those jobs rest on ----
@@ -260,13 +290,18 @@ public class NomPageTests : IDisposable
     public void CheckInPinFormWrongPinShakesTheFormAndTheRightOneChecksIn()
     {
         JsonObject c = NewCustomer();
+        // Its deal has no image: the deal and the check-in row are still laid out.
+        lock (Host.Server.State) Server("discounts").First(d => (int)d["outlet_id"] == 8)["image1"] = null;
         var res = OpenOutlet(Open(c), 8);
+        Assert.True(res.rectCheckin.gameObject.activeSelf);
         res.inputPINCheckIn.text = "1111";
         res.CheckPinCodeCheckIn();
-        Assert.Equal("Whooops!: Wrong code entered! Try again!", Popup(res.popupFeedback));
+        Assert.True(Game.Until(() => Popup(res.popupFeedback) == "Whooops!: Wrong code entered! Try again!"));
         Assert.True(Moves(res.checkInPage));
         Assert.True(Game.Until(() => res.inputPINCheckIn.text == ""));
-        res.inputPINCheckIn.text = "5678";
+        // The server checks the code: one changed since the page opened is the one that checks in.
+        lock (Host.Server.State) Server("outlets").First(o => (int)o["outlet_id"] == 8)["code_no"] = "8642";
+        res.inputPINCheckIn.text = "8642";
         res.CheckPinCodeCheckIn();
         Assert.True(Game.Until(() => Credits(c) == 110));
     }
@@ -294,7 +329,7 @@ public class NomPageTests : IDisposable
         GlobalManager.Instance.CurrentDiscount = res.DiscountModels[1];
         res.inputPINRedemption.text = "4321";
         res.CheckPinCode();
-        Assert.Equal("Whooops!: Wrong code entered! Try again!", Popup(res.popupFeedback));
+        Assert.True(Game.Until(() => Popup(res.popupFeedback) == "Whooops!: Wrong code entered! Try again!"));
         Assert.True(Game.Until(() => res.inputPINRedemption.text == ""));
         res.inputPINRedemption.text = "1234";
         res.CheckPinCode();

@@ -57,6 +57,9 @@ namespace GameServer
                 case "GetRestaurant": return GetRestaurant(Outlet(F("outlet_id")));
                 case "GetDiscountsByOutlet": return Ok(Arr(Objs("discounts").Where(d => I(d["outlet_id"]) == F("outlet_id")).Select(d => d.DeepClone())));
                 case "GetClosestOutlet": return GetClosestOutlet(c);
+                case "CheckOutletCode":
+                    JsonObject coded = Outlet(F("outlet_id"));
+                    return coded != null && Str(coded["code_no"]) == Str("code_no") ? Ok(new JsonObject()) : Fail(7, "Wrong code entered! Try again!");
                 case "GetOutletsV2":
                     List<JsonObject> all = Cards(Objs("outlets")).OrderBy(o => D(o["distance"])).ToList();
                     return OutletPage(all.Skip(F("page") * 5).Take(5), F("page") * 5 + 5 >= all.Count);
@@ -557,7 +560,7 @@ namespace GameServer
         {
             if (o == null) return Fail(2, "Outlet not found.");
             JsonObject r = Pick(o, "outlet_id", "merchant_id", "merchant_name", "outlet_name", "slogan", "address", "postal_code", "detail", "contact_num",
-                "website_url", "facebook_url", "latitude", "longitude", "code_no", "sh_additional", "image1", "image2", "image3");
+                "website_url", "facebook_url", "latitude", "longitude", "sh_additional", "image1", "image2", "image3");
             r["serving_hour"] = S["serving_hours"][Str(o["hours"])].DeepClone();
             r["cuisines"] = Arr(((JsonArray)o["cuisine_ids"]).Select(id => Objs("cuisines").First(x => I(x["cuisine_id"]) == I(id)).DeepClone()));
             r["service_styles"] = Arr(((JsonArray)o["ss_ids"]).Select(id => Objs("service_styles").First(x => I(x["ss_id"]) == I(id)).DeepClone()));
