@@ -1493,9 +1493,15 @@ public class ResPageManager : MonoBehaviour {
         if (success) {
             PersistentSingleton<SoundController>.Instance.PlaySound ("AfterRedeem");
 
+            ActiveRedemtionEffect (true, 0f, 120d);
+
             SetValueCallback = new CustomerModel.SetValueCallback (SetValueCallbackRedemption);
             PersistentSingleton<JsonManager>.Instance.MakeRedemtion (MakeRedemtionCallback,
                 PersistentSingleton<GlobalManager>.Instance.CurrentDiscount.Id);
+
+            //Add achievement
+            PersistentSingleton<JsonManager>.Instance.AddAchievement (AddAchievementMakeNom,
+                PersistentSingleton<GlobalManager>.Instance.Customer.Id, "Ach_MakeNom");
 
             PlayerPrefs.SetString ("GalnotorMakeRedemptionTime", System.DateTime.Now.ToString ("yyyy-MM-dd hh:mm:ss tt"));
         } else {
