@@ -826,7 +826,7 @@ public class ResPageManager : MonoBehaviour {
     public void GetCustomerDataCallback (bool success, JObject customerDataJson) {
         if (success) {
             //Get Info
-            Sprite avatar = null;
+            Sprite avatar = defaultAvatar;
             String urlavatar = customerDataJson["avatar"];
             if (urlavatar == null || urlavatar.Equals ("null")) {
                 PersistentSingleton<GlobalManager>.Instance.Customer.SetData (customerDataJson["full_name"], customerDataJson["nickname"],
@@ -839,9 +839,12 @@ public class ResPageManager : MonoBehaviour {
                     SetValueCallback, customerDataJson["is_guest"].AsInt);
             } else {
                 new BestHTTP.HTTPRequest (new Uri (urlavatar), (request, response) => {
-                    Texture2D texture = request.Response.DataAsTexture2D;
-                    int sizeAvatar = texture.width > texture.height ? texture.height : texture.width;
-                    avatar = Sprite.Create (texture, new Rect (0, 0, sizeAvatar, sizeAvatar), new Vector2 (0.5f, 0.5f));
+                    // A failed download keeps the default avatar.
+                    if (response != null) {
+                        Texture2D texture = request.Response.DataAsTexture2D;
+                        int sizeAvatar = texture.width > texture.height ? texture.height : texture.width;
+                        avatar = Sprite.Create (texture, new Rect (0, 0, sizeAvatar, sizeAvatar), new Vector2 (0.5f, 0.5f));
+                    }
                     PersistentSingleton<GlobalManager>.Instance.Customer.SetData (customerDataJson["full_name"], customerDataJson["nickname"],
                         customerDataJson["level"].AsInt, customerDataJson["experience"].AsFloat, customerDataJson["exp_week"].AsFloat,
                         customerDataJson["current_level"]["experience"].AsFloat, customerDataJson["next_level"]["experience"].AsFloat,

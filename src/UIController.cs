@@ -1059,10 +1059,14 @@ public class UIController : MonoBehaviour
             currentOutletId = json["outlet"]["outlet_id"].AsInt;
             Uri url = null;
             // The image is loaded only for a valid absolute URL; otherwise the popup is not shown
-            // and the nearest button stays blocked.
+            // and the nearest button is released.
             if (Uri.TryCreate(imgString, UriKind.Absolute, out url) && null != url)
             {
                 StartCoroutine(GetOutletImage(url, outletName));
+            }
+            else
+            {
+                StartCoroutine(FlagNearestButton());
             }
         }
         else

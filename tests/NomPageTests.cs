@@ -145,7 +145,8 @@ public class NomPageTests : IDisposable
     [Fact]
     public void RestaurantPageShowsItsOutletPinsUnpinsOpensItsLinksAndShowsTheTerms()
     {
-        JsonObject c = NewCustomer();
+        // The customer's avatar can't be fetched; the pin still goes through.
+        JsonObject c = NewCustomer(x => x["avatar"] = "http://down.invalid/avatar.png");
         var res = OpenOutlet(Open(c), 4);
         Assert.Equal("Sakura Bento", res.txtName.text);
         Assert.Equal("Mon-Thu: 11:00-22:00\nFri: 11:00-23:00\nSat: 10:00-23:00\nSun: 10:00-21:00\nClosed on public holidays", res.txtHours.text);
