@@ -114,10 +114,10 @@ public class GalnotorManager : MonoBehaviour
         countBoredTime = 15f;
         countHoldTime = 1f;
         homePageManager = GameObject.FindGameObjectWithTag("HomePageManager").GetComponent<HomePageManager>();
-        string nomGo = PlayerPrefs.GetString("GalnotorMakeRedemptionTime", string.Empty);
-        if (!nomGo.Equals(string.Empty))
+        string savedRedemptionTime = PlayerPrefs.GetString("GalnotorMakeRedemptionTime", string.Empty);
+        if (!savedRedemptionTime.Equals(string.Empty))
         {
-            System.DateTime date = System.DateTime.Parse(nomGo);
+            System.DateTime date = System.DateTime.Parse(savedRedemptionTime);
             System.TimeSpan diff = System.DateTime.Now.Subtract(date);
             // Happy for one hour after the redemption.
             if (diff.TotalHours < 1)
@@ -406,7 +406,7 @@ public class GalnotorManager : MonoBehaviour
         else if (State == GalnotorState.Hungry1)
             State = GalnotorState.Idle;
         
-        if ((int)State == (int)GalnotorState.Idle)
+        if (State == GalnotorState.Idle)
         {
             //set cd for each galnotor animation state
             if ((countWalkTime -= Time.deltaTime) <= 0f)
