@@ -32,6 +32,6 @@ public class GalnotorInteraction : MonoBehaviour, IEventSystemHandler, IBeginDra
         galnotorManager.IsHolding = false;
         // Resetting to one second means every new press must be held a full second before the
         // galnotor switches to Play.
-        galnotorManager.countHoldTime = 1f;
+        galnotorManager.countHoldTime = GalnotorConstant.GALNOTOR_TIME_HOLD;
     }
 }

@@ -110,9 +110,9 @@ public class GalnotorManager : MonoBehaviour
     {
         State = GalnotorState.Idle;
         AnimState = AnimationState.None;
-        countWalkTime = 30f;
-        countBoredTime = 15f;
-        countHoldTime = 1f;
+        countWalkTime = GalnotorConstant.GALNOTOR_TIME_TO_START_WALK;
+        countBoredTime = GalnotorConstant.GALNOTOR_TIME_TO_BE_BORED;
+        countHoldTime = GalnotorConstant.GALNOTOR_TIME_HOLD;
         homePageManager = GameObject.FindGameObjectWithTag("HomePageManager").GetComponent<HomePageManager>();
         string savedRedemptionTime = PlayerPrefs.GetString("GalnotorMakeRedemptionTime", string.Empty);
         if (!savedRedemptionTime.Equals(string.Empty))
@@ -224,7 +224,7 @@ public class GalnotorManager : MonoBehaviour
             galnotorAnimator.CrossFade("Play", 0f);
             AnimState = AnimationState.Play;
             StartCoroutine(PlayToIdle(galnotorClips[9]));
-            countHoldTime = 1f;
+            countHoldTime = GalnotorConstant.GALNOTOR_TIME_HOLD;
         }
     }
 
@@ -420,12 +420,12 @@ public class GalnotorManager : MonoBehaviour
                     if (!galnotorJump.canJump)
                         galnotorJump.Jump(Random.Range(0, 2) == 0);
                 }
-                countWalkTime = 30f;
+                countWalkTime = GalnotorConstant.GALNOTOR_TIME_TO_START_WALK;
             }
             else if ((countBoredTime -= Time.deltaTime) <= 0f)
             {
                 State = GalnotorState.Bored;
-                countBoredTime = 15f;
+                countBoredTime = GalnotorConstant.GALNOTOR_TIME_TO_BE_BORED;
             }
 
             if (IsHolding)
@@ -442,8 +442,8 @@ public class GalnotorManager : MonoBehaviour
             {
                 State = GalnotorState.Idle;
                 tapCount = 0;
-                countBoredTime = 15f;
-                countWalkTime = 30f;
+                countBoredTime = GalnotorConstant.GALNOTOR_TIME_TO_BE_BORED;
+                countWalkTime = GalnotorConstant.GALNOTOR_TIME_TO_START_WALK;
             }
         }
     }
