@@ -102,7 +102,7 @@ public class GalnotorWalk : MonoBehaviour
         PlayWalkingSound();
 
         // Holding item 63 leaves a fading trail of copies of the current sprite.
-        if (PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHand == 63)
+        if (PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHand == GalnotorConstant.ITEM_FLASH_ACC_ID)
             AnimateFlash();
     }
 

@@ -67,19 +67,19 @@ public class ItemPanelManager : MonoBehaviour
     {
         switch (AccId)
         {
-            case 18:
+            case GalnotorConstant.ITEM_ZEUS_LIGHTING_ID:
                 return 0;
-            case 50:
+            case GalnotorConstant.ITEM_BATMAN_TOP_ID:
                 return 1;
-            case 52:
+            case GalnotorConstant.ITEM_SUPERMAN_TOP_ID:
                 return 2;
-            case 65:
+            case GalnotorConstant.ITEM_DEADPOOL_ACC_ID:
                 return 3;
-            case 63:
+            case GalnotorConstant.ITEM_FLASH_ACC_ID:
                 return 4;
-            case 73:
+            case GalnotorConstant.ITEM_ROBIN_ACC_ID:
                 return 5;
-            case 67:
+            case GalnotorConstant.ITEM_SPIDER_ACC_ID:
                 return 6;
             default:
                 return -1;
