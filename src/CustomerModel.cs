@@ -404,13 +404,13 @@ public class CustomerModel {
                     double price = 0;
                     int priceUnit = 0;
                     bool isMerchantItems;
-                    if (_items[i]["category"].AsInt == 0) {
+                    if (_items[i]["category"].AsInt == (int)ItemCategoryEnum.ITEM) {
                         price = _items[i]["gs_price"].AsDouble;
                         priceUnit = _items[i]["gs_price_unit"].AsInt;
                         isMerchantItems = false;
-                    } else if (_items[i]["category"].AsInt == 2) {
+                    } else if (_items[i]["category"].AsInt == (int)ItemCategoryEnum.VIRTUAL) {
                         price = 4000;
-                        priceUnit = 1;
+                        priceUnit = (int)E_CurrencyType.Jelly;
                         isMerchantItems = false;
                     } else {
                         isMerchantItems = true;

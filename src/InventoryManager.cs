@@ -324,15 +324,15 @@ public class InventoryManager : MonoBehaviour
             txtSellItemName.text = CurrentItemHead.Name;
             // The frame follows CategoryNum, and RarityNum within category 2. Any other value
             // leaves the previous sprite in place.
-            if(CurrentItemHead.CategoryNum == 0)
+            if(CurrentItemHead.CategoryNum == (int)ItemCategoryEnum.ITEM)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetItemFrames(0, false);
             }
-            else if (CurrentItemHead.CategoryNum == 1)
+            else if (CurrentItemHead.CategoryNum == (int)ItemCategoryEnum.MERCH)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetMerchItemFrames(0, true);
             }
-            else if (CurrentItemHead.CategoryNum == 2)
+            else if (CurrentItemHead.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
             {
                 if (CurrentItemHead.RarityNum == 0)
                 {
@@ -350,20 +350,20 @@ public class InventoryManager : MonoBehaviour
             imgSellItemSprite.sprite = itemPanelManager.GetSpriteItem(CurrentItemHead.Id);
             // Shows half of Price. 2d forces floating division, so an integer price of 15 shows
             // 7.5.
-            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHead.Name, CurrentItemHead.Price / 2d, CurrentItemHead.TypeCurrency == 2 ? "Credits" : "Jellies");
+            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHead.Name, CurrentItemHead.Price / 2d, CurrentItemHead.TypeCurrency == (int)E_CurrencyType.Coin ? "Credits" : "Jellies");
         }
         else
         {
             txtSellItemName.text = CurrentItemHand.Name;
-            if (CurrentItemHand.CategoryNum == 0)
+            if (CurrentItemHand.CategoryNum == (int)ItemCategoryEnum.ITEM)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetItemFrames(0, false);
             }
-            else if (CurrentItemHand.CategoryNum == 1)
+            else if (CurrentItemHand.CategoryNum == (int)ItemCategoryEnum.MERCH)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetMerchItemFrames(0, true);
             }
-            else if (CurrentItemHand.CategoryNum == 2)
+            else if (CurrentItemHand.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
             {
                 if (CurrentItemHand.RarityNum == 0)
                 {
@@ -379,7 +379,7 @@ public class InventoryManager : MonoBehaviour
                 }
             }
             imgSellItemSprite.sprite = itemPanelManager.GetSpriteItem(CurrentItemHand.Id);
-            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHand.Name, CurrentItemHand.Price / 2, CurrentItemHand.TypeCurrency == 2 ? "Credits" : "Jellies");
+            txtSellQuestion.text = string.Format("Sell {0} for {1} {2}", CurrentItemHand.Name, CurrentItemHand.Price / 2, CurrentItemHand.TypeCurrency == (int)E_CurrencyType.Coin ? "Credits" : "Jellies");
         }
 
 
@@ -444,15 +444,15 @@ public class InventoryManager : MonoBehaviour
         if (IsEquipHead)
         {
             txtSellItemName.text = CurrentItemHead.Name;
-            if (CurrentItemHead.CategoryNum == 0)
+            if (CurrentItemHead.CategoryNum == (int)ItemCategoryEnum.ITEM)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetItemFrames(0, false);
             }
-            else if (CurrentItemHead.CategoryNum == 1)
+            else if (CurrentItemHead.CategoryNum == (int)ItemCategoryEnum.MERCH)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetMerchItemFrames(0, true);
             }
-            else if (CurrentItemHead.CategoryNum == 2)
+            else if (CurrentItemHead.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
             {
                 if (CurrentItemHead.RarityNum == 0)
                 {
@@ -472,15 +472,15 @@ public class InventoryManager : MonoBehaviour
         else
         {
             txtSellItemName.text = CurrentItemHand.Name;
-            if (CurrentItemHand.CategoryNum == 0)
+            if (CurrentItemHand.CategoryNum == (int)ItemCategoryEnum.ITEM)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetItemFrames(0, false);
             }
-            else if (CurrentItemHand.CategoryNum == 1)
+            else if (CurrentItemHand.CategoryNum == (int)ItemCategoryEnum.MERCH)
             {
                 imgSellItemFrame.sprite = itemPanelManager.GetMerchItemFrames(0, true);
             }
-            else if (CurrentItemHand.CategoryNum == 2)
+            else if (CurrentItemHand.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
             {
                 if (CurrentItemHand.RarityNum == 0)
                 {

@@ -31,15 +31,15 @@ public class ObjItem : MonoBehaviour
 		ItemModel = model;
 		if (ItemModel.SlotType == 0 )
 		{
-			if (ItemModel.CategoryNum == 0)
+			if (ItemModel.CategoryNum == (int)ItemCategoryEnum.ITEM)
 			{
 				imgFrame.sprite = itemManager.GetItemFrames (0, false);
 			}
-			else if (ItemModel.CategoryNum == 1)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.MERCH)
 			{
 				imgFrame.sprite = itemManager.GetMerchItemFrames (0, true);
 			}
-			else if (ItemModel.CategoryNum == 2)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
 			{
 				if (ItemModel.RarityNum == 0)
 				{
@@ -60,15 +60,15 @@ public class ObjItem : MonoBehaviour
 		else if (ItemModel.SlotType == 1)
 		{
 			imgItem.sprite = itemManager.GetSpriteItem (id); 
-			if (ItemModel.CategoryNum == 0)
+			if (ItemModel.CategoryNum == (int)ItemCategoryEnum.ITEM)
 			{
 				imgFrame.sprite = itemManager.GetItemFrames (1, false);
 			}
-			else if (ItemModel.CategoryNum == 1)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.MERCH)
 			{
 				imgFrame.sprite = itemManager.GetMerchItemFrames (1, true);
 			}
-			else if (ItemModel.CategoryNum == 2)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
 			{
 				if (ItemModel.RarityNum == 0)
 				{
@@ -88,15 +88,15 @@ public class ObjItem : MonoBehaviour
 		{
 			// Slot types 2 and 3 show only a frame, with no item icon.
 			imgItem.gameObject.SetActive (false);
-			if (ItemModel.CategoryNum == 0)
+			if (ItemModel.CategoryNum == (int)ItemCategoryEnum.ITEM)
 			{
 				imgFrame.sprite = itemManager.GetItemFrames (0, false);
 			}
-			else if (ItemModel.CategoryNum == 1)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.MERCH)
 			{
 				imgFrame.sprite = itemManager.GetMerchItemFrames (0, true);
 			}
-			else if (ItemModel.CategoryNum == 2)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
 			{
 				if (ItemModel.RarityNum == 0)
 				{
@@ -115,15 +115,15 @@ public class ObjItem : MonoBehaviour
 		else if (ItemModel.SlotType == 3)
 		{
 			imgItem.gameObject.SetActive (false);
-			if (ItemModel.CategoryNum == 0)
+			if (ItemModel.CategoryNum == (int)ItemCategoryEnum.ITEM)
 			{
 				imgFrame.sprite = itemManager.GetItemFrames (2, false);
 			}
-			else if (ItemModel.CategoryNum == 1)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.MERCH)
 			{
 				imgFrame.sprite = itemManager.GetMerchItemFrames (2, true);
 			}
-			else if (ItemModel.CategoryNum == 2)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
 			{
 				if (ItemModel.RarityNum == 0)
 				{
@@ -191,15 +191,15 @@ public class ObjItem : MonoBehaviour
 			inventoryManager.panelClickTxtEffect.text = ItemModel.LevelRequire.ToString();
 			inventoryManager.panelClickItem.sprite = imgItem.sprite;
 
-			if (ItemModel.CategoryNum == 0)
+			if (ItemModel.CategoryNum == (int)ItemCategoryEnum.ITEM)
 			{
 				inventoryManager.panelClickItemFrame.sprite = itemManager.GetItemFrames (0, false);
 			}
-			else if (ItemModel.CategoryNum == 1)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.MERCH)
 			{
 				inventoryManager.panelClickItemFrame.sprite = itemManager.GetMerchItemFrames (0, true);
 			}
-			else if (ItemModel.CategoryNum == 2)
+			else if (ItemModel.CategoryNum == (int)ItemCategoryEnum.VIRTUAL)
 			{
 				if (ItemModel.RarityNum == 0)
 				{
