@@ -154,7 +154,7 @@ public class InventoryManager : MonoBehaviour
         }
 
         // Items is indexed by item id, so it needs an entry for every id that can be equipped.
-        GameObject item = (GameObject) Instantiate(itemPanelManager.Items[id]);
+        GameObject item = Instantiate(itemPanelManager.Items[id]);
         item.transform.SetParent(item_parent.transform);
         item.transform.localScale = Vector3.one;
         item.transform.localPosition = new Vector3(0, 0, 0);
@@ -165,33 +165,33 @@ public class InventoryManager : MonoBehaviour
         // Action 1 equips; UnEquipItem sends 2 to unequip. The creature has already changed before
         // the reply, and EquipCallback ignores the result.
         PersistentSingleton<JsonManager>.Instance.EquipItem(EquipCallback, PersistentSingleton<GlobalManager>.Instance.Customer.Id, id, 1);
-        GameObject item_parent2 = galnotor.transform.FindChild("Behind").gameObject;
+        GameObject behindParent = galnotor.transform.FindChild("Behind").gameObject;
         // Some items also carry a piece on the "Behind" anchor. -1 means the item has none. Only
         // the first child there is replaced.
         int backId = itemPanelManager.GetBackItemId(id);
         // The item replaced in this slot (the customer's id is updated after this) takes its back
         // piece with it, even when the new item has none.
         int oldBackId = itemPanelManager.GetBackItemId(type.Equals("Top") ? PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHead : PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHand);
-        if (oldBackId >= 0 && item_parent2.transform.childCount > 0)
+        if (oldBackId >= 0 && behindParent.transform.childCount > 0)
         {
-            Destroy(item_parent2.transform.GetChild(0).gameObject);
+            Destroy(behindParent.transform.GetChild(0).gameObject);
         }
 
         if (backId >= 0)
         {
-            if (item_parent2.transform.childCount > 0)
+            if (behindParent.transform.childCount > 0)
             {
-                Destroy(item_parent2.transform.GetChild(0).gameObject);
+                Destroy(behindParent.transform.GetChild(0).gameObject);
             }
-            GameObject item2 = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject backItem = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity);
 
             // Passing false keeps the prefab's local transform relative to the new parent instead
             // of its world placement.
-            item2.transform.SetParent(item_parent2.transform, false);
-            item2.gameObject.SetActive(true);
+            backItem.transform.SetParent(behindParent.transform, false);
+            backItem.gameObject.SetActive(true);
 
-            item2.transform.localPosition =  new Vector3(0,0,0);
-            item2.transform.localScale = Vector3.one;
+            backItem.transform.localPosition =  new Vector3(0,0,0);
+            backItem.transform.localScale = Vector3.one;
         }
 
         // The slot icon updates only for these exact anchor names.
@@ -237,10 +237,10 @@ public class InventoryManager : MonoBehaviour
             int backId = itemPanelManager.GetBackItemId(PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHead);
             if (backId >= 0)
             {
-                GameObject item_parent2 = galnotor.transform.FindChild("Behind").gameObject;
-                for (int i = 0; i < item_parent2.transform.childCount; i++)
+                GameObject behindParent = galnotor.transform.FindChild("Behind").gameObject;
+                for (int i = 0; i < behindParent.transform.childCount; i++)
                 {
-                    Destroy(item_parent2.transform.GetChild(i).gameObject);
+                    Destroy(behindParent.transform.GetChild(i).gameObject);
                 }
             }
             GameObject item_parent = galnotor.transform.FindChild("Top").gameObject;
@@ -263,10 +263,10 @@ public class InventoryManager : MonoBehaviour
             int backId = itemPanelManager.GetBackItemId(PersistentSingleton<GlobalManager>.Instance.Customer.CurrentItemHand);
             if (backId >= 0)
             {
-                GameObject item_parent2 = galnotor.transform.FindChild("Behind").gameObject;
-                for (int i = 0; i < item_parent2.transform.childCount; i++)
+                GameObject behindParent = galnotor.transform.FindChild("Behind").gameObject;
+                for (int i = 0; i < behindParent.transform.childCount; i++)
                 {
-                    Destroy(item_parent2.transform.GetChild(i).gameObject);
+                    Destroy(behindParent.transform.GetChild(i).gameObject);
                 }
             }
 
