@@ -382,7 +382,7 @@ public class CustomerModel {
                 {
                     // This value becomes the slot type: 1 for an equipped item, 0 for an owned but
                     // unequipped one.
-                    int itemType = 0;
+                    int slotType = 0;
                     if (_items[i]["current_item"].AsInt == 1)
                     {
                         // item_type 1 is the hand slot and 0 is the head slot. If several items
@@ -390,12 +390,12 @@ public class CustomerModel {
                         if (_items[i]["item_type"].AsInt == 1)
                         {
                             CurrentItemHand = _items[i]["item_id"].AsInt;
-                            itemType = 1;
+                            slotType = 1;
                         }
                         else if (_items[i]["item_type"].AsInt == 0)
                         {
                             CurrentItemHead = _items[i]["item_id"].AsInt;
-                            itemType = 1;
+                            slotType = 1;
                         }
                     }
 
@@ -417,7 +417,7 @@ public class CustomerModel {
                     }
                     model.SetData(_items[i]["item_id"].AsInt, _items[i]["item_name"], _items[i]["effect_des"], _items[i]["item_type"].AsInt,
                         _items[i]["item_des"], price, priceUnit,
-                        itemType, _items[i]["level_require"].AsInt, isMerchantItems, _items[i]["category_str"], _items[i]["rarity_str"],
+                        slotType, _items[i]["level_require"].AsInt, isMerchantItems, _items[i]["category_str"], _items[i]["rarity_str"],
                         _items[i]["category"].AsInt, _items[i]["rarity"].AsInt, 1, _items[i]["ci_id"].AsInt);
                 }
                 else
@@ -592,8 +592,7 @@ public class CustomerModel {
             {
                 if (Notifications[i].Time.CompareTo(Notifications[j].Time) <= 0)
                 {
-                    NotificationModel notification = new NotificationModel();
-                    notification = Notifications[i];
+                    NotificationModel notification = Notifications[i];
                     Notifications[i] = Notifications[j];
                     Notifications[j] = notification;
                 }
