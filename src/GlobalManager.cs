@@ -204,8 +204,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 		else
 		{
 			// An exact multiple of 1800 gives a full 1800-second wait, not 0.
-			float remainder = (float)(30 * 60 - timeDelta % (30 * 60));
-			TimeRechargeHP = remainder;
+			TimeRechargeHP = (float)(30 * 60 - timeDelta % (30 * 60));
 			if(TimeRechargeHP<0)
 			{
 				if(Customer.Hp < Customer.MaxHp)
@@ -561,9 +560,9 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 		this.districts.Clear();
 		for(int i=0; i < districts.Count; i++)
 		{
-			SearchItemModel status = new SearchItemModel();
-			status.SetData(districts[i]["district_id"].AsInt, (string)districts[i]["district_name"]);
-			this.districts.Add(status);
+			SearchItemModel district = new SearchItemModel();
+			district.SetData(districts[i]["district_id"].AsInt, (string)districts[i]["district_name"]);
+			this.districts.Add(district);
 		}
 	}
 	#endregion
@@ -574,9 +573,9 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 		this.cuisines.Clear();
 		for(int i=0; i < cuisines.Count; i++)
 		{
-			SearchItemModel status = new SearchItemModel();
-			status.SetData(cuisines[i]["cuisine_id"].AsInt, (string)cuisines[i]["cuisine_des"]);
-			this.cuisines.Add(status);
+			SearchItemModel cuisine = new SearchItemModel();
+			cuisine.SetData(cuisines[i]["cuisine_id"].AsInt, (string)cuisines[i]["cuisine_des"]);
+			this.cuisines.Add(cuisine);
 		}
 	}
 	#endregion
@@ -587,9 +586,9 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 		this.styles.Clear();
 		for(int i=0; i < styles.Count; i++)
 		{
-			SearchItemModel status = new SearchItemModel();
-			status.SetData(styles[i]["ss_id"].AsInt, (string)styles[i]["ss_des"]);
-			this.styles.Add(status);
+			SearchItemModel style = new SearchItemModel();
+			style.SetData(styles[i]["ss_id"].AsInt, (string)styles[i]["ss_des"]);
+			this.styles.Add(style);
 		}
 	}
 	#endregion
@@ -612,9 +611,9 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 					{
 						// Only the first 80 characters are read; a shorter body leaves '\0'
 						// characters in the result.
-						char[] cs = new char[80];
-						sr.ReadBlock(cs, 0, cs.Length);
-						foreach(char ch in cs)
+						char[] buffer = new char[80];
+						sr.ReadBlock(buffer, 0, buffer.Length);
+						foreach(char ch in buffer)
 						{
 							html += ch;
 						}
@@ -667,8 +666,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 			{
 				if(leaderboards[j].Number < leaderboards[i].Number)
 				{
-					FriendModel friend = new FriendModel();
-					friend = leaderboards[j];
+					FriendModel friend = leaderboards[j];
 					leaderboards[j] = leaderboards[i];
 					leaderboards[i] = friend;
 				}
@@ -689,8 +687,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 			{
 				if(searchFriends[j].Id < searchFriends[i].Id)
 				{
-					SearchFriendModel friend = new SearchFriendModel();
-					friend = searchFriends[j];
+					SearchFriendModel friend = searchFriends[j];
 					searchFriends[j] = searchFriends[i];
 					searchFriends[i] = friend;
 				}
@@ -711,8 +708,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 			{
 				if(achievements[j].Id < achievements[i].Id)
 				{
-					AchievementModel achievement = new AchievementModel();
-					achievement = achievements[j];
+					AchievementModel achievement = achievements[j];
 					achievements[j] = achievements[i];
 					achievements[i] = achievement;
 				}
