@@ -22,7 +22,7 @@ public class EditAvatar : MonoBehaviour {
 			// gives a 720x720 crop.
 			float length = result.Image.width > result.Image.height ? result.Image.height : result.Image.width;
 
-			imgProfilePic.sprite = Sprite.Create ((Texture2D)result.Image, new Rect (0f, 0f, length, length), new Vector2 (0.5f, 0.5f));
+			imgProfilePic.sprite = Sprite.Create (result.Image, new Rect (0f, 0f, length, length), new Vector2 (0.5f, 0.5f));
 		} else {
 			AN_PoupsProxy.showMessage("Image Pick Rsult", "Failed");
 		}

@@ -125,7 +125,7 @@ public class GalnotorWalk : MonoBehaviour
             // flash appears.
             if (flashImages.Count < 7)
             {
-                flashImg = Instantiate(flashPrefab, gameObject.transform.position, Quaternion.identity) as Image;
+                flashImg = Instantiate(flashPrefab, gameObject.transform.position, Quaternion.identity);
                 flashImg.rectTransform.SetParent(galnotorParent);
                 flashImg.rectTransform.SetAsFirstSibling();
                 flashImg.rectTransform.localScale = new Vector3(2f, 2f, 2f);

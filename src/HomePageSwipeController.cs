@@ -141,8 +141,8 @@ public class HomePageSwipeController : MonoBehaviour
     /// </summary>
     private bool CheckMousePosition()
     {
-        return AreCoordsWithinUiObject((Vector2) Input.mousePosition, panelFriend) || AreCoordsWithinUiObject((Vector2) Input.mousePosition, panelLeaderboard)
-        || AreCoordsWithinUiObject((Vector2)Input.mousePosition, objInventory);
+        return AreCoordsWithinUiObject(Input.mousePosition, panelFriend) || AreCoordsWithinUiObject(Input.mousePosition, panelLeaderboard)
+        || AreCoordsWithinUiObject(Input.mousePosition, objInventory);
     }
     public bool AreCoordsWithinUiObject(Vector2 coords, RectTransform rectTransform)
     {  
