@@ -10,7 +10,7 @@ public class GalnotorJump : MonoBehaviour
     private Vector2 jumpLeft = new Vector3(-4, 30);
     private Vector2 jumpRight = new Vector3(4, 30);
     private Vector2 jumpVector;
-    private bool flagJump;
+    private bool isFalling;
     private float scale;
     private int jumpSoundCount;
 
@@ -42,8 +42,8 @@ public class GalnotorJump : MonoBehaviour
         galnotor.velocity += jumpVector * Time.deltaTime;
         if (galnotor.velocity.y >= 7f)
             jumpVector.y = -30f;
-        if (galnotor.velocity.y < 0f && !flagJump)
-            flagJump = true;
+        if (galnotor.velocity.y < 0f && !isFalling)
+            isFalling = true;
         CalculateShadownSize();
         UpdateShadow();
 
@@ -52,7 +52,7 @@ public class GalnotorJump : MonoBehaviour
         if (galnotor.transform.position.y <= startPosition.y && jumpVector.y < 0)
         {
             canJump = false;
-            flagJump = false;
+            isFalling = false;
             scale = 1f;
             galnotor.velocity = new Vector2(0f, 0f);
             galnotor.transform.position = new Vector3(galnotor.transform.position.x, startPosition.y, galnotor.transform.position.z);
@@ -106,7 +106,7 @@ public class GalnotorJump : MonoBehaviour
     {
         // Shrinks by 0.02 per physics step while rising and grows back while falling, so the
         // shadow scale follows height.
-        if (!flagJump)
+        if (!isFalling)
             scale -= 0.02f;
         else
             scale += 0.02f;
