@@ -28,7 +28,7 @@ public class HomePageSwipeController : MonoBehaviour
     
     private const int mMessageWidth = 200;  // width of feedback message
     private const int mMessageHeight = 64;  // height of feedback message
-    bool isScrollingLeaderboard;
+    bool isPressOnPanel;
     // Update is called once per frame
     void Update()
     {
@@ -41,13 +41,13 @@ public class HomePageSwipeController : MonoBehaviour
 
             // This is decided when the press starts, so a drag that begins inside one of the
             // panels is skipped even if it ends outside.
-            isScrollingLeaderboard = CheckMousePosition(); ;
+            isPressOnPanel = CheckMousePosition(); ;
                 
         }
         // Stop tracking swipe and figure out what to do
         if (Input.GetMouseButtonUp(0))
         {
-            if (isScrollingLeaderboard)
+            if (isPressOnPanel)
             {
                 // Leaves Update, which is fine because nothing follows the release handling.
                 return;
