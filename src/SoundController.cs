@@ -90,18 +90,18 @@ public class SoundController : PersistentSingleton<SoundController>
     }
 
     // chơi sound loop số lượng nhất định
-    public IEnumerator PlayLoopSound(string name, int time)
+    public IEnumerator PlayLoopSound(string name, int count)
     {
         var source = GetSourceFromPool();
         source.clip = GetSoundByName(name);
         source.volume = volume;
 
         int i = 0;
-        while (i < time)
+        while (i < count)
         {
             source.Play();
             // Each pass waits one clip length, so the total time is the clip length times the
-            // count: a 0.5 s clip with time 3 runs about 1.5 s. A count of zero or less plays
+            // count: a 0.5 s clip with count 3 runs about 1.5 s. A count of zero or less plays
             // nothing. The caller has to run this with StartCoroutine.
             yield return new WaitForSeconds(source.clip.length);
             source.Stop();
@@ -115,12 +115,12 @@ public class SoundController : PersistentSingleton<SoundController>
 
     public void PlayRandomSound(int randomListId)
     {
-        // The integer Random.Range excludes its upper bound, so s always indexes a valid clip. An
+        // The integer Random.Range excludes its upper bound, so clipIndex always indexes a valid clip. An
         // empty randomSounds list fails when it is indexed.
-        var s = Random.Range(0, randomList[randomListId].randomSounds.Count);
+        var clipIndex = Random.Range(0, randomList[randomListId].randomSounds.Count);
         var source = GetSourceFromPool();
 
-        source.clip = randomList[randomListId].randomSounds[s];
+        source.clip = randomList[randomListId].randomSounds[clipIndex];
         source.volume = volume;
         source.loop = false;
 
@@ -226,11 +226,11 @@ public class SoundController : PersistentSingleton<SoundController>
 
     private AudioClip FindAudioInListByName(string name, List<AudioClip> theList)
     {
-        foreach (var au in theList)
+        foreach (var clip in theList)
         {
-            if (au.name == name)
+            if (clip.name == name)
             {
-                return au;
+                return clip;
             }
         }
         // The first clip with a matching name wins. When no name matches, defaultClip plays
