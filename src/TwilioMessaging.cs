@@ -22,9 +22,9 @@ public class TwilioMessaging : MonoBehaviour
 	
 	public void SendPinCode(string mobileNumber, string pinCode)
 	{		
-		string tempURL = "https://" + url + account_sid + service;
+		string requestUrl = "https://" + url + account_sid + service;
 		
-		 HTTPRequest request = new HTTPRequest(new Uri(tempURL), HTTPMethods.Post, OnSendCodeComplete);
+		 HTTPRequest request = new HTTPRequest(new Uri(requestUrl), HTTPMethods.Post, OnSendCodeComplete);
         
 		request.Credentials = new Credentials(account_sid, auth);
 		
@@ -70,10 +70,10 @@ public class TwilioMessaging : MonoBehaviour
 		
 		form.AddField("Body", body);
 		
-		string tempURL = "https://" + account_sid + ":" + auth + "@" + url + account_sid + service;
+		string requestUrl = "https://" + account_sid + ":" + auth + "@" + url + account_sid + service;
 		Debug.Log("https://" + url + service);
         
-		WWW www = new WWW(tempURL, form);
+		WWW www = new WWW(requestUrl, form);
         
 		StartCoroutine(WaitForRequest(www));
 	}
