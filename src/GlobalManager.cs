@@ -561,7 +561,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 		for(int i=0; i < districts.Count; i++)
 		{
 			SearchItemModel district = new SearchItemModel();
-			district.SetData(districts[i]["district_id"].AsInt, (string)districts[i]["district_name"]);
+			district.SetData(districts[i]["district_id"].AsInt, districts[i]["district_name"]);
 			this.districts.Add(district);
 		}
 	}
@@ -574,7 +574,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 		for(int i=0; i < cuisines.Count; i++)
 		{
 			SearchItemModel cuisine = new SearchItemModel();
-			cuisine.SetData(cuisines[i]["cuisine_id"].AsInt, (string)cuisines[i]["cuisine_des"]);
+			cuisine.SetData(cuisines[i]["cuisine_id"].AsInt, cuisines[i]["cuisine_des"]);
 			this.cuisines.Add(cuisine);
 		}
 	}
@@ -587,7 +587,7 @@ public class GlobalManager : PersistentSingleton<GlobalManager>
 		for(int i=0; i < styles.Count; i++)
 		{
 			SearchItemModel style = new SearchItemModel();
-			style.SetData(styles[i]["ss_id"].AsInt, (string)styles[i]["ss_des"]);
+			style.SetData(styles[i]["ss_id"].AsInt, styles[i]["ss_des"]);
 			this.styles.Add(style);
 		}
 	}
