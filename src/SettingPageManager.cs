@@ -26,7 +26,7 @@ public class SettingPageManager : MonoBehaviour {
 
     public RectTransform pageAboutUs;
 
-    private Vector2 oldPosPrivacyPage;
+    private Vector2 oldPosAboutUsPage;
 
     private const char CHAR_PLUS = '+';
 
@@ -63,7 +63,7 @@ public class SettingPageManager : MonoBehaviour {
     private void Init() {
         // Captures the about page's off-screen resting position so BtnAboutUsBack can slide it
         // back to where it started.
-        this.oldPosPrivacyPage = this.pageAboutUs.anchoredPosition;
+        this.oldPosAboutUsPage = this.pageAboutUs.anchoredPosition;
     }
     #endregion
 
@@ -157,7 +157,7 @@ public class SettingPageManager : MonoBehaviour {
     }
 
     public void BtnAboutUsBack() {
-        pageAboutUs.DOAnchorPos(oldPosPrivacyPage, 0.5f, false);
+        pageAboutUs.DOAnchorPos(oldPosAboutUsPage, 0.5f, false);
     }
 
     public void BtnPrivacyClick() {
