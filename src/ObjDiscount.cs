@@ -61,7 +61,7 @@ public class ObjDiscount : MonoBehaviour
 			model.Type,
 			model.AvatarUrl,
 			model.AvatarRaw,
-			(float)model.Credit,
+			model.Credit,
 			model.Distance,
 			model.RemainTime,
 			model.Description,

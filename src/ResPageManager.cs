@@ -2023,7 +2023,7 @@ public class ResPageManager : MonoBehaviour {
         if (success)
         {
             JObject item = json["item"];
-            txtHeroName.text = (string)item["item_name"];
+            txtHeroName.text = item["item_name"];
 
         }
         else
