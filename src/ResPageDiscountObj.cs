@@ -152,8 +152,7 @@ public class ResPageDiscountObj : MonoBehaviour
 	{
 		if (success)
 		{
-			var tmp = json["exp_redemption"].AsFloat;
-			txtExpGain.text = tmp.ToString();
+			txtExpGain.text = json["exp_redemption"].AsFloat.ToString();
 		}
 	}
 
