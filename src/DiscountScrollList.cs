@@ -6,9 +6,9 @@ public class DiscountScrollList : DynamicScrollView {
 
 	/// <summary>
 	/// Adds one copy of the discount prefab to the grid, reset to local origin and unit scale. The
-	/// JSON is not read here.
+	/// model is not read here.
 	/// </summary>
-	protected override void InitializeNewItem<JObject>(JObject json)
+	protected override void InitializeNewItem<T>(T model)
 	{
 		ObjDiscount discount = Instantiate (objDiscount);
 		discount.transform.SetParent (gridLayout.transform);

@@ -13,23 +13,23 @@ public class RestaurantScrollList : DynamicScrollView {
 		}
 	}
 
-	protected override void InitializeNewItem2<DiscountModel>(DiscountModel model)
+	protected override void InitializeNewItem2<T>(T model)
 	{	
 		// Outlets farther than 15 km get no item at all.
-		if((model as global::DiscountModel).Distance <= 15)
+		if((model as DiscountModel).Distance <= 15)
 		{
 			ObjDiscount obj = Instantiate(objDiscount);
 			obj.transform.SetParent (gridLayout.transform);
 			obj.rect.localPosition = new Vector3(0, 0, 0);
 			obj.transform.localScale = Vector3.one;
 			obj.gameObject.SetActive(true);
-			SetValue((model as global::DiscountModel), obj);
+			SetValue((model as DiscountModel), obj);
 		}
 	}
 	
-	protected override void SetValueItem2<DiscountModel>(DiscountModel model, GameObject obj)
+	protected override void SetValueItem2<T>(T model, GameObject obj)
 	{
-		SetValue((model as global::DiscountModel), obj.GetComponent<ObjDiscount>());
+		SetValue((model as DiscountModel), obj.GetComponent<ObjDiscount>());
 	}
 
 	public void SetValue(DiscountModel model, ObjDiscount obj)
