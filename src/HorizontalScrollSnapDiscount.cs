@@ -13,22 +13,22 @@ public class HorizontalScrollSnapDiscount : HorizontalScrollSnap
     public Text txtDescription;
     public ResPageManager resPageManager;
 
-    protected override void ChangeNameInfo(int currentScene)
+    protected override void ChangeNameInfo(int currentScreen)
     {
         if (txtName == null)
             return;
 
-        // currentScene indexes DiscountModels directly, so the number of pages must not exceed the
+        // currentScreen indexes DiscountModels directly, so the number of pages must not exceed the
         // list length.
-        txtName.text = resPageManager.DiscountModels[currentScene].ShortName;
+        txtName.text = resPageManager.DiscountModels[currentScreen].ShortName;
 
-        txtDescription.text = resPageManager.IsMoreDescription2 ? resPageManager.DiscountModels[currentScene].Description : resPageManager.DiscountModels[currentScene].ShortDescription;
+        txtDescription.text = resPageManager.IsMoreDescription2 ? resPageManager.DiscountModels[currentScreen].Description : resPageManager.DiscountModels[currentScreen].ShortDescription;
         StartCoroutine(resPageManager.FixMainContentHeight());
 
         if(!resPageManager.IsMoreDescription2) {
             // While collapsed, the More button hides only when the Description is under 40
             // characters and the Name is under 20.
-            if(resPageManager.DiscountModels[currentScene].Description.Length < 40 && resPageManager.DiscountModels[currentScene].Name.Length < 20) {
+            if(resPageManager.DiscountModels[currentScreen].Description.Length < 40 && resPageManager.DiscountModels[currentScreen].Name.Length < 20) {
                 resPageManager.btnMore2.SetActive(false);
             }
             else {
@@ -36,7 +36,7 @@ public class HorizontalScrollSnapDiscount : HorizontalScrollSnap
             }
         }
 
-        PersistentSingleton<GlobalManager>.Instance.CurrentDiscount = resPageManager.DiscountModels[currentScene];
+        PersistentSingleton<GlobalManager>.Instance.CurrentDiscount = resPageManager.DiscountModels[currentScreen];
 
     }
 }
