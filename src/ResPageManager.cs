@@ -213,7 +213,7 @@ public class ResPageManager : MonoBehaviour {
     CustomerModel.SetValueCallback SetValueCallback;
 
 
-	int count = default(int);
+	int tutorialRestFrames = default(int);
 
     #endregion
 
@@ -351,9 +351,9 @@ public class ResPageManager : MonoBehaviour {
     void Update () {
 		if (canvasManager.fromTutorialRest == true) {
 			canvasManager.canvases[9].SetActive(true);
-			count = count + 1;
-			if (count == 20) {
-				count = 0;
+			tutorialRestFrames = tutorialRestFrames + 1;
+			if (tutorialRestFrames == 20) {
+				tutorialRestFrames = 0;
 			canvasManager.fromTutorialRest = false;
 
 			}
@@ -711,10 +711,10 @@ public class ResPageManager : MonoBehaviour {
 
         if (!lastMakeRedemptionTime.Equals (string.Empty)) {
             DateTime lastMakeRedemtionDateTime = DateTime.Parse (lastMakeRedemptionTime);
-            TimeSpan t = DateTime.Now.Subtract (lastMakeRedemtionDateTime);
+            TimeSpan elapsed = DateTime.Now.Subtract (lastMakeRedemtionDateTime);
 
-            if (t.TotalSeconds < 120) {
-                return 120 - t.TotalSeconds;
+            if (elapsed.TotalSeconds < 120) {
+                return 120 - elapsed.TotalSeconds;
             }
             return -1;
         }
@@ -727,15 +727,15 @@ public class ResPageManager : MonoBehaviour {
         }
         imageSlideContent.transform.DetachChildren ();
 
-        int tempCount = 0;
+        int slideNumber = 0;
 
         for (int i = 0; i < imagesUrl.Count; i++) {
-            tempCount++;
-            StartCoroutine (AddSlideImageItem (imagesUrl[i], tempCount, imagesUrl.Count));
+            slideNumber++;
+            StartCoroutine (AddSlideImageItem (imagesUrl[i], slideNumber, imagesUrl.Count));
         }
     }
 
-    public IEnumerator AddSlideImageItem (string url, int tempCount, int imagesUrlLength) {
+    public IEnumerator AddSlideImageItem (string url, int slideNumber, int imagesUrlLength) {
         if (url != null) {
             RectTransform newItem = Instantiate (imageSlidePrefab);
             newItem.SetParent (imageSlideContent.transform);
@@ -743,7 +743,7 @@ public class ResPageManager : MonoBehaviour {
             newItem.localScale = Vector3.one;
             newItem.gameObject.SetActive (true);
 
-            if (tempCount == imagesUrlLength) {
+            if (slideNumber == imagesUrlLength) {
                 imageSlider.Init ();
 
 				if (IsClosed) {
