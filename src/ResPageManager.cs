@@ -1831,25 +1831,25 @@ public class ResPageManager : MonoBehaviour {
     public int checkExistingMerchantItem()
     {
         int currentItem=0;
-        int currentItem2 = 0;
-        int currentItem3 = 0;
+        int hasFirstItem = 0;
+        int hasSecondItem = 0;
         if(PersistentSingleton<GlobalManager>.Instance.CurrentResId == 87 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 88 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 89 ||
         PersistentSingleton<GlobalManager>.Instance.CurrentResId == 90 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 91 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 92)
             {
             for(int i = 0 ; i < PersistentSingleton<GlobalManager>.Instance.Customer.Items.Count ; i++)
                 if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 22){
-                    currentItem2 = 1;
+                    hasFirstItem = 1;
                 }else if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 23){
-                    currentItem3 = 1;
+                    hasSecondItem = 1;
                 }
 
-                if(currentItem2 == 1 && currentItem3 == 1){
+                if(hasFirstItem == 1 && hasSecondItem == 1){
                     RandomSetupWithoutMerchant();
                     BtnBuyGachapon();
-                }else if(currentItem2 == 1){
+                }else if(hasFirstItem == 1){
                     currentItem = curryItems[1];
 
-                }else if(currentItem3 == 1){
+                }else if(hasSecondItem == 1){
                     currentItem = curryItems[0];
                 }else{
                     currentItem = curryItems[UnityEngine.Random.Range(0,curryItems.Length)];
@@ -1859,18 +1859,18 @@ public class ResPageManager : MonoBehaviour {
             {
                 for(int i = 0 ; i < PersistentSingleton<GlobalManager>.Instance.Customer.Items.Count ; i++)
                     if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 88){
-                        currentItem2 = 1;
+                        hasFirstItem = 1;
                     }else if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 89){
-                        currentItem3 = 1;
+                        hasSecondItem = 1;
                     }
 
-                if(currentItem2 == 1 && currentItem3 == 1){
+                if(hasFirstItem == 1 && hasSecondItem == 1){
                     RandomSetupWithoutMerchant();
                     BtnBuyGachapon();
-                }else if(currentItem2 == 1){
+                }else if(hasFirstItem == 1){
                     currentItem = scoopItems[1];
 
-                }else if(currentItem3 == 1){
+                }else if(hasSecondItem == 1){
                     currentItem = scoopItems[0];
                 }else{
                     currentItem = scoopItems[UnityEngine.Random.Range(0,scoopItems.Length)];
@@ -1908,17 +1908,17 @@ public class ResPageManager : MonoBehaviour {
     }
     public int RandomWeighted()
     {
-        int value = 0;
-        int result = 0;
-        int num = UnityEngine.Random.Range(0, weightTotal + 1);
-        for (value = 0; value < weights.Length; ++value)
+        int index = 0;
+        int runningWeight = 0;
+        int roll = UnityEngine.Random.Range(0, weightTotal + 1);
+        for (index = 0; index < weights.Length; ++index)
         {
-            result += weights[value];
-            if (result >= num)
+            runningWeight += weights[index];
+            if (runningWeight >= roll)
                 break;
         }
 
-        return value;
+        return index;
     }
     public void GetCategoryItemCallback (bool success, JObject json) {
 		if (success){
