@@ -33,16 +33,16 @@ public class NotificationDropDown : MonoBehaviour {
 
 	public IEnumerator AnimateBeginHelper()
 	{
-		float oldY_banner = imgNotification.anchoredPosition.y;
-		Vector3 tempPos_banner = imgNotification.anchoredPosition;
+		float shownY = imgNotification.anchoredPosition.y;
+		Vector3 hiddenPosition = imgNotification.anchoredPosition;
 		// Moves the banner up by its own height so it can slide down into place.
-		tempPos_banner.y = imgNotification.rect.height;
+		hiddenPosition.y = imgNotification.rect.height;
 
-		imgNotification.anchoredPosition = tempPos_banner;
+		imgNotification.anchoredPosition = hiddenPosition;
 
 		// Waits 1 s before the banner drops in.
 		yield return new WaitForSeconds (1f);
-		AnimateBanner(oldY_banner, tempPos_banner.y);
+		AnimateBanner(shownY, hiddenPosition.y);
 	}
 
 	/// <summary>
