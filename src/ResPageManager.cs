@@ -1805,13 +1805,13 @@ public class ResPageManager : MonoBehaviour {
 		effectButtonGlow.gameObject.SetActive(false);
         effectButtonGlow.Stop();
         rarity = RandomWeighted();
-		if(rarity == 0){
+		if(rarity == things.common){
 			int itemCommon = commonItems[UnityEngine.Random.Range(0,commonItems.Length)];
 			CheckCustomerBuyGachapon(itemCommon);
-		}else if(rarity == 1){
+		}else if(rarity == things.rare){
 			int itemRare = rareItems[UnityEngine.Random.Range(0,rareItems.Length)];
 			CheckCustomerBuyGachapon(itemRare);
-		}else if(rarity == 2){
+		}else if(rarity == things.super_rare){
 			int itemSuperRare = superRareItems[UnityEngine.Random.Range(0,superRareItems.Length)];
 			CheckCustomerBuyGachapon(itemSuperRare);
 		}else {
@@ -1934,8 +1934,8 @@ public class ResPageManager : MonoBehaviour {
 
 	public void AddGachaponItemCallback(bool success, JObject json){
 		if (success) {
-			if(rarity == 0){
-				ballIndex = 0;
+			if(rarity == things.common){
+				ballIndex = things.common;
 				int itemIdCommon = json["item_id"].AsInt;
 				itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdCommon);
 				itemCommonGlow.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdCommon);
@@ -1950,8 +1950,8 @@ public class ResPageManager : MonoBehaviour {
 				itemPopup.GetComponent<RectTransform>().localScale = new Vector3(1.5f,1.5f,1f);
 				PersistentSingleton<JsonManager>.Instance.GetItemById(GetItemInfoCallback, itemIdCommon);
 				BtnBuyGachaponDrop();
-			}else if(rarity == 1){
-				ballIndex = 1;
+			}else if(rarity == things.rare){
+				ballIndex = things.rare;
 				int itemIdRare =  json["item_id"].AsInt;
 				itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdRare);
 				itemRareGlow.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdRare);
@@ -1967,8 +1967,8 @@ public class ResPageManager : MonoBehaviour {
 				}
 				PersistentSingleton<JsonManager>.Instance.GetItemById(GetItemInfoCallback, itemIdRare);
 				BtnBuyGachaponDrop();
-			}else if(rarity == 2){
-				ballIndex = 2;
+			}else if(rarity == things.super_rare){
+				ballIndex = things.super_rare;
 				int itemIdSuperRare =  json["item_id"].AsInt;
 				itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdSuperRare);
 				
@@ -1988,8 +1988,8 @@ public class ResPageManager : MonoBehaviour {
 			BtnBuyGachaponDrop();
 
 
-			}else if(rarity == 3){
-			ballIndex = 3;
+			}else if(rarity == things.merchant){
+			ballIndex = things.merchant;
 			int itemIdMerchant =  json["item_id"].AsInt;
 			itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdMerchant);
 			
@@ -2079,7 +2079,7 @@ public class ResPageManager : MonoBehaviour {
 			itemPopup2.GetComponent<Image>().SetNativeSize();
 			itemPopup2.GetComponent<RectTransform>().localScale = new Vector3(1.5f,1.5f,1f);
 
-			ballIndex = 3;
+			ballIndex = things.merchant;
 			BtnBuyGachaponDrop();
 	}
 	public void BtnGachaponClick2()
@@ -2103,19 +2103,19 @@ public class ResPageManager : MonoBehaviour {
 		animKnob.Play();
         PersistentSingleton<SoundController>.Instance.PlaySound("CoinMechanism");
 
-		if(ballIndex == 0){
+		if(ballIndex == things.common){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[0];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[0];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[3];
-		}else if (ballIndex == 1){
+		}else if (ballIndex == things.rare){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[1];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[1];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[4];
-		}else if (ballIndex == 2){
+		}else if (ballIndex == things.super_rare){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[2];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[2];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[5];
-		}else if (ballIndex == 3){
+		}else if (ballIndex == things.merchant){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[3];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[6];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[7];
@@ -2202,13 +2202,13 @@ public class ResPageManager : MonoBehaviour {
    
 
 		sq.AppendInterval(0.1f).OnComplete(superRareBallAnim);
-		if(ballIndex == 0){
+		if(ballIndex == things.common){
 		sq.AppendInterval(0.1f).OnComplete(commonBallAnim);
-		}else if(ballIndex == 1){
+		}else if(ballIndex == things.rare){
 		sq.AppendInterval(0.1f).OnComplete(rareBallAnim);
-		}else if(ballIndex == 2){
+		}else if(ballIndex == things.super_rare){
 		sq.AppendInterval(0.1f).OnComplete(superRareBallAnim);
-		}else if(ballIndex == 3){
+		}else if(ballIndex == things.merchant){
 		sq.AppendInterval(0.1f).OnComplete(merchantBallAnim);
 		}
 	}
@@ -2404,22 +2404,22 @@ public class ResPageManager : MonoBehaviour {
 
 			});
 			
-			if(ballIndex == 0){
+			if(ballIndex == things.common){
 				sq.AppendCallback(() =>
 				{
 					objCommonText.gameObject.SetActive(true);
 				});
-			}else if(ballIndex == 1){
+			}else if(ballIndex == things.rare){
 				sq.AppendCallback(() =>
 				{
 					objRareText.gameObject.SetActive(true);
 				});
-			}else if(ballIndex == 2){
+			}else if(ballIndex == things.super_rare){
 				sq.AppendCallback(() =>
 				{
 					objSuperRareText.gameObject.SetActive(true);
 				});
-			}else if(ballIndex == 3){
+			}else if(ballIndex == things.merchant){
 				sq.AppendCallback(() =>
 				{
 					objMerchantText.gameObject.SetActive(true);
