@@ -213,7 +213,7 @@ public class ResPageManager : MonoBehaviour {
     CustomerModel.SetValueCallback SetValueCallback;
 
 
-	int count = default(int);
+	int tutorialRestFrames = default(int);
 
     #endregion
 
@@ -351,9 +351,9 @@ public class ResPageManager : MonoBehaviour {
     void Update () {
 		if (canvasManager.fromTutorialRest == true) {
 			canvasManager.canvases[9].SetActive(true);
-			count = count + 1;
-			if (count == 20) {
-				count = 0;
+			tutorialRestFrames = tutorialRestFrames + 1;
+			if (tutorialRestFrames == 20) {
+				tutorialRestFrames = 0;
 			canvasManager.fromTutorialRest = false;
 
 			}
@@ -711,10 +711,10 @@ public class ResPageManager : MonoBehaviour {
 
         if (!lastMakeRedemptionTime.Equals (string.Empty)) {
             DateTime lastMakeRedemtionDateTime = DateTime.Parse (lastMakeRedemptionTime);
-            TimeSpan t = DateTime.Now.Subtract (lastMakeRedemtionDateTime);
+            TimeSpan elapsed = DateTime.Now.Subtract (lastMakeRedemtionDateTime);
 
-            if (t.TotalSeconds < 120) {
-                return 120 - t.TotalSeconds;
+            if (elapsed.TotalSeconds < 120) {
+                return 120 - elapsed.TotalSeconds;
             }
             return -1;
         }
@@ -727,15 +727,15 @@ public class ResPageManager : MonoBehaviour {
         }
         imageSlideContent.transform.DetachChildren ();
 
-        int tempCount = 0;
+        int slideNumber = 0;
 
         for (int i = 0; i < imagesUrl.Count; i++) {
-            tempCount++;
-            StartCoroutine (AddSlideImageItem (imagesUrl[i], tempCount, imagesUrl.Count));
+            slideNumber++;
+            StartCoroutine (AddSlideImageItem (imagesUrl[i], slideNumber, imagesUrl.Count));
         }
     }
 
-    public IEnumerator AddSlideImageItem (string url, int tempCount, int imagesUrlLength) {
+    public IEnumerator AddSlideImageItem (string url, int slideNumber, int imagesUrlLength) {
         if (url != null) {
             RectTransform newItem = Instantiate (imageSlidePrefab);
             newItem.SetParent (imageSlideContent.transform);
@@ -743,7 +743,7 @@ public class ResPageManager : MonoBehaviour {
             newItem.localScale = Vector3.one;
             newItem.gameObject.SetActive (true);
 
-            if (tempCount == imagesUrlLength) {
+            if (slideNumber == imagesUrlLength) {
                 imageSlider.Init ();
 
 				if (IsClosed) {
@@ -1805,13 +1805,13 @@ public class ResPageManager : MonoBehaviour {
 		effectButtonGlow.gameObject.SetActive(false);
         effectButtonGlow.Stop();
         rarity = RandomWeighted();
-		if(rarity == 0){
+		if(rarity == things.common){
 			int itemCommon = commonItems[UnityEngine.Random.Range(0,commonItems.Length)];
 			CheckCustomerBuyGachapon(itemCommon);
-		}else if(rarity == 1){
+		}else if(rarity == things.rare){
 			int itemRare = rareItems[UnityEngine.Random.Range(0,rareItems.Length)];
 			CheckCustomerBuyGachapon(itemRare);
-		}else if(rarity == 2){
+		}else if(rarity == things.super_rare){
 			int itemSuperRare = superRareItems[UnityEngine.Random.Range(0,superRareItems.Length)];
 			CheckCustomerBuyGachapon(itemSuperRare);
 		}else {
@@ -1831,25 +1831,25 @@ public class ResPageManager : MonoBehaviour {
     public int checkExistingMerchantItem()
     {
         int currentItem=0;
-        int currentItem2 = 0;
-        int currentItem3 = 0;
+        int hasFirstItem = 0;
+        int hasSecondItem = 0;
         if(PersistentSingleton<GlobalManager>.Instance.CurrentResId == 87 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 88 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 89 ||
         PersistentSingleton<GlobalManager>.Instance.CurrentResId == 90 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 91 || PersistentSingleton<GlobalManager>.Instance.CurrentResId == 92)
             {
             for(int i = 0 ; i < PersistentSingleton<GlobalManager>.Instance.Customer.Items.Count ; i++)
                 if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 22){
-                    currentItem2 = 1;
+                    hasFirstItem = 1;
                 }else if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 23){
-                    currentItem3 = 1;
+                    hasSecondItem = 1;
                 }
 
-                if(currentItem2 == 1 && currentItem3 == 1){
+                if(hasFirstItem == 1 && hasSecondItem == 1){
                     RandomSetupWithoutMerchant();
                     BtnBuyGachapon();
-                }else if(currentItem2 == 1){
+                }else if(hasFirstItem == 1){
                     currentItem = curryItems[1];
 
-                }else if(currentItem3 == 1){
+                }else if(hasSecondItem == 1){
                     currentItem = curryItems[0];
                 }else{
                     currentItem = curryItems[UnityEngine.Random.Range(0,curryItems.Length)];
@@ -1859,18 +1859,18 @@ public class ResPageManager : MonoBehaviour {
             {
                 for(int i = 0 ; i < PersistentSingleton<GlobalManager>.Instance.Customer.Items.Count ; i++)
                     if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 88){
-                        currentItem2 = 1;
+                        hasFirstItem = 1;
                     }else if(PersistentSingleton<GlobalManager>.Instance.Customer.Items[i].Id == 89){
-                        currentItem3 = 1;
+                        hasSecondItem = 1;
                     }
 
-                if(currentItem2 == 1 && currentItem3 == 1){
+                if(hasFirstItem == 1 && hasSecondItem == 1){
                     RandomSetupWithoutMerchant();
                     BtnBuyGachapon();
-                }else if(currentItem2 == 1){
+                }else if(hasFirstItem == 1){
                     currentItem = scoopItems[1];
 
-                }else if(currentItem3 == 1){
+                }else if(hasSecondItem == 1){
                     currentItem = scoopItems[0];
                 }else{
                     currentItem = scoopItems[UnityEngine.Random.Range(0,scoopItems.Length)];
@@ -1908,17 +1908,17 @@ public class ResPageManager : MonoBehaviour {
     }
     public int RandomWeighted()
     {
-        int value = 0;
-        int result = 0;
-        int num = UnityEngine.Random.Range(0, weightTotal + 1);
-        for (value = 0; value < weights.Length; ++value)
+        int index = 0;
+        int runningWeight = 0;
+        int roll = UnityEngine.Random.Range(0, weightTotal + 1);
+        for (index = 0; index < weights.Length; ++index)
         {
-            result += weights[value];
-            if (result >= num)
+            runningWeight += weights[index];
+            if (runningWeight >= roll)
                 break;
         }
 
-        return value;
+        return index;
     }
     public void GetCategoryItemCallback (bool success, JObject json) {
 		if (success){
@@ -1934,8 +1934,8 @@ public class ResPageManager : MonoBehaviour {
 
 	public void AddGachaponItemCallback(bool success, JObject json){
 		if (success) {
-			if(rarity == 0){
-				ballIndex = 0;
+			if(rarity == things.common){
+				ballIndex = things.common;
 				int itemIdCommon = json["item_id"].AsInt;
 				itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdCommon);
 				itemCommonGlow.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdCommon);
@@ -1950,8 +1950,8 @@ public class ResPageManager : MonoBehaviour {
 				itemPopup.GetComponent<RectTransform>().localScale = new Vector3(1.5f,1.5f,1f);
 				PersistentSingleton<JsonManager>.Instance.GetItemById(GetItemInfoCallback, itemIdCommon);
 				BtnBuyGachaponDrop();
-			}else if(rarity == 1){
-				ballIndex = 1;
+			}else if(rarity == things.rare){
+				ballIndex = things.rare;
 				int itemIdRare =  json["item_id"].AsInt;
 				itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdRare);
 				itemRareGlow.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdRare);
@@ -1967,8 +1967,8 @@ public class ResPageManager : MonoBehaviour {
 				}
 				PersistentSingleton<JsonManager>.Instance.GetItemById(GetItemInfoCallback, itemIdRare);
 				BtnBuyGachaponDrop();
-			}else if(rarity == 2){
-				ballIndex = 2;
+			}else if(rarity == things.super_rare){
+				ballIndex = things.super_rare;
 				int itemIdSuperRare =  json["item_id"].AsInt;
 				itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdSuperRare);
 				
@@ -1988,8 +1988,8 @@ public class ResPageManager : MonoBehaviour {
 			BtnBuyGachaponDrop();
 
 
-			}else if(rarity == 3){
-			ballIndex = 3;
+			}else if(rarity == things.merchant){
+			ballIndex = things.merchant;
 			int itemIdMerchant =  json["item_id"].AsInt;
 			itemPopup.GetComponent<Image>().sprite = itemPanelManager.GetSpriteItem(itemIdMerchant);
 			
@@ -2023,7 +2023,7 @@ public class ResPageManager : MonoBehaviour {
         if (success)
         {
             JObject item = json["item"];
-            txtHeroName.text = (string)item["item_name"];
+            txtHeroName.text = item["item_name"];
 
         }
         else
@@ -2079,7 +2079,7 @@ public class ResPageManager : MonoBehaviour {
 			itemPopup2.GetComponent<Image>().SetNativeSize();
 			itemPopup2.GetComponent<RectTransform>().localScale = new Vector3(1.5f,1.5f,1f);
 
-			ballIndex = 3;
+			ballIndex = things.merchant;
 			BtnBuyGachaponDrop();
 	}
 	public void BtnGachaponClick2()
@@ -2103,19 +2103,19 @@ public class ResPageManager : MonoBehaviour {
 		animKnob.Play();
         PersistentSingleton<SoundController>.Instance.PlaySound("CoinMechanism");
 
-		if(ballIndex == 0){
+		if(ballIndex == things.common){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[0];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[0];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[3];
-		}else if (ballIndex == 1){
+		}else if (ballIndex == things.rare){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[1];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[1];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[4];
-		}else if (ballIndex == 2){
+		}else if (ballIndex == things.super_rare){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[2];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[2];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[5];
-		}else if (ballIndex == 3){
+		}else if (ballIndex == things.merchant){
 			luckyBall.GetComponent<Image>().sprite = luckyBallSprite[3];
 			BigPokeBallTop.GetComponent<Image>().sprite = BigPokeBallSprite[6];
 			BigPokeBallBottom.GetComponent<Image>().sprite = BigPokeBallSprite[7];
@@ -2202,13 +2202,13 @@ public class ResPageManager : MonoBehaviour {
    
 
 		sq.AppendInterval(0.1f).OnComplete(superRareBallAnim);
-		if(ballIndex == 0){
+		if(ballIndex == things.common){
 		sq.AppendInterval(0.1f).OnComplete(commonBallAnim);
-		}else if(ballIndex == 1){
+		}else if(ballIndex == things.rare){
 		sq.AppendInterval(0.1f).OnComplete(rareBallAnim);
-		}else if(ballIndex == 2){
+		}else if(ballIndex == things.super_rare){
 		sq.AppendInterval(0.1f).OnComplete(superRareBallAnim);
-		}else if(ballIndex == 3){
+		}else if(ballIndex == things.merchant){
 		sq.AppendInterval(0.1f).OnComplete(merchantBallAnim);
 		}
 	}
@@ -2404,22 +2404,22 @@ public class ResPageManager : MonoBehaviour {
 
 			});
 			
-			if(ballIndex == 0){
+			if(ballIndex == things.common){
 				sq.AppendCallback(() =>
 				{
 					objCommonText.gameObject.SetActive(true);
 				});
-			}else if(ballIndex == 1){
+			}else if(ballIndex == things.rare){
 				sq.AppendCallback(() =>
 				{
 					objRareText.gameObject.SetActive(true);
 				});
-			}else if(ballIndex == 2){
+			}else if(ballIndex == things.super_rare){
 				sq.AppendCallback(() =>
 				{
 					objSuperRareText.gameObject.SetActive(true);
 				});
-			}else if(ballIndex == 3){
+			}else if(ballIndex == things.merchant){
 				sq.AppendCallback(() =>
 				{
 					objMerchantText.gameObject.SetActive(true);
