@@ -810,7 +810,7 @@ public class CanvasManager : MonoBehaviour
             // The popup's two buttons map to GoToLocationSetting and DeactiveFeedbackPopup. Both
             // hide the loading overlay.
             popupFeedback.gameObject.SetActive(true);
-            popupFeedback.ShowPopup(6, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
+            popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.LOCATION, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
             yield break;
         }
 

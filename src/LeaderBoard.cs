@@ -410,7 +410,7 @@ public class LeaderBoard : MonoBehaviour {
 	{
 		if (!Input.location.isEnabledByUser){
 			popupFeedback.gameObject.SetActive(true);
-			popupFeedback.ShowPopup(6, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
+			popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.LOCATION, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
             yield break;
 		}
 	}
@@ -424,7 +424,7 @@ public class LeaderBoard : MonoBehaviour {
 			// Marks that the profile flow started from here.
 			PlayerPrefs.SetInt("fromLeaderBoardClick", 1);
 			popupFeedback.gameObject.SetActive(true);
-			popupFeedback.ShowPopup(8, "Complete Your Profile", "Complete your profile now to enjoy food deals and discounts!", "My Profile", "Later", GoToProfileSetting, DeactiveFeedbackPopup);
+			popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.COMPLETE, "Complete Your Profile", "Complete your profile now to enjoy food deals and discounts!", "My Profile", "Later", GoToProfileSetting, DeactiveFeedbackPopup);
 		} else{
 			if (currentOutletId >= 0) {
 				PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
@@ -449,7 +449,7 @@ public class LeaderBoard : MonoBehaviour {
 
 	public void ShowPopupSettingLocation() {
 		popupFeedback.gameObject.SetActive(true);
-		popupFeedback.ShowPopup(6, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
+		popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.LOCATION, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
 	}
 
 	public void GoToLocationSetting () {
