@@ -268,11 +268,11 @@ public class LeaderBoard : MonoBehaviour {
 				itemHeadBorder.gameObject.SetActive(true);
 				// Category 0 and 1 pick a frame directly; category 2 picks by rarity, and other
 				// values keep the previous frame sprite.
-				if (itemsArr[i]["category"].AsInt == 0){
+				if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.ITEM){
 					itemHeadBorder.sprite = itemPanelManager.GetItemFrames(0,false);
-				}else if (itemsArr[i]["category"].AsInt == 1){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.MERCH){
 					itemHeadBorder.sprite = itemPanelManager.GetMerchItemFrames(0,true);
-				}else if (itemsArr[i]["category"].AsInt == 2){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.VIRTUAL){
 					if (itemsArr[i]["rarity"].AsInt == 0){	
 						itemHeadBorder.sprite = itemPanelManager.GetItemFrames(0,false);
 					}else if (itemsArr[i]["rarity"].AsInt == 1){	
@@ -294,11 +294,11 @@ public class LeaderBoard : MonoBehaviour {
 			} else if (itemsArr[i]["item_type"].AsInt == 1){
 				itemHandBorder.gameObject.SetActive(true);
 				
-				if (itemsArr[i]["category"].AsInt == 0){
+				if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.ITEM){
 					itemHandBorder.sprite = itemPanelManager.GetItemFrames(0,false);
-				}else if (itemsArr[i]["category"].AsInt == 1){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.MERCH){
 					itemHandBorder.sprite = itemPanelManager.GetMerchItemFrames(0,true);
-				}else if (itemsArr[i]["category"].AsInt == 2){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.VIRTUAL){
 					if (itemsArr[i]["rarity"].AsInt == 0){	
 						itemHandBorder.sprite = itemPanelManager.GetItemFrames(0,false);
 					}else if (itemsArr[i]["rarity"].AsInt == 1){	
