@@ -25,7 +25,7 @@ public class PanelAlbum : LoopVerticalScrollRect
         nextItem.transform.localPosition = new Vector3(0, 0, 0);
         nextItem.transform.localScale = Vector3.one;
         // itemIdx must be a valid index into Albums, and each entry must be a JSON object.
-        nextItem.GetComponent<AlbumObj>().SetValue((JObject)PersistentSingleton<GlobalManager>.Instance.Customer.Albums[itemIdx].AsObject);
+        nextItem.GetComponent<AlbumObj>().SetValue(PersistentSingleton<GlobalManager>.Instance.Customer.Albums[itemIdx].AsObject);
         return nextItem;
 
     }
