@@ -58,10 +58,10 @@ public class AlbumObj : MonoBehaviour {
     public void GetCustomerDataCallback(bool success, JObject customerDataJson) {
         if (success) {
             Sprite avatar = defaultAvatar;
-            string avatarFileId = (string)customerDataJson["avatar"];
+            string avatarUrl = (string)customerDataJson["avatar"];
             // The server may send the avatar as JSON null or as the literal string "null"; both
             // fall back to the default avatar sprite.
-            if (avatarFileId == null || avatarFileId.Equals("null")) {
+            if (avatarUrl == null || avatarUrl.Equals("null")) {
                 PersistentSingleton<GlobalManager>.Instance.Customer.SetData((string)customerDataJson["full_name"],
                                                                              (string)customerDataJson["nickname"], 
                                                                              customerDataJson["level"].AsInt, 
@@ -88,7 +88,7 @@ public class AlbumObj : MonoBehaviour {
             else {
                 // This branch treats the avatar field as a full URL; the new Uri throws if it is
                 // not absolute.
-                HTTPRequest wwwAvatarFile = new HTTPRequest(new Uri(avatarFileId), delegate(HTTPRequest request, HTTPResponse response) {
+                HTTPRequest avatarRequest = new HTTPRequest(new Uri(avatarUrl), delegate(HTTPRequest request, HTTPResponse response) {
                     // Crops the downloaded texture to a square from its bottom-left corner using
                     // the shorter side; a 300x200 picture gives a 200x200 sprite. A failed download
                     // keeps the default avatar.
@@ -121,7 +121,7 @@ public class AlbumObj : MonoBehaviour {
                                                                                  SetValueCallback,
                                                                                  customerDataJson["is_guest"].AsInt);
                 });
-                wwwAvatarFile.Send();
+                avatarRequest.Send();
             }
         }
     }
