@@ -681,8 +681,8 @@ public class PanelPrizeRedeem : MonoBehaviour
         
         item = Instantiate(itemPanelManager.Items[id]);
 
-        GameObject t = galnotor.transform.FindChild(type).gameObject;
-        item.transform.SetParent(t.transform);
+        GameObject parentItem = galnotor.transform.FindChild(type).gameObject;
+        item.transform.SetParent(parentItem.transform);
 
         item.transform.localScale = Vector3.one;
         item.transform.localPosition = new Vector3(0, 0, 0);
@@ -693,8 +693,8 @@ public class PanelPrizeRedeem : MonoBehaviour
         GameObject Behind = galnotor.transform.FindChild("Behind").gameObject;
         // A negative id means the item has no back part, so the Behind slot keeps its current
         // child.
-        int newItemId = itemPanelManager.GetBackItemId(id);
-        if (newItemId >= 0)
+        int backId = itemPanelManager.GetBackItemId(id);
+        if (backId >= 0)
         {
             if (Behind.transform.childCount > 0)
             {
@@ -703,7 +703,7 @@ public class PanelPrizeRedeem : MonoBehaviour
                 Destroy(Behind.transform.GetChild(0).gameObject);
             }
 
-            zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[newItemId], Vector3.zero, Quaternion.identity) as GameObject;
+            zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity) as GameObject;
             zeusBackInstance.transform.SetParent(Behind.transform, false);
             zeusBackInstance.gameObject.SetActive(true);
             zeusBackInstance.transform.localPosition = new Vector3(0, 0, 0);
