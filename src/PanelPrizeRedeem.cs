@@ -296,10 +296,10 @@ public class PanelPrizeRedeem : MonoBehaviour
             Status = 1;
             // The server's cn_id is matched against the cached prize list so the inbox shows the
             // claim without a reload.
-            int crpId = json["cn_id"].AsInt;
+            int cnId = json["cn_id"].AsInt;
             for (int i = 0; i < PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize.Count; i++)
             {
-                if (PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Id == crpId)
+                if (PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Id == cnId)
                 {
                     PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Status = 1;
                     break;
@@ -332,10 +332,10 @@ public class PanelPrizeRedeem : MonoBehaviour
             ShowStampItemAnimation();
             Model.Status = 1;
             Status = 1;
-            int crpId = json["cn_id"].AsInt;
+            int cnId = json["cn_id"].AsInt;
             for (int i = 0; i < PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize.Count; i++)
             {
-                if (PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Id == crpId)
+                if (PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Id == cnId)
                 {
                     PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Status = 1;
                     break;
@@ -367,10 +367,10 @@ public class PanelPrizeRedeem : MonoBehaviour
             ShowStampAnimation();
             Model.Status = 1;
             Status = 1;
-            int crpId = json["cn_id"].AsInt;
+            int cnId = json["cn_id"].AsInt;
             for (int i = 0; i < PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize.Count; i++)
             {
-                if (PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Id == crpId)
+                if (PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Id == cnId)
                 {
                     PersistentSingleton<GlobalManager>.Instance.Customer.ListRealPrize[i].Status = 1;
                     break;
