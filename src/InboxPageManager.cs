@@ -243,9 +243,9 @@ public class InboxPageManager : MonoBehaviour
                 notiObj.setRead = 1;
                 break;
             case 5:
-                RealPrizeModel realPrizeModel1 = (RealPrizeModel)notiObj.NotiModel;
-                StartCoroutine(canvasManager.ShowPanelRedeemPrizeHelperItem(realPrizeModel1.Title, realPrizeModel1.OutletName, realPrizeModel1.ItemImage, realPrizeModel1.Description, realPrizeModel1.Status, realPrizeModel1));
-                    JsonManager.Instance.ViewPromoCodeNotification(ViewPromoCodeNotificationCallback, GlobalManager.Instance.Customer.Id, realPrizeModel1.Id);
+                RealPrizeModel itemPrizeModel = (RealPrizeModel)notiObj.NotiModel;
+                StartCoroutine(canvasManager.ShowPanelRedeemPrizeHelperItem(itemPrizeModel.Title, itemPrizeModel.OutletName, itemPrizeModel.ItemImage, itemPrizeModel.Description, itemPrizeModel.Status, itemPrizeModel));
+                    JsonManager.Instance.ViewPromoCodeNotification(ViewPromoCodeNotificationCallback, GlobalManager.Instance.Customer.Id, itemPrizeModel.Id);
                 notiObj.readNotification();
                 notiObj.setRead = 1;
                 break;
@@ -294,21 +294,21 @@ public class InboxPageManager : MonoBehaviour
                 notiObj.setRead = 1;
                 break;
             case 3:
-                NoticeModel noticeModel1 = (NoticeModel)notiObj.NotiModel;
+                NoticeModel promoNoticeModel = (NoticeModel)notiObj.NotiModel;
                 GlobalManager.Instance.ShowLoadingAnimation();
-                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedPCNotificationCallback, GlobalManager.Instance.Customer.Id, noticeModel1.Id);
+                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedPCNotificationCallback, GlobalManager.Instance.Customer.Id, promoNoticeModel.Id);
                 notiObj.setRead = 1;
                 break;
             case 4:
-                RealPrizeModel realPrizeModel1 = (RealPrizeModel)notiObj.NotiModel;
+                RealPrizeModel realPrizeModel = (RealPrizeModel)notiObj.NotiModel;
                 GlobalManager.Instance.ShowLoadingAnimation();
-                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedPCRealPrizeNotificationCallback, GlobalManager.Instance.Customer.Id, realPrizeModel1.Id);
+                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedPCRealPrizeNotificationCallback, GlobalManager.Instance.Customer.Id, realPrizeModel.Id);
                 notiObj.setRead = 1;
                 break;
             case 5:
-                RealPrizeModel realPrizeModel2 = (RealPrizeModel)notiObj.NotiModel;
+                RealPrizeModel itemPrizeModel = (RealPrizeModel)notiObj.NotiModel;
                 GlobalManager.Instance.ShowLoadingAnimation();
-                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedPCRealPrizeNotificationCallback, GlobalManager.Instance.Customer.Id, realPrizeModel2.Id);
+                JsonManager.Instance.DeletePromoCodeNotification(HandleDeletedPCRealPrizeNotificationCallback, GlobalManager.Instance.Customer.Id, itemPrizeModel.Id);
                 notiObj.setRead = 1;
                 break;
 
