@@ -159,19 +159,19 @@ public class NotificationObj : MonoBehaviour
                 imgButton1.sprite = sprBtns[0];
                 // Throws InvalidCastException if the model for type 4 is not a RealPrizeModel, and
                 // throws NullReferenceException if it is null.
-                RealPrizeModel tempModel = (RealPrizeModel)NotiModel;
+                RealPrizeModel prizeModel = (RealPrizeModel)NotiModel;
                 // Status 0 is pending, 1 is redeemed and 2 is expired. Any other value keeps
                 // whatever button label was there before.
-                if (tempModel.Status == 0)
+                if (prizeModel.Status == 0)
                 {
                     txtButton1.text = STR_VIEW;
                 }
-                else if (tempModel.Status == 1)
+                else if (prizeModel.Status == 1)
                 {
                     txtButton1.text = STR_REDEEMED;
                     readNotification();
                 }
-                else if (tempModel.Status == 2)
+                else if (prizeModel.Status == 2)
                 {
                     txtButton1.text = STR_EXPIRED;
                     readNotification();
@@ -179,7 +179,7 @@ public class NotificationObj : MonoBehaviour
 
                 imgAvatar.GetComponent<RectTransform>().sizeDelta = new Vector2(250f, 250f);
 
-                if (tempModel.View==1)
+                if (prizeModel.View==1)
                 {
                     readNotification();
                 }
@@ -204,17 +204,17 @@ public class NotificationObj : MonoBehaviour
                 imgButton1.sprite = sprBtns[0];
                 // Same prize handling as type 4; the explicit button visibility means a pooled row
                 // that was last a delete-only row still shows its buttons.
-                tempModel = (RealPrizeModel)NotiModel;
-                if (tempModel.Status == 0)
+                prizeModel = (RealPrizeModel)NotiModel;
+                if (prizeModel.Status == 0)
                 {
                     txtButton1.text = STR_VIEW;
                 }
-                else if (tempModel.Status == 1)
+                else if (prizeModel.Status == 1)
                 {
                     txtButton1.text = STR_REDEEMED;
                     readNotification();
                 }
-                else if (tempModel.Status == 2)
+                else if (prizeModel.Status == 2)
                 {
                     txtButton1.text = STR_EXPIRED;
                     readNotification();
@@ -222,7 +222,7 @@ public class NotificationObj : MonoBehaviour
 
                 imgAvatar.GetComponent<RectTransform>().sizeDelta = new Vector2(250f, 250f);
 
-                if (tempModel.View == 1)
+                if (prizeModel.View == 1)
                 {
                     readNotification();
                 }
@@ -242,17 +242,17 @@ public class NotificationObj : MonoBehaviour
                 txtDelete.gameObject.SetActive(false);
                 imgAvatar.sprite = sprNotis[3];
                 imgButton1.sprite = sprBtns[0];
-                tempModel = (RealPrizeModel)NotiModel;
-                if (tempModel.Status == 0)
+                prizeModel = (RealPrizeModel)NotiModel;
+                if (prizeModel.Status == 0)
                 {
                     txtButton1.text = STR_VIEW;
                 }
-                else if (tempModel.Status == 1)
+                else if (prizeModel.Status == 1)
                 {
                     txtButton1.text = STR_REDEEMED;
                     readNotification();
                 }
-                else if (tempModel.Status == 2)
+                else if (prizeModel.Status == 2)
                 {
                     txtButton1.text = STR_EXPIRED;
                     readNotification();
@@ -260,7 +260,7 @@ public class NotificationObj : MonoBehaviour
 
                 imgAvatar.GetComponent<RectTransform>().sizeDelta = new Vector2(250f, 250f);
 
-                if (tempModel.View == 1)
+                if (prizeModel.View == 1)
                 {
                     readNotification();
                 }
