@@ -116,9 +116,9 @@ public class LeaderBoard : MonoBehaviour {
 		// Each panel grows or shrinks by three row heights; the toggle assumes both branches
 		// alternate, otherwise the sizes drift by three rows each time.
 		if(!isMore) {
-			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y + topObj.sizeDelta.y * 3); 
-			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y + topObj.sizeDelta.y * 3);
-			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y + topObj.sizeDelta.y * 3);
+			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y + topObj.sizeDelta.y * NUMBER_LIST_INCREASE); 
+			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y + topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
+			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y + topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
 			isMore = true;
 			btnMoreImageTop.sprite = sprGoUp;
 			btnMoreImageFriend.sprite = sprGoUp;
@@ -128,9 +128,9 @@ public class LeaderBoard : MonoBehaviour {
 			imgPanelAddFriend.sprite = sprPanelDown;
 		}
 		else {
-			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y - topObj.sizeDelta.y * 3); 
-			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y - topObj.sizeDelta.y * 3);
-			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y - topObj.sizeDelta.y * 3);
+			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y - topObj.sizeDelta.y * NUMBER_LIST_INCREASE); 
+			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y - topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
+			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y - topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
 			isMore = false;
 			btnMoreImageTop.sprite = sprGoDown;
 			btnMoreImageFriend.sprite = sprGoDown;
