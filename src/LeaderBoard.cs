@@ -116,9 +116,9 @@ public class LeaderBoard : MonoBehaviour {
 		// Each panel grows or shrinks by three row heights; the toggle assumes both branches
 		// alternate, otherwise the sizes drift by three rows each time.
 		if(!isMore) {
-			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y + topObj.sizeDelta.y * 3); 
-			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y + topObj.sizeDelta.y * 3);
-			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y + topObj.sizeDelta.y * 3);
+			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y + topObj.sizeDelta.y * NUMBER_LIST_INCREASE); 
+			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y + topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
+			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y + topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
 			isMore = true;
 			btnMoreImageTop.sprite = sprGoUp;
 			btnMoreImageFriend.sprite = sprGoUp;
@@ -128,9 +128,9 @@ public class LeaderBoard : MonoBehaviour {
 			imgPanelAddFriend.sprite = sprPanelDown;
 		}
 		else {
-			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y - topObj.sizeDelta.y * 3); 
-			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y - topObj.sizeDelta.y * 3);
-			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y - topObj.sizeDelta.y * 3);
+			panelTop.sizeDelta = new Vector2(panelTop.sizeDelta.x, panelTop.sizeDelta.y - topObj.sizeDelta.y * NUMBER_LIST_INCREASE); 
+			panelFriend.sizeDelta = new Vector2(panelFriend.sizeDelta.x, panelFriend.sizeDelta.y - topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
+			panelAddFriend.sizeDelta = new Vector2(panelAddFriend.sizeDelta.x, panelAddFriend.sizeDelta.y - topObj.sizeDelta.y * NUMBER_LIST_INCREASE);
 			isMore = false;
 			btnMoreImageTop.sprite = sprGoDown;
 			btnMoreImageFriend.sprite = sprGoDown;
@@ -268,11 +268,11 @@ public class LeaderBoard : MonoBehaviour {
 				itemHeadBorder.gameObject.SetActive(true);
 				// Category 0 and 1 pick a frame directly; category 2 picks by rarity, and other
 				// values keep the previous frame sprite.
-				if (itemsArr[i]["category"].AsInt == 0){
+				if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.ITEM){
 					itemHeadBorder.sprite = itemPanelManager.GetItemFrames(0,false);
-				}else if (itemsArr[i]["category"].AsInt == 1){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.MERCH){
 					itemHeadBorder.sprite = itemPanelManager.GetMerchItemFrames(0,true);
-				}else if (itemsArr[i]["category"].AsInt == 2){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.VIRTUAL){
 					if (itemsArr[i]["rarity"].AsInt == 0){	
 						itemHeadBorder.sprite = itemPanelManager.GetItemFrames(0,false);
 					}else if (itemsArr[i]["rarity"].AsInt == 1){	
@@ -294,11 +294,11 @@ public class LeaderBoard : MonoBehaviour {
 			} else if (itemsArr[i]["item_type"].AsInt == 1){
 				itemHandBorder.gameObject.SetActive(true);
 				
-				if (itemsArr[i]["category"].AsInt == 0){
+				if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.ITEM){
 					itemHandBorder.sprite = itemPanelManager.GetItemFrames(0,false);
-				}else if (itemsArr[i]["category"].AsInt == 1){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.MERCH){
 					itemHandBorder.sprite = itemPanelManager.GetMerchItemFrames(0,true);
-				}else if (itemsArr[i]["category"].AsInt == 2){
+				}else if (itemsArr[i]["category"].AsInt == (int)ItemCategoryEnum.VIRTUAL){
 					if (itemsArr[i]["rarity"].AsInt == 0){	
 						itemHandBorder.sprite = itemPanelManager.GetItemFrames(0,false);
 					}else if (itemsArr[i]["rarity"].AsInt == 1){	
@@ -410,7 +410,7 @@ public class LeaderBoard : MonoBehaviour {
 	{
 		if (!Input.location.isEnabledByUser){
 			popupFeedback.gameObject.SetActive(true);
-			popupFeedback.ShowPopup(6, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
+			popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.LOCATION, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
             yield break;
 		}
 	}
@@ -424,7 +424,7 @@ public class LeaderBoard : MonoBehaviour {
 			// Marks that the profile flow started from here.
 			PlayerPrefs.SetInt("fromLeaderBoardClick", 1);
 			popupFeedback.gameObject.SetActive(true);
-			popupFeedback.ShowPopup(8, "Complete Your Profile", "Complete your profile now to enjoy food deals and discounts!", "My Profile", "Later", GoToProfileSetting, DeactiveFeedbackPopup);
+			popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.COMPLETE, "Complete Your Profile", "Complete your profile now to enjoy food deals and discounts!", "My Profile", "Later", GoToProfileSetting, DeactiveFeedbackPopup);
 		} else{
 			if (currentOutletId >= 0) {
 				PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
@@ -449,7 +449,7 @@ public class LeaderBoard : MonoBehaviour {
 
 	public void ShowPopupSettingLocation() {
 		popupFeedback.gameObject.SetActive(true);
-		popupFeedback.ShowPopup(6, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
+		popupFeedback.ShowPopup(PopupFeedback.POPUPTYPE.LOCATION, "Psst!", "Galnotor needs access to your location. Please turn on your location services in your device settings.", "Go to Settings", "No Thanks", GoToLocationSetting, DeactiveFeedbackPopup);
 	}
 
 	public void GoToLocationSetting () {
