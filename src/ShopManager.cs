@@ -604,7 +604,7 @@ public class ShopManager : MonoBehaviour
     {
         if (instantiateGalnotor == false)
         {
-            galnotorCharacter = Instantiate((RectTransform)galnotors[PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType], Vector3.zero, Quaternion.identity) as RectTransform;
+            galnotorCharacter = Instantiate(galnotors[PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType], Vector3.zero, Quaternion.identity);
             instantiateGalnotor = true;
         }
         galnotorCharacter.transform.SetParent(galnotorParent, false);
@@ -644,7 +644,7 @@ public class ShopManager : MonoBehaviour
             {
                 Destroy(parentBehind.transform.GetChild(0).gameObject);
             }
-            GameObject backItem = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject backItem = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity);
             backItem.transform.SetParent(parentBehind.transform, false);
             backItem.gameObject.SetActive(true);
             backItem.transform.localPosition = new Vector3(0, 0, 0);
@@ -741,7 +741,7 @@ public class ShopManager : MonoBehaviour
         }
 
 
-        GameObject ins1 = Instantiate(itemPanelManager.Items[buyingItem.Id], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject ins1 = Instantiate(itemPanelManager.Items[buyingItem.Id], new Vector3(0, 0, 0), Quaternion.identity);
         ins1.gameObject.SetActive(true);
 
         if (buyingItem.Type == 0)
@@ -756,7 +756,7 @@ public class ShopManager : MonoBehaviour
         int backId = itemPanelManager.GetBackItemId(buyingItem.Id);
         if (backId >= 0)
         {
-            GameObject ins2 = Instantiate(itemPanelManager.ItemBacks[backId], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            GameObject ins2 = Instantiate(itemPanelManager.ItemBacks[backId], new Vector3(0, 0, 0), Quaternion.identity);
             ins2.transform.SetParent(galnotorBehind, false);
             ins2.transform.localPosition = new Vector3(0, 0, 0);
             ins2.transform.localScale = Vector3.one;
