@@ -296,18 +296,18 @@ public class ShopManager : MonoBehaviour
                 {
                     if (responseDownload != null)
                     {
-                        int m_width = requestDownload.Response.DataAsTexture2D.width;
-                        int m_height = requestDownload.Response.DataAsTexture2D.height;
-                        int m_textureSize;
-                        if (m_width > m_height)
+                        int width = requestDownload.Response.DataAsTexture2D.width;
+                        int height = requestDownload.Response.DataAsTexture2D.height;
+                        int cropSize;
+                        if (width > height)
                         {
-                            m_textureSize = m_height;
+                            cropSize = height;
                         }
                         else
                         {
-                            m_textureSize = m_width;
+                            cropSize = width;
                         }
-                        avatar = Sprite.Create(requestDownload.Response.DataAsTexture2D, new Rect(0, 0, m_textureSize, m_textureSize), new Vector2(0.5f, 0.5f));
+                        avatar = Sprite.Create(requestDownload.Response.DataAsTexture2D, new Rect(0, 0, cropSize, cropSize), new Vector2(0.5f, 0.5f));
                     }
                     PersistentSingleton<GlobalManager>.Instance.Customer.SetData(
                         (string)customerDataJson["full_name"],
@@ -741,30 +741,30 @@ public class ShopManager : MonoBehaviour
         }
 
 
-        GameObject ins1 = Instantiate(itemPanelManager.Items[buyingItem.Id], new Vector3(0, 0, 0), Quaternion.identity);
-        ins1.gameObject.SetActive(true);
+        GameObject item = Instantiate(itemPanelManager.Items[buyingItem.Id], new Vector3(0, 0, 0), Quaternion.identity);
+        item.gameObject.SetActive(true);
 
         if (buyingItem.Type == 0)
         {
-            ins1.transform.SetParent(galnotorHead, false);
+            item.transform.SetParent(galnotorHead, false);
         }
         else if (buyingItem.Type == 1)
         {
-            ins1.transform.SetParent(galnotorHand, false);
+            item.transform.SetParent(galnotorHand, false);
         }
 
         int backId = itemPanelManager.GetBackItemId(buyingItem.Id);
         if (backId >= 0)
         {
-            GameObject ins2 = Instantiate(itemPanelManager.ItemBacks[backId], new Vector3(0, 0, 0), Quaternion.identity);
-            ins2.transform.SetParent(galnotorBehind, false);
-            ins2.transform.localPosition = new Vector3(0, 0, 0);
-            ins2.transform.localScale = Vector3.one;
+            GameObject backItem = Instantiate(itemPanelManager.ItemBacks[backId], new Vector3(0, 0, 0), Quaternion.identity);
+            backItem.transform.SetParent(galnotorBehind, false);
+            backItem.transform.localPosition = new Vector3(0, 0, 0);
+            backItem.transform.localScale = Vector3.one;
             
         }
 
-        ins1.transform.localPosition = new Vector3(0, 0, 0);
-        ins1.transform.localScale = Vector3.one;
+        item.transform.localPosition = new Vector3(0, 0, 0);
+        item.transform.localScale = Vector3.one;
     }
 
     //Buy button on buy item popup click
