@@ -292,7 +292,7 @@ public class ShopManager : MonoBehaviour
             }
             else
             {
-                HTTPRequest request = new HTTPRequest(new Uri(url), (requestDownload, responseDownload) =>
+                new HTTPRequest(new Uri(url), (requestDownload, responseDownload) =>
                 {
                     if (responseDownload != null)
                     {
@@ -332,8 +332,7 @@ public class ShopManager : MonoBehaviour
                         customerDataJson["job"].AsObject,
                         SetValueCallback,
                         customerDataJson["is_guest"].AsInt);
-                });
-                request.Send();
+                }).Send();
             }
         }
     }
@@ -1121,20 +1120,17 @@ public class ShopManager : MonoBehaviour
         //Common
         if (rarity == 0)
         {
-            int item = commonItems[UnityEngine.Random.Range(0, commonItems.Length)];
-            CheckCustomerBuyGachapon(item);
+            CheckCustomerBuyGachapon(commonItems[UnityEngine.Random.Range(0, commonItems.Length)]);
         }
         //Rare
         else if (rarity == 1)
         {
-            int item = rareItems[UnityEngine.Random.Range(0, rareItems.Length)]; 
-            CheckCustomerBuyGachapon(item);
+            CheckCustomerBuyGachapon(rareItems[UnityEngine.Random.Range(0, rareItems.Length)]);
         }
         //Super Rare
         else
         {
-            int item = superRareItems[UnityEngine.Random.Range(0, superRareItems.Length)];
-            CheckCustomerBuyGachapon(item);
+            CheckCustomerBuyGachapon(superRareItems[UnityEngine.Random.Range(0, superRareItems.Length)]);
         }
         
     }
