@@ -60,7 +60,7 @@ public class ExplorerManager : MonoBehaviour
     private bool isDownloading;
     private int imageDownloadedAmount;
     private int imageAmount;
-    private bool isLeaderboardLoaded2;
+    private bool isFirstBoardReceived;
     #endregion
 
     #region UNITY FUNCTION
@@ -208,9 +208,9 @@ public class ExplorerManager : MonoBehaviour
         // This is progress within the current level. For example, with level start 100, next level
         // 300 and experience 160: (160-100)/(300-100) = 0.3. If both level values are equal, the
         // float division gives NaN or infinity.
-        float nextLevel = ((PersistentSingleton<GlobalManager>.Instance.Customer.Exp - PersistentSingleton<GlobalManager>.Instance.Customer.CurrentLevelExp) / (PersistentSingleton<GlobalManager>.Instance.Customer.NextLevelExp - PersistentSingleton<GlobalManager>.Instance.Customer.CurrentLevelExp));
+        float levelProgress = ((PersistentSingleton<GlobalManager>.Instance.Customer.Exp - PersistentSingleton<GlobalManager>.Instance.Customer.CurrentLevelExp) / (PersistentSingleton<GlobalManager>.Instance.Customer.NextLevelExp - PersistentSingleton<GlobalManager>.Instance.Customer.CurrentLevelExp));
 
-        imgNextLevel.fillAmount = nextLevel;
+        imgNextLevel.fillAmount = levelProgress;
 
         txtLevel.text = PersistentSingleton<GlobalManager>.Instance.Customer.Level.ToString();
         txtNextLevel.text = PersistentSingleton<GlobalManager>.Instance.Customer.Exp.ToString();
@@ -324,7 +324,7 @@ public class ExplorerManager : MonoBehaviour
         txtPercent.DOFade(1f, 0.3f);
         imageDownloadedAmount = 0;
         imageAmount = 0;
-        isLeaderboardLoaded2 = false;
+        isFirstBoardReceived = false;
         isLeaderboardLoaded = false;
     }
 
@@ -382,10 +382,10 @@ public class ExplorerManager : MonoBehaviour
         imageAmount += playersCount;
 
         // Only the second response to arrive turns on isDownloading.
-        if (isLeaderboardLoaded2) {
+        if (isFirstBoardReceived) {
             isDownloading = true;
         } else {
-            isLeaderboardLoaded2 = true;
+            isFirstBoardReceived = true;
         }
 
         // An empty board still counts as one of the two arrivals.
