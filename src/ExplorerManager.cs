@@ -467,7 +467,7 @@ public class ExplorerManager : MonoBehaviour
     {
         // This is the fraction of the current download. For example, 512 of 2048 bytes gives 0.25.
         // A length of zero gives NaN or infinity.
-        progressPercent = (float)downloaded / (float)length;
+        progressPercent = (float)downloaded / length;
     }
 
     private void ShowDownloadPercent() {
