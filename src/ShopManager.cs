@@ -292,22 +292,22 @@ public class ShopManager : MonoBehaviour
             }
             else
             {
-                HTTPRequest request = new HTTPRequest(new Uri(url), (requestDownload, responseDownload) =>
+                new HTTPRequest(new Uri(url), (requestDownload, responseDownload) =>
                 {
                     if (responseDownload != null)
                     {
-                        int m_width = requestDownload.Response.DataAsTexture2D.width;
-                        int m_height = requestDownload.Response.DataAsTexture2D.height;
-                        int m_textureSize;
-                        if (m_width > m_height)
+                        int width = requestDownload.Response.DataAsTexture2D.width;
+                        int height = requestDownload.Response.DataAsTexture2D.height;
+                        int cropSize;
+                        if (width > height)
                         {
-                            m_textureSize = m_height;
+                            cropSize = height;
                         }
                         else
                         {
-                            m_textureSize = m_width;
+                            cropSize = width;
                         }
-                        avatar = Sprite.Create(requestDownload.Response.DataAsTexture2D, new Rect(0, 0, m_textureSize, m_textureSize), new Vector2(0.5f, 0.5f));
+                        avatar = Sprite.Create(requestDownload.Response.DataAsTexture2D, new Rect(0, 0, cropSize, cropSize), new Vector2(0.5f, 0.5f));
                     }
                     PersistentSingleton<GlobalManager>.Instance.Customer.SetData(
                         (string)customerDataJson["full_name"],
@@ -332,8 +332,7 @@ public class ShopManager : MonoBehaviour
                         customerDataJson["job"].AsObject,
                         SetValueCallback,
                         customerDataJson["is_guest"].AsInt);
-                });
-                request.Send();
+                }).Send();
             }
         }
     }
@@ -379,7 +378,7 @@ public class ShopManager : MonoBehaviour
                     itemsJArray[i]["gs_price_unit"].AsInt,
                     0,
                     itemsJArray[i]["level_require"].AsInt,
-                    merchant == 1 ? true : false,
+                    merchant == 1,
                     itemsJArray[i]["category_str"],
                     itemsJArray[i]["rarity_str"],
                     itemsJArray[i]["category"].AsInt,
@@ -424,7 +423,7 @@ public class ShopManager : MonoBehaviour
                         0,
                         0,
                         itemsJson[i]["level_require"].AsInt,
-                        merchant == 1 ? true : false,
+                        merchant == 1,
                         itemsJson[i]["category_str"],
                         itemsJson[i]["rarity_str"],
                         itemsJson[i]["category"].AsInt,
@@ -449,7 +448,7 @@ public class ShopManager : MonoBehaviour
                     0,
                     0,
                     itemsJson[i]["level_require"].AsInt,
-                    merchant == 1 ? true : false,
+                    merchant == 1,
                     itemsJson[i]["category_str"],
                     itemsJson[i]["rarity_str"],
                     itemsJson[i]["category"].AsInt,
@@ -604,7 +603,7 @@ public class ShopManager : MonoBehaviour
     {
         if (instantiateGalnotor == false)
         {
-            galnotorCharacter = Instantiate((RectTransform)galnotors[PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType], Vector3.zero, Quaternion.identity) as RectTransform;
+            galnotorCharacter = Instantiate(galnotors[PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType], Vector3.zero, Quaternion.identity);
             instantiateGalnotor = true;
         }
         galnotorCharacter.transform.SetParent(galnotorParent, false);
@@ -644,7 +643,7 @@ public class ShopManager : MonoBehaviour
             {
                 Destroy(parentBehind.transform.GetChild(0).gameObject);
             }
-            GameObject backItem = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject backItem = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity);
             backItem.transform.SetParent(parentBehind.transform, false);
             backItem.gameObject.SetActive(true);
             backItem.transform.localPosition = new Vector3(0, 0, 0);
@@ -741,30 +740,30 @@ public class ShopManager : MonoBehaviour
         }
 
 
-        GameObject ins1 = Instantiate(itemPanelManager.Items[buyingItem.Id], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-        ins1.gameObject.SetActive(true);
+        GameObject item = Instantiate(itemPanelManager.Items[buyingItem.Id], new Vector3(0, 0, 0), Quaternion.identity);
+        item.gameObject.SetActive(true);
 
         if (buyingItem.Type == 0)
         {
-            ins1.transform.SetParent(galnotorHead, false);
+            item.transform.SetParent(galnotorHead, false);
         }
         else if (buyingItem.Type == 1)
         {
-            ins1.transform.SetParent(galnotorHand, false);
+            item.transform.SetParent(galnotorHand, false);
         }
 
         int backId = itemPanelManager.GetBackItemId(buyingItem.Id);
         if (backId >= 0)
         {
-            GameObject ins2 = Instantiate(itemPanelManager.ItemBacks[backId], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-            ins2.transform.SetParent(galnotorBehind, false);
-            ins2.transform.localPosition = new Vector3(0, 0, 0);
-            ins2.transform.localScale = Vector3.one;
+            GameObject backItem = Instantiate(itemPanelManager.ItemBacks[backId], new Vector3(0, 0, 0), Quaternion.identity);
+            backItem.transform.SetParent(galnotorBehind, false);
+            backItem.transform.localPosition = new Vector3(0, 0, 0);
+            backItem.transform.localScale = Vector3.one;
             
         }
 
-        ins1.transform.localPosition = new Vector3(0, 0, 0);
-        ins1.transform.localScale = Vector3.one;
+        item.transform.localPosition = new Vector3(0, 0, 0);
+        item.transform.localScale = Vector3.one;
     }
 
     //Buy button on buy item popup click
@@ -1121,20 +1120,17 @@ public class ShopManager : MonoBehaviour
         //Common
         if (rarity == 0)
         {
-            int item = commonItems[UnityEngine.Random.Range(0, commonItems.Length)];
-            CheckCustomerBuyGachapon(item);
+            CheckCustomerBuyGachapon(commonItems[UnityEngine.Random.Range(0, commonItems.Length)]);
         }
         //Rare
         else if (rarity == 1)
         {
-            int item = rareItems[UnityEngine.Random.Range(0, rareItems.Length)]; 
-            CheckCustomerBuyGachapon(item);
+            CheckCustomerBuyGachapon(rareItems[UnityEngine.Random.Range(0, rareItems.Length)]);
         }
         //Super Rare
         else
         {
-            int item = superRareItems[UnityEngine.Random.Range(0, superRareItems.Length)];
-            CheckCustomerBuyGachapon(item);
+            CheckCustomerBuyGachapon(superRareItems[UnityEngine.Random.Range(0, superRareItems.Length)]);
         }
         
     }
