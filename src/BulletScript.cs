@@ -192,7 +192,7 @@ public class BulletScript : MonoBehaviour {
 	void CreateBurntEffect(GameObject obj){
 		// Any existing child blocks this, so repeated hits never stack smoke.
 		if (obj.transform.childCount == 0) {
-			GameObject smoke = Instantiate (gameLoop.monsterBurntEffect, obj.transform.position, Quaternion.identity) as GameObject;
+			GameObject smoke = Instantiate (gameLoop.monsterBurntEffect, obj.transform.position, Quaternion.identity);
 			smoke.transform.SetParent (obj.transform);
 			smoke.transform.localPosition = Vector3.zero;
 			smoke.name = "smoke";

@@ -551,7 +551,7 @@ public class GameLoopScript : MonoBehaviour {
 		// Falls back to character 0 when no customer is logged in. GalnotorType must be a valid
 		// index into galnotorCharacters.
 		int galnotorType = (null != PersistentSingleton<GlobalManager>.Instance.Customer) ? PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType : 0;
-		playerAvatar = Instantiate(galnotorCharacters[galnotorType] ,Vector3.zero,Quaternion.identity) as GameObject;
+		playerAvatar = Instantiate(galnotorCharacters[galnotorType] ,Vector3.zero,Quaternion.identity);
 		playerAvatar.transform.SetParent(player.transform);
 		// The offset from the rotating player places the avatar on the ring, so the avatar circles
 		// with the guardian.
@@ -564,7 +564,7 @@ public class GameLoopScript : MonoBehaviour {
 	 */
 	private void initBulletsPool(){
 		for(int i = 0; i < bulletCount; i++){
-			GameObject temp = Instantiate(bullet, bullet.transform.localPosition,Quaternion.identity) as GameObject;
+			GameObject temp = Instantiate(bullet, bullet.transform.localPosition,Quaternion.identity);
 			temp.SetActive(false);
 			temp.transform.localPosition = potCurry.transform.position;
 			bulletPool[i] = temp;
@@ -1058,7 +1058,7 @@ public class GameLoopScript : MonoBehaviour {
 
 	private bool CheckOverlap(Vector3 pos) {
 		for (int i = 0; i < tentacles.Count; i++) {
-			if (tentacles [i].boxCollider.OverlapPoint ((Vector2)pos)) {
+			if (tentacles [i].boxCollider.OverlapPoint (pos)) {
 				return false;
 			}
 		}

@@ -204,10 +204,10 @@ public class MC_Dragon: MonoBehaviour
             switch (type)
             {
                 case 0:
-                    newMetior = Instantiate(metiorTypes[type], metiorTypes[type].transform.localPosition, Quaternion.identity) as GameObject;
+                    newMetior = Instantiate(metiorTypes[type], metiorTypes[type].transform.localPosition, Quaternion.identity);
                     break;
                 case 1:
-                    newMetior = Instantiate(metiorTypes[type], metiorTypes[type].transform.localPosition, Quaternion.identity) as GameObject;
+                    newMetior = Instantiate(metiorTypes[type], metiorTypes[type].transform.localPosition, Quaternion.identity);
                     break;
                 default:
                     break;
