@@ -37,12 +37,12 @@ public class MetiorScript : BulletScript
         }
     }
 
-    public void moveToPosition(Vector3 obj, bool isEvent)
+    public void moveToPosition(Vector3 targetPosition, bool isEvent)
     {
         // Every call resets speed to 0.2; callers wanting another speed set it afterwards.
         speed = 0.2f;
         
-        target = obj;
+        target = targetPosition;
         
         startMoving = true;
         
