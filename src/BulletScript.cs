@@ -95,12 +95,12 @@ public class BulletScript : MonoBehaviour {
 	/// Resets every per-flight field, including opaque white after a fade, because finished bullets
 	/// are deactivated rather than destroyed.
 	/// </summary>
-	public void moveToPosition(Vector3 obj){
+	public void moveToPosition(Vector3 targetPosition){
 		explosionColliderSmall.gameObject.SetActive(false);
 		explosionColliderBig.gameObject.SetActive(false);
 		spriteRenderer.color = Color.white;
 		this.countHideTime = this.timeToHide;
-		this.target = obj;
+		this.target = targetPosition;
 		this.startMoving = true;
 		this.isShaked = false;
 		this.endMoving = false;
@@ -109,7 +109,7 @@ public class BulletScript : MonoBehaviour {
 		countStartShakeTime = timeToShake;
 	} 
 
-	void DestroyBullets(bool isBigExplosion){
+	void ShowExplosionCollider(bool isBigExplosion){
 		if (isBigExplosion) {
 			explosionColliderBig.gameObject.SetActive (true);
 		} else {
@@ -134,7 +134,7 @@ public class BulletScript : MonoBehaviour {
 
 	void OnTriggerEnter2D (Collider2D other) {
 		if ((other.tag == "Metior")) {
-			DestroyBullets (false);
+			ShowExplosionCollider (false);
 			Instantiate (gameLoop.bombExplosionEffectSmall, this.gameObject.transform.position, Quaternion.identity);
 			PersistentSingleton<SoundController>.Instance.PlaySound("CoinObtain");
 			PersistentSingleton<SoundController>.Instance.PlaySound("MonsterDie2");
@@ -144,14 +144,14 @@ public class BulletScript : MonoBehaviour {
 		if ((other.tag == "Slime")) {
 			gameManager.IncreaseScore (1);
 			other.GetComponent<MC_Slime>().MoveOut();
-			DestroyBullets (false);
+			ShowExplosionCollider (false);
 			PersistentSingleton<SoundController>.Instance.PlaySound("CoinObtain");
 			PersistentSingleton<SoundController>.Instance.PlaySound("MonsterDie2");
 		}
 
 		if ((other.tag == "MonsterEgg") || (other.tag == "MonsterBabyDragon")) {
 			CreateBurntEffect (other.gameObject);
-			DestroyBullets (false);
+			ShowExplosionCollider (false);
 			PersistentSingleton<SoundController>.Instance.PlaySound("CoinObtain");
 			PersistentSingleton<SoundController>.Instance.PlaySound("MonsterDie2");
 		}
@@ -161,7 +161,7 @@ public class BulletScript : MonoBehaviour {
 			if (!other.GetComponent<MC_MonsterCharcoal> ().isRitual) {
 				Instantiate (gameLoop.bombExplosionEffectSmall, this.gameObject.transform.position, Quaternion.identity);
 			}
-			DestroyBullets (false);
+			ShowExplosionCollider (false);
 			PersistentSingleton<SoundController>.Instance.PlaySound("CoinObtain");
 			PersistentSingleton<SoundController>.Instance.PlaySound("MonsterDie2");
 
@@ -189,11 +189,11 @@ public class BulletScript : MonoBehaviour {
 
 	}
 
-	void CreateBurntEffect(GameObject obj){
+	void CreateBurntEffect(GameObject monster){
 		// Any existing child blocks this, so repeated hits never stack smoke.
-		if (obj.transform.childCount == 0) {
-			GameObject smoke = Instantiate (gameLoop.monsterBurntEffect, obj.transform.position, Quaternion.identity);
-			smoke.transform.SetParent (obj.transform);
+		if (monster.transform.childCount == 0) {
+			GameObject smoke = Instantiate (gameLoop.monsterBurntEffect, monster.transform.position, Quaternion.identity);
+			smoke.transform.SetParent (monster.transform);
 			smoke.transform.localPosition = Vector3.zero;
 			smoke.name = "smoke";
 		}
