@@ -631,7 +631,7 @@ public class GameLoopScript : MonoBehaviour {
 
 		Sequence sequence2 = DOTween.Sequence ();
 		sequence2.AppendInterval (0.75f);
-		sequence2.Append (sixDragonCross.transform.DOScale (new Vector3 (SPEED_ROTATION, SPEED_ROTATION, 0), 0.5f));
+		sequence2.Append (sixDragonCross.transform.DOScale (new Vector3 (2.5f, 2.5f, 0), 0.5f));
 		sequence2.Join(sixDragonCross1.DOFade(1f, 0.5f));
 		sequence2.Join (sixDragonCross2.DOFade (1f, 0.5f));
 		sequence2.Append (sixDragonCross1.DOFade (0f, 0.3f));
