@@ -452,7 +452,7 @@ public class GameLoopScript : MonoBehaviour {
 
 	/// <summary>
 	/// Tweens still running from the last pulse are killed first, so two pulses never fade the same
-	/// layer at once. Red (tempRd 0): red pulses for 10 loops of 1 s, while two 1 s blue pulses
+	/// layer at once. Red (layerChoice 0): red pulses for 10 loops of 1 s, while two 1 s blue pulses
 	/// run, and after 2 s the fast effect starts. Blue: blue pulses for 10 s, and after 2 s the
 	/// slow effect starts.
 	/// </summary>
@@ -460,33 +460,33 @@ public class GameLoopScript : MonoBehaviour {
 		DOTween.Kill (layerRed, false);
 		DOTween.Kill (layerBlue, false);
 		DOTween.Kill (layerLight, false);
-		int tempRd = Random.Range (0, 2);
-		SpriteRenderer targetLayer = tempRd == 0 ? layerRed : layerBlue;
+		int layerChoice = Random.Range (0, 2);
+		SpriteRenderer targetLayer = layerChoice == 0 ? layerRed : layerBlue;
 		Sequence sequence = DOTween.Sequence ().SetId (targetLayer);
 		sequence.Append (targetLayer.DOFade (0.6f, redSpeed));
 		sequence.Append (targetLayer.DOFade (0f, redSpeed));
 		sequence.SetLoops (10);
-		if (tempRd == 0) {
+		if (layerChoice == 0) {
 			Sequence sequence2 = DOTween.Sequence ().SetId (layerBlue);
 			sequence2.Append (layerBlue.DOFade (0.6f, redSpeed));
 			sequence2.Append (layerBlue.DOFade (0f, redSpeed));
 			sequence2.SetLoops (2);
 
 			sequence2.OnComplete (()=>{
-				MakeItHotHelper (tempRd);
+				MakeItHotHelper (layerChoice);
 			});
 		} else {
 			Sequence sequence2 = DOTween.Sequence ().SetId (layerBlue);
 			sequence2.AppendInterval (2f);
 
 			sequence2.OnComplete (()=>{
-				MakeItHotHelper (tempRd);
+				MakeItHotHelper (layerChoice);
 			});
 		}
 	}
 
-	private void MakeItHotHelper(int tempRd){
-		if (tempRd == 0) {								
+	private void MakeItHotHelper(int layerChoice){
+		if (layerChoice == 0) {								
 			gameManager.FasterEffect ();
 		} else {
 			layerBgFast.DOFade (0f, 0.2f);
@@ -580,14 +580,14 @@ public class GameLoopScript : MonoBehaviour {
 		}
 		MC_Dragon temp = objPool.GetObjectFromPool("Dragon").GetComponent<MC_Dragon>();
 		dragons.Add(temp);
-		int rd;
+		int lane;
 		// Lanes 0 to 3 at first. Lanes 4 and 5 open once SpawnMiddleDragon has run.
 		if (CanSpawnMiddleDragon) {
-			rd = Random.Range (0, 6);
+			lane = Random.Range (0, 6);
 		} else {
-			rd = Random.Range (0, 4);
+			lane = Random.Range (0, 4);
 		}
-		temp.Init(rd);
+		temp.Init(lane);
 	}
 
 	/**
@@ -744,8 +744,8 @@ public class GameLoopScript : MonoBehaviour {
 
 	private void CreateRitualMonsters(List <int> rdPos) {
 		for (int i = 0; i < 4; i++) {
-			int rd = Random.Range (0, 3);
-			switch (rd) {
+			int monsterType = Random.Range (0, 3);
+			switch (monsterType) {
 			// All three cases do the same steps on a different pool type. The monster goes into
 			// its type list too, so HideMonster also reaches it.
 			case 0:{
@@ -1113,17 +1113,17 @@ public class GameLoopScript : MonoBehaviour {
 		if(gameOver){
 			return;
 		}
-		int rd;
+		int rainbowType;
 		// Below score 40, only rainbow charcoal appears. Rainbow eggs are added at 40, and rainbow
 		// baby dragons at 80.
 		if (gameManager.score < 40) {
-			rd = 1;
+			rainbowType = 1;
 		} else if (gameManager.score < 80) {
-			rd = Random.Range (0, 2);
+			rainbowType = Random.Range (0, 2);
 		} else {
-			rd = Random.Range (0, 3);
+			rainbowType = Random.Range (0, 3);
 		}
-		switch (rd) {
+		switch (rainbowType) {
 		case 0:
 			{
 				MC_MonsterEgg monsterEgg = objPool.GetObjectFromPool("MonsterEggRainbow").GetComponent<MC_MonsterEgg>();
