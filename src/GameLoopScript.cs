@@ -564,10 +564,10 @@ public class GameLoopScript : MonoBehaviour {
 	 */
 	private void initBulletsPool(){
 		for(int i = 0; i < bulletCount; i++){
-			GameObject temp = Instantiate(bullet, bullet.transform.localPosition,Quaternion.identity);
-			temp.SetActive(false);
-			temp.transform.localPosition = potCurry.transform.position;
-			bulletPool[i] = temp;
+			GameObject newBullet = Instantiate(bullet, bullet.transform.localPosition,Quaternion.identity);
+			newBullet.SetActive(false);
+			newBullet.transform.localPosition = potCurry.transform.position;
+			bulletPool[i] = newBullet;
 		}
 	}
 
@@ -578,8 +578,8 @@ public class GameLoopScript : MonoBehaviour {
 		if(gameOver){
 			return;
 		}
-		MC_Dragon temp = objPool.GetObjectFromPool("Dragon").GetComponent<MC_Dragon>();
-		dragons.Add(temp);
+		MC_Dragon dragon = objPool.GetObjectFromPool("Dragon").GetComponent<MC_Dragon>();
+		dragons.Add(dragon);
 		int lane;
 		// Lanes 0 to 3 at first. Lanes 4 and 5 open once SpawnMiddleDragon has run.
 		if (CanSpawnMiddleDragon) {
@@ -587,7 +587,7 @@ public class GameLoopScript : MonoBehaviour {
 		} else {
 			lane = Random.Range (0, 4);
 		}
-		temp.Init(lane);
+		dragon.Init(lane);
 	}
 
 	/**
@@ -640,9 +640,9 @@ public class GameLoopScript : MonoBehaviour {
 
 	private void Create6DragonsHelper () {
 		for (int i = 0; i < 6; i++) {
-			MC_Dragon temp = objPool.GetObjectFromPool("Dragon").GetComponent<MC_Dragon>();
-			temp.Init (i);
-			dragons.Add (temp);			
+			MC_Dragon dragon = objPool.GetObjectFromPool("Dragon").GetComponent<MC_Dragon>();
+			dragon.Init (i);
+			dragons.Add (dragon);			
 		}
 		StartCoroutine (CreateMonsterAfterEvent (10f));
 	}
@@ -675,11 +675,11 @@ public class GameLoopScript : MonoBehaviour {
 
 	private void Create6BabyDragonsHelper(){		
 		for (int i = 0; i < 6; i++) {
-			MC_MonsterBabyDragon temp = objPool.GetObjectFromPool("MonsterBabyDragon").GetComponent<MC_MonsterBabyDragon>();
+			MC_MonsterBabyDragon babyDragon = objPool.GetObjectFromPool("MonsterBabyDragon").GetComponent<MC_MonsterBabyDragon>();
 			// Each baby dragon takes its own entry from sixBabyDragonsDelayTimes (3 to 6 s), so
 			// the six attack one after another. The array needs at least 6 entries.
-			temp.Init (i, sixBabyDragonsDelayTimes[i]);
-			monsterBabyDragons.Add (temp);
+			babyDragon.Init (i, sixBabyDragonsDelayTimes[i]);
+			monsterBabyDragons.Add (babyDragon);
 		}
 		StartCoroutine(CreateMonsterAfterEvent (15f));
 	}
@@ -749,49 +749,49 @@ public class GameLoopScript : MonoBehaviour {
 			// All three cases do the same steps on a different pool type. The monster goes into
 			// its type list too, so HideMonster also reaches it.
 			case 0:{
-					MC_MonsterEgg temp = objPool.GetObjectFromPool ("MonsterEgg").GetComponent<MC_MonsterEgg> ();							
-					monsterEggs.Add (temp);
-					ritualMonsters.Add (temp.transform);
-					temp.DeleteCapture ();
+					MC_MonsterEgg egg = objPool.GetObjectFromPool ("MonsterEgg").GetComponent<MC_MonsterEgg> ();							
+					monsterEggs.Add (egg);
+					ritualMonsters.Add (egg.transform);
+					egg.DeleteCapture ();
 					// isRitual has to be set before CreateCapture and before the monster is
 					// parented to a fixed ritual position.
-					temp.isRitual = true;
-					temp.CreateCapture ();
-					temp.transform.SetParent (ritualMonsterPositions [rdPos [i]]);
-					temp.transform.localPosition = Vector3.zero;
-					temp.transform.eulerAngles = Vector3.zero;
-					temp.GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 0f);
-					temp.GetComponent<SpriteRenderer> ().DOFade (1f, 0.5f);
+					egg.isRitual = true;
+					egg.CreateCapture ();
+					egg.transform.SetParent (ritualMonsterPositions [rdPos [i]]);
+					egg.transform.localPosition = Vector3.zero;
+					egg.transform.eulerAngles = Vector3.zero;
+					egg.GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 0f);
+					egg.GetComponent<SpriteRenderer> ().DOFade (1f, 0.5f);
 				}
 				break;
 			case 1:
 				{
-					MC_MonsterCharcoal temp = objPool.GetObjectFromPool ("MonsterCharcoal").GetComponent<MC_MonsterCharcoal> ();
-					monsterCharcoals.Add (temp);
-					ritualMonsters.Add (temp.transform);
-					temp.DeleteCapture ();
-					temp.isRitual = true;
-					temp.CreateCapture ();
-					temp.transform.SetParent (ritualMonsterPositions [rdPos [i]]);
-					temp.transform.localPosition = Vector3.zero;
-					temp.transform.eulerAngles = Vector3.zero;
-					temp.GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 0f);
-					temp.GetComponent<SpriteRenderer> ().DOFade (1f, 0.5f);
+					MC_MonsterCharcoal charcoal = objPool.GetObjectFromPool ("MonsterCharcoal").GetComponent<MC_MonsterCharcoal> ();
+					monsterCharcoals.Add (charcoal);
+					ritualMonsters.Add (charcoal.transform);
+					charcoal.DeleteCapture ();
+					charcoal.isRitual = true;
+					charcoal.CreateCapture ();
+					charcoal.transform.SetParent (ritualMonsterPositions [rdPos [i]]);
+					charcoal.transform.localPosition = Vector3.zero;
+					charcoal.transform.eulerAngles = Vector3.zero;
+					charcoal.GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 0f);
+					charcoal.GetComponent<SpriteRenderer> ().DOFade (1f, 0.5f);
 				}				
 				break;
 			case 2:
 				{
-					MC_MonsterBabyDragon temp = objPool.GetObjectFromPool ("MonsterBabyDragon").GetComponent<MC_MonsterBabyDragon> ();
-					monsterBabyDragons.Add (temp);
-					ritualMonsters.Add (temp.transform);
-					temp.DeleteCapture ();
-					temp.isRitual = true;
-					temp.CreateCapture ();
-					temp.transform.SetParent (ritualMonsterPositions[rdPos[i]]);
-					temp.transform.localPosition = Vector3.zero;
-					temp.transform.eulerAngles = Vector3.zero;
-					temp.GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 0f);
-					temp.GetComponent<SpriteRenderer> ().DOFade (1f, 0.5f);
+					MC_MonsterBabyDragon babyDragon = objPool.GetObjectFromPool ("MonsterBabyDragon").GetComponent<MC_MonsterBabyDragon> ();
+					monsterBabyDragons.Add (babyDragon);
+					ritualMonsters.Add (babyDragon.transform);
+					babyDragon.DeleteCapture ();
+					babyDragon.isRitual = true;
+					babyDragon.CreateCapture ();
+					babyDragon.transform.SetParent (ritualMonsterPositions[rdPos[i]]);
+					babyDragon.transform.localPosition = Vector3.zero;
+					babyDragon.transform.eulerAngles = Vector3.zero;
+					babyDragon.GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 0f);
+					babyDragon.GetComponent<SpriteRenderer> ().DOFade (1f, 0.5f);
 				}			
 				break;
 			}
@@ -885,21 +885,21 @@ public class GameLoopScript : MonoBehaviour {
 	/// </summary>
 	public void CreateFireOnMonster (Transform monster) {
 		for (int i = 0; i < 3; i++) {
-			ParticleSystem temp = objPool.GetObjectFromPool ("RitualFireOnMonster").GetComponent<ParticleSystem>();
-			temp.transform.SetParent (monster);
+			ParticleSystem fire = objPool.GetObjectFromPool ("RitualFireOnMonster").GetComponent<ParticleSystem>();
+			fire.transform.SetParent (monster);
 			switch (i) {
 				case 0:
-					temp.transform.localPosition = new Vector3(-0.6f, -0.3f,0);
+					fire.transform.localPosition = new Vector3(-0.6f, -0.3f,0);
 					break;
 				case 1:
-					temp.transform.localPosition = new Vector3(0.5f, -0.5f, 0);
+					fire.transform.localPosition = new Vector3(0.5f, -0.5f, 0);
 					break;
 				case 2:
-					temp.transform.localPosition = new Vector3 (0f, -1.3f, 0);
+					fire.transform.localPosition = new Vector3 (0f, -1.3f, 0);
 					break;
 			}
-			temp.Play ();
-			HideFireOnMonster (temp);
+			fire.Play ();
+			HideFireOnMonster (fire);
 		}
 	}
 
@@ -951,9 +951,9 @@ public class GameLoopScript : MonoBehaviour {
 		if(gameOver){
 			return;
 		}
-		MC_Slime temp = objPool.GetObjectFromPool("Slime").GetComponent<MC_Slime>();
-		slimes.Add(temp);
-		temp.Init ();
+		MC_Slime slime = objPool.GetObjectFromPool("Slime").GetComponent<MC_Slime>();
+		slimes.Add(slime);
+		slime.Init ();
 	}
 
 	/**
@@ -963,9 +963,9 @@ public class GameLoopScript : MonoBehaviour {
 		if(gameOver){
 			return;
 		}
-		MC_MonsterEgg temp = objPool.GetObjectFromPool("MonsterEgg").GetComponent<MC_MonsterEgg>();
-		monsterEggs.Add(temp);
-		temp.Init ();
+		MC_MonsterEgg egg = objPool.GetObjectFromPool("MonsterEgg").GetComponent<MC_MonsterEgg>();
+		monsterEggs.Add(egg);
+		egg.Init ();
 	}
 
 	/**
@@ -975,9 +975,9 @@ public class GameLoopScript : MonoBehaviour {
 		if(gameOver){
 			return;
 		}
-		MC_MonsterCharcoal temp = objPool.GetObjectFromPool("MonsterCharcoal").GetComponent<MC_MonsterCharcoal>();
-		monsterCharcoals.Add(temp);
-		temp.Init ();
+		MC_MonsterCharcoal charcoal = objPool.GetObjectFromPool("MonsterCharcoal").GetComponent<MC_MonsterCharcoal>();
+		monsterCharcoals.Add(charcoal);
+		charcoal.Init ();
 	}
 
 	/**
@@ -987,9 +987,9 @@ public class GameLoopScript : MonoBehaviour {
 		if(gameOver){
 			return;
 		}
-		MC_MonsterBabyDragon temp = objPool.GetObjectFromPool("MonsterBabyDragon").GetComponent<MC_MonsterBabyDragon>();
-		monsterBabyDragons.Add(temp);
-		temp.Init (-1, 0);
+		MC_MonsterBabyDragon babyDragon = objPool.GetObjectFromPool("MonsterBabyDragon").GetComponent<MC_MonsterBabyDragon>();
+		monsterBabyDragons.Add(babyDragon);
+		babyDragon.Init (-1, 0);
 	}
 
 	public void CreateTentacles() {
@@ -1017,23 +1017,23 @@ public class GameLoopScript : MonoBehaviour {
 		List <MC_Tentacles> tentaclesList = new List <MC_Tentacles> ();
 		List <int> rdList = RandomAmountAreas ();
 		for (int i = 0; i < rdList.Count; i++) {
-			MC_Tentacles temp = objPool.GetObjectFromPool("MonsterTentacles").GetComponent<MC_Tentacles>();
-			tentacles.Add (temp);
-			tentaclesList.Add (temp);
+			MC_Tentacles tentacle = objPool.GetObjectFromPool("MonsterTentacles").GetComponent<MC_Tentacles>();
+			tentacles.Add (tentacle);
+			tentaclesList.Add (tentacle);
 			int current = rdList [i];
-			temp.path.wps.Clear ();
+			tentacle.path.wps.Clear ();
 			for (int j = 0; j < tentaclesPath.wps.Count+1; j++) {
-				temp.path.wps.Add (tentaclesPath.wps [current]);
+				tentacle.path.wps.Add (tentaclesPath.wps [current]);
 				current++;
 				if (current >= tentaclesPath.wps.Count) {
 					current = 0;
 				}
 			}
 			if (tentaclesIndex < 3) {
-				temp.Init (tentaclesPath.wps [rdList [i]], true);
+				tentacle.Init (tentaclesPath.wps [rdList [i]], true);
 				tentaclesIndex++;
 			} else {
-				temp.Init (tentaclesPath.wps [rdList [i]], false);
+				tentacle.Init (tentaclesPath.wps [rdList [i]], false);
 			}
 		}
 
@@ -1074,9 +1074,9 @@ public class GameLoopScript : MonoBehaviour {
 		List <int> newList = new List <int> ();
 		int count = oldList.Count;
 		for (int i = 0; i < count; i++) {
-			int temp = oldList [Random.Range (0, oldList.Count)];
-			newList.Add (temp);
-			oldList.Remove (temp);
+			int area = oldList [Random.Range (0, oldList.Count)];
+			newList.Add (area);
+			oldList.Remove (area);
 		}
 		return newList;
 	}
@@ -1088,9 +1088,9 @@ public class GameLoopScript : MonoBehaviour {
 		if(gameOver){
 			return;
 		}
-		MC_Ingredient temp = objPool.GetObjectFromPool("Ingredient").GetComponent<MC_Ingredient>();
-		ingredients.Add(temp);
-		temp.Init (position, direction);
+		MC_Ingredient ingredient = objPool.GetObjectFromPool("Ingredient").GetComponent<MC_Ingredient>();
+		ingredients.Add(ingredient);
+		ingredient.Init (position, direction);
 	}
 
 	/// <summary>
@@ -1227,9 +1227,9 @@ public class GameLoopScript : MonoBehaviour {
 		for (int i = 0; i < tentacles.Count; i++) {
 			tentacles [i].Hide ();
 		}
-		foreach (GameObject temp in GameObject.FindGameObjectsWithTag("Bullet")) {
-			if (temp.activeInHierarchy) {
-				temp.GetComponent<BulletScript>().FadeBullet();
+		foreach (GameObject bulletObject in GameObject.FindGameObjectsWithTag("Bullet")) {
+			if (bulletObject.activeInHierarchy) {
+				bulletObject.GetComponent<BulletScript>().FadeBullet();
 			}
 		}
 		if (KillerMonster != null) {
