@@ -153,14 +153,14 @@ public class MC_GameManager : MonoBehaviour
     /// Animate trigger. The sequence has only callbacks, so all triggers fire together and timing
     /// comes from the Animator clips.
     /// </summary>
-    public void CompletedCurry(int tempCurryId)
+    public void CompletedCurry(int curryId)
     {
-        PersistentSingleton<SoundController>.Instance.PlaySound(curryNames[tempCurryId]);
+        PersistentSingleton<SoundController>.Instance.PlaySound(curryNames[curryId]);
 
         curryCompleted.gameObject.SetActive(true);
 
         imgCurry.gameObject.SetActive(true);
-        imgCurry.sprite = imgCurries[tempCurryId];
+        imgCurry.sprite = imgCurries[curryId];
         imgCurry.SetNativeSize();
         imgCurry.color = new Color32(255, 255, 255, 0);
         imgCurry.rectTransform.localPosition = Vector2.zero;
