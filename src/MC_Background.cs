@@ -23,15 +23,15 @@ public class MC_Background : MonoBehaviour
     {
         // Two red pulses to 0.4 alpha, then two full light flashes, one after another: total
         // 4*redSpeed + 4*lightSpeed, so 0.25 and 0.1 give 1.4 s.
-        var s = DOTween.Sequence();
-        s.Append(layerRed.DOFade(0.4f, redSpeed));
-        s.Append(layerRed.DOFade(0f, redSpeed));
-        s.Append(layerRed.DOFade(0.4f, redSpeed));
-        s.Append(layerRed.DOFade(0f, redSpeed));
-        s.Append(layerLight.DOFade(1f, lightSpeed));
-        s.Append(layerLight.DOFade(0f, lightSpeed));
-        s.Append(layerLight.DOFade(1f, lightSpeed));
-        s.Append(layerLight.DOFade(0f, lightSpeed));
+        var sequence = DOTween.Sequence();
+        sequence.Append(layerRed.DOFade(0.4f, redSpeed));
+        sequence.Append(layerRed.DOFade(0f, redSpeed));
+        sequence.Append(layerRed.DOFade(0.4f, redSpeed));
+        sequence.Append(layerRed.DOFade(0f, redSpeed));
+        sequence.Append(layerLight.DOFade(1f, lightSpeed));
+        sequence.Append(layerLight.DOFade(0f, lightSpeed));
+        sequence.Append(layerLight.DOFade(1f, lightSpeed));
+        sequence.Append(layerLight.DOFade(0f, lightSpeed));
     }
 
 }
