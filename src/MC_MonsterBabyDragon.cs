@@ -205,8 +205,8 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
 
     public void CreateCapture() {
         GameObject monsterCapture = GameObject.FindGameObjectWithTag("ObjectPool").GetComponent<EasyObjectPool>().GetObjectFromPool("MonsterCapture");
-        SpriteRenderer spriteRenderer = monsterCapture.GetComponent<SpriteRenderer>();
-        spriteRenderer.color = Color.white;
+        SpriteRenderer captureRenderer = monsterCapture.GetComponent<SpriteRenderer>();
+        captureRenderer.color = Color.white;
         // The name "capture" is what DeleteCapture looks up to return the marker to the pool.
         monsterCapture.name = "capture";
         monsterCapture.transform.SetParent(this.gameObject.transform);

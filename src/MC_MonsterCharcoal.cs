@@ -169,8 +169,8 @@ public class MC_MonsterCharcoal : MonoBehaviour {
 
     public void CreateCapture() {
         GameObject monsterCapture = GameObject.FindGameObjectWithTag("ObjectPool").GetComponent<EasyObjectPool>().GetObjectFromPool("MonsterCapture");
-        SpriteRenderer spriteRenderer = monsterCapture.GetComponent<SpriteRenderer>();
-        spriteRenderer.color = Color.white;
+        SpriteRenderer captureRenderer = monsterCapture.GetComponent<SpriteRenderer>();
+        captureRenderer.color = Color.white;
         monsterCapture.name = "capture";
         monsterCapture.transform.SetParent(this.gameObject.transform);
         // The child is named "capture" so DeleteCapture can find it and return it to the pool.
