@@ -306,14 +306,14 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
         StartCoroutine(Flick(4, 0.125f));
     }
 
-    private IEnumerator Flick(int time, float speed) {
-        // The loop runs time * 2 times and each pass waits twice, so Flick(4, 0.125f) lasts 8 ×
+    private IEnumerator Flick(int count, float interval) {
+        // The loop runs count * 2 times and each pass waits twice, so Flick(4, 0.125f) lasts 8 ×
         // 0.25 = 2 seconds.
-        for (int i = 0; i < time * 2; i++) {
+        for (int i = 0; i < count * 2; i++) {
             spriteRenderer.color = Color.white;
-            yield return new WaitForSeconds(speed);
+            yield return new WaitForSeconds(interval);
             spriteRenderer.color = flickColor;
-            yield return new WaitForSeconds(speed);
+            yield return new WaitForSeconds(interval);
         }
 
         spriteRenderer.color = Color.white;
