@@ -105,9 +105,7 @@ public class MC_Tentacles : MonoBehaviour
 
     private Vector3 RandomPosition()
     {
-        var pos = Vector3.zero;
-        
-        return pos;
+        return Vector3.zero;
     }
     
     private IEnumerator RandomAnimation()
