@@ -56,7 +56,7 @@ public class MC_Dragon: MonoBehaviour
         createPosition = transform.position;
     }
 
-    public void Init(int randomPosition)
+    public void Init(int lane)
     {
 
         // Nothing starts unless a game is running; GoIn and Fire check the same flag.
@@ -69,7 +69,7 @@ public class MC_Dragon: MonoBehaviour
         transform.DOKill();
         // Cases 0-3 are corners and 4 and 5 are mid top and bottom; each start lies half of
         // bound.x beyond the top or bottom edge. Any other value reuses the last startPosition.
-        switch (randomPosition)
+        switch (lane)
         {
             case 0:
                 startPosition.y = cameraBounds.topEdge + bound.x / 2;
