@@ -168,11 +168,11 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
             }
         }
 
-        Vector3 distance = startPosition - pot.transform.position;
+        Vector3 direction = startPosition - pot.transform.position;
         // Atan2 gives the angle of the spawn relative to the pot; subtracting 90 turns the
         // sprite's up axis away from the pot. A zero vector leaves the rotation unchanged.
-        if (distance != Vector3.zero) {
-            float angle = Mathf.Atan2(distance.y, distance.x) * Mathf.Rad2Deg;
+        if (direction != Vector3.zero) {
+            float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
             angle -= 90;
             gameObject.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }

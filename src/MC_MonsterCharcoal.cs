@@ -137,12 +137,12 @@ public class MC_MonsterCharcoal : MonoBehaviour {
             startPosition.x = UnityEngine.Random.Range(cameraBounds.leftEdge, cameraBounds.rightEdge);
         }
 
-        Vector3 distance = startPosition - pot.transform.position;
+        Vector3 direction = startPosition - pot.transform.position;
         // Points the sprite's up axis away from the pot; a zero vector leaves the rotation
         // unchanged.
-        if (distance != Vector3.zero)
+        if (direction != Vector3.zero)
         {
-            float angle = Mathf.Atan2(distance.y, distance.x) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
             angle -= 90;
             gameObject.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
