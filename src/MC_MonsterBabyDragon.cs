@@ -168,11 +168,11 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
             }
         }
 
-        Vector3 distance = startPosition - pot.transform.position;
+        Vector3 direction = startPosition - pot.transform.position;
         // Atan2 gives the angle of the spawn relative to the pot; subtracting 90 turns the
         // sprite's up axis away from the pot. A zero vector leaves the rotation unchanged.
-        if (distance != Vector3.zero) {
-            float angle = Mathf.Atan2(distance.y, distance.x) * Mathf.Rad2Deg;
+        if (direction != Vector3.zero) {
+            float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
             angle -= 90;
             gameObject.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
@@ -205,8 +205,8 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
 
     public void CreateCapture() {
         GameObject monsterCapture = GameObject.FindGameObjectWithTag("ObjectPool").GetComponent<EasyObjectPool>().GetObjectFromPool("MonsterCapture");
-        SpriteRenderer spriteRenderer = monsterCapture.GetComponent<SpriteRenderer>();
-        spriteRenderer.color = Color.white;
+        SpriteRenderer captureRenderer = monsterCapture.GetComponent<SpriteRenderer>();
+        captureRenderer.color = Color.white;
         // The name "capture" is what DeleteCapture looks up to return the marker to the pool.
         monsterCapture.name = "capture";
         monsterCapture.transform.SetParent(this.gameObject.transform);
@@ -306,14 +306,14 @@ public class MC_MonsterBabyDragon : MonoBehaviour {
         StartCoroutine(Flick(4, 0.125f));
     }
 
-    private IEnumerator Flick(int time, float speed) {
-        // The loop runs time * 2 times and each pass waits twice, so Flick(4, 0.125f) lasts 8 ×
+    private IEnumerator Flick(int count, float interval) {
+        // The loop runs count * 2 times and each pass waits twice, so Flick(4, 0.125f) lasts 8 ×
         // 0.25 = 2 seconds.
-        for (int i = 0; i < time * 2; i++) {
+        for (int i = 0; i < count * 2; i++) {
             spriteRenderer.color = Color.white;
-            yield return new WaitForSeconds(speed);
+            yield return new WaitForSeconds(interval);
             spriteRenderer.color = flickColor;
-            yield return new WaitForSeconds(speed);
+            yield return new WaitForSeconds(interval);
         }
 
         spriteRenderer.color = Color.white;
