@@ -11,7 +11,7 @@ public class BackgroundCreator : Creator
 	/// </summary>
 	override protected void SpawnRow(float height)
 	{
-		int heigh = (int)height / (int)5;
+		int heigh = (int)height / 5;
 		string objName = "";
 		if(heigh > 500)
 		{
@@ -21,7 +21,7 @@ public class BackgroundCreator : Creator
 			objName = objNames[Random.Range(0, objNames.Length-1)];
 		}
 
-		GameObject instance = (GameObject)objPool.GetObjectFromPool(objName);  
+		GameObject instance = objPool.GetObjectFromPool(objName);  
 
 		instance.transform.position = new Vector3(Random.Range(cameraBounds.leftEdge, cameraBounds.rightEdge), height, 0);
 		instance.transform.parent = this.transform;

@@ -12,7 +12,7 @@ public class ChickCreator : Creator
 	/// </summary>
 	override protected void SpawnRow(float height)
 	{
-		GameObject instance = (GameObject)objPool.GetObjectFromPool(OBJ_NAME);  
+		GameObject instance = objPool.GetObjectFromPool(OBJ_NAME);  
 
 		instance.transform.position = new Vector3(Random.Range(cameraBounds.leftEdge, cameraBounds.rightEdge), height, 0);
 		instance.transform.parent = this.transform;

@@ -20,7 +20,7 @@ public class ItemCreator : Creator
 	{
 		Item type = (Item)Random.Range(0, System.Enum.GetNames(typeof(Item)).Length);
 		Debug.Log(type.ToString());
-		GameObject instance = (GameObject)objPool.GetObjectFromPool(type.ToString());
+		GameObject instance = objPool.GetObjectFromPool(type.ToString());
 
 		instance.transform.position = new Vector3(Random.Range(cameraBounds.leftEdge, cameraBounds.rightEdge), height, 0);
 		instance.transform.parent = this.transform;

@@ -935,7 +935,7 @@ public class UIController : MonoBehaviour
         {
             case 1:
                 {
-                    return (int)player.currentCoins;
+                    return player.currentCoins;
                 }
             case 2:
                 {
