@@ -105,7 +105,7 @@ public class Creator : MonoBehaviour {
 	virtual protected void SpawnRow(float height)
 	{
 		GameObject go = objects[Random.Range(0, objects.Length)];
-		GameObject instance = GameObject.Instantiate(go,  new Vector3(Random.Range(cameraBounds.leftEdge, cameraBounds.rightEdge), height, go.transform.position.z), Quaternion.identity) as GameObject;
+		GameObject instance = GameObject.Instantiate(go,  new Vector3(Random.Range(cameraBounds.leftEdge, cameraBounds.rightEdge), height, go.transform.position.z), Quaternion.identity);
 		instance.transform.parent = this.transform;
 		previous.Add(instance);
 	}

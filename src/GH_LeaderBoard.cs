@@ -459,7 +459,7 @@ public class GH_LeaderBoard : MonoBehaviour
         }
         for (int i = 0; i < trophesArr.Count; i++)
         {
-            RectTransform trophyInstance = Instantiate(prefabTrophy, Vector3.zero, Quaternion.identity) as RectTransform;
+            RectTransform trophyInstance = Instantiate(prefabTrophy, Vector3.zero, Quaternion.identity);
             trophyInstance.gameObject.SetActive(true);
             trophyInstance.SetParent(parentTrophy, false);
             // Trophy ids from the server start at 1, while the sprite lookup starts at 0, so
@@ -505,7 +505,7 @@ public class GH_LeaderBoard : MonoBehaviour
                 txtNoItem.gameObject.SetActive(false);
                 itemHead.sprite = itemPanelManager.GetSpriteItem(tempId);
                 // item_id indexes Items directly, so it must be within that array.
-                GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity);
                 itemHeadInstance.transform.SetParent(galnotorHead, false);
                 itemHeadInstance.gameObject.SetActive(true);
                 itemHeadInstance.transform.localPosition = new Vector3(0, 0, 0);
@@ -540,7 +540,7 @@ public class GH_LeaderBoard : MonoBehaviour
                 }
                 txtNoItem.gameObject.SetActive(false);
                 itemHand.sprite = itemPanelManager.GetSpriteItem(tempId);
-                GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity);
                 itemHanddInstance.transform.SetParent(galnotorHand, false);
                 itemHanddInstance.gameObject.SetActive(true);
                 itemHanddInstance.transform.localPosition = new Vector3(0, 0, 0);
@@ -550,7 +550,7 @@ public class GH_LeaderBoard : MonoBehaviour
             int tempBackId = itemPanelManager.GetBackItemId(tempId);
             if (tempBackId >= 0)
             {
-                GameObject zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[tempBackId], Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[tempBackId], Vector3.zero, Quaternion.identity);
                 zeusBackInstance.transform.SetParent(galnotorBehind, false);
                 zeusBackInstance.gameObject.SetActive(true);
                 zeusBackInstance.transform.localPosition = new Vector3(0, 0, 0);

@@ -15,7 +15,7 @@ public class TreeSpawnCoin : MonoBehaviour {
             countSpawnCoinTime = TIME_PER_SPAWN;
             // The instantiated coin is reparented under this object, so spawned coins accumulate
             // here; nothing in this class removes them.
-            RectTransform _coin = Instantiate(coin, Vector3.zero, Quaternion.identity) as RectTransform;
+            RectTransform _coin = Instantiate(coin, Vector3.zero, Quaternion.identity);
             _coin.SetParent(gameObject.transform, false);
             _coin.gameObject.SetActive(true);
             _coin.position = tree.position;

@@ -226,7 +226,7 @@ public class UIController : MonoBehaviour
         // are not created.
         if (Time.timeScale == 0) return;
         objPause.gameObject.SetActive(true);
-        RectTransform tempCloud = Instantiate(cloudPuffEffect, new Vector3(0, 0, 0), Quaternion.identity) as RectTransform;
+        RectTransform tempCloud = Instantiate(cloudPuffEffect, new Vector3(0, 0, 0), Quaternion.identity);
         tempCloud.SetParent(objPause, false);
 
         Color colorClear = new Color(1f, 1f, 1f, 0f);
@@ -555,7 +555,7 @@ public class UIController : MonoBehaviour
         Vector3 endValue = imgHighScore.GetComponent<RectTransform>().anchoredPosition;
         for (int i = 0; i < coinAmount; i++)
         {
-            RectTransform coin = Instantiate(objCoinFly, objCoin.anchoredPosition, Quaternion.identity) as RectTransform;
+            RectTransform coin = Instantiate(objCoinFly, objCoin.anchoredPosition, Quaternion.identity);
             coin.transform.SetParent(popupSendscore, false);
             coin.gameObject.SetActive(true);
             coin.anchoredPosition = objCoin.anchoredPosition;
