@@ -417,12 +417,12 @@ public class GH_LeaderBoard : MonoBehaviour
         {
             galnotors[i].gameObject.SetActive(false);
         }
-        var tempGalnotorType = json["galnotor_type"].AsInt;
+        var galnotorType = json["galnotor_type"].AsInt;
         // galnotor_type indexes the galnotors array directly, so it must be below galnotors.Length.
-        galnotors[tempGalnotorType].gameObject.SetActive(true);
-        galnotorHand = galnotors[tempGalnotorType].FindChild("Hand").GetComponent<RectTransform>();
-        galnotorHead = galnotors[tempGalnotorType].FindChild("Head").GetComponent<RectTransform>();
-        galnotorBehind = galnotors[tempGalnotorType].FindChild("Behind").GetComponent<RectTransform>();
+        galnotors[galnotorType].gameObject.SetActive(true);
+        galnotorHand = galnotors[galnotorType].FindChild("Hand").GetComponent<RectTransform>();
+        galnotorHead = galnotors[galnotorType].FindChild("Head").GetComponent<RectTransform>();
+        galnotorBehind = galnotors[galnotorType].FindChild("Behind").GetComponent<RectTransform>();
         // Destroy is deferred to the end of the frame, so childCount stays the same during these
         // loops and every old attachment gets removed.
         if (galnotorHead.childCount > 0)
@@ -475,7 +475,7 @@ public class GH_LeaderBoard : MonoBehaviour
         txtNoItem.gameObject.SetActive(true);
         for (int i = 0; i < itemsArr.Count; i++)
         {
-            int tempId = itemsArr[i]["item_id"].AsInt;
+            int itemId = itemsArr[i]["item_id"].AsInt;
             if (itemsArr[i]["item_type"].AsInt == 0)
             {
                 itemHeadBorder.gameObject.SetActive(true);
@@ -503,9 +503,9 @@ public class GH_LeaderBoard : MonoBehaviour
                     }
                 }
                 txtNoItem.gameObject.SetActive(false);
-                itemHead.sprite = itemPanelManager.GetSpriteItem(tempId);
+                itemHead.sprite = itemPanelManager.GetSpriteItem(itemId);
                 // item_id indexes Items directly, so it must be within that array.
-                GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity);
+                GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[itemId], Vector3.zero, Quaternion.identity);
                 itemHeadInstance.transform.SetParent(galnotorHead, false);
                 itemHeadInstance.gameObject.SetActive(true);
                 itemHeadInstance.transform.localPosition = new Vector3(0, 0, 0);
@@ -539,22 +539,22 @@ public class GH_LeaderBoard : MonoBehaviour
                     }
                 }
                 txtNoItem.gameObject.SetActive(false);
-                itemHand.sprite = itemPanelManager.GetSpriteItem(tempId);
-                GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity);
+                itemHand.sprite = itemPanelManager.GetSpriteItem(itemId);
+                GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[itemId], Vector3.zero, Quaternion.identity);
                 itemHanddInstance.transform.SetParent(galnotorHand, false);
                 itemHanddInstance.gameObject.SetActive(true);
                 itemHanddInstance.transform.localPosition = new Vector3(0, 0, 0);
                 itemHanddInstance.transform.localScale = Vector3.one;
             }
             // Any item can add a back attachment. A negative id means it has none.
-            int tempBackId = itemPanelManager.GetBackItemId(tempId);
-            if (tempBackId >= 0)
+            int backItemId = itemPanelManager.GetBackItemId(itemId);
+            if (backItemId >= 0)
             {
-                GameObject zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[tempBackId], Vector3.zero, Quaternion.identity);
-                zeusBackInstance.transform.SetParent(galnotorBehind, false);
-                zeusBackInstance.gameObject.SetActive(true);
-                zeusBackInstance.transform.localPosition = new Vector3(0, 0, 0);
-                zeusBackInstance.transform.localScale = Vector3.one;
+                GameObject itemBackInstance = Instantiate(itemPanelManager.ItemBacks[backItemId], Vector3.zero, Quaternion.identity);
+                itemBackInstance.transform.SetParent(galnotorBehind, false);
+                itemBackInstance.gameObject.SetActive(true);
+                itemBackInstance.transform.localPosition = new Vector3(0, 0, 0);
+                itemBackInstance.transform.localScale = Vector3.one;
             }
         }
         txtCheckIn.text = string.Empty;
@@ -571,18 +571,18 @@ public class GH_LeaderBoard : MonoBehaviour
 
             // The elapsed time since the action is formatted into the "{1} ago" part of the
             // message.
-            var tempTime = UIUtility.Instance.CountingEndTime(objAction["time"], false);
-            string strTime = UIUtility.Instance.ConvertTimeInTicks(tempTime);
+            var elapsed = UIUtility.Instance.CountingEndTime(objAction["time"], false);
+            string strTime = UIUtility.Instance.ConvertTimeInTicks(elapsed);
 
             if (objAction["type"].Value.Equals("checkin"))
             {
                 // Only a check-in records an outlet, so after a redemption the outlet button does
                 // nothing.
                 currentOutletId = objAction["outlet"]["outlet_id"].AsInt;
-                string avatarUrl = objAction["outlet"]["image1"];
+                string imageUrl = objAction["outlet"]["image1"];
                 txtCheckIn.text = string.Format(INFO_CHECKIN, objAction["outlet"]["outlet_name"], strTime);
 
-                new HTTPRequest(new Uri(avatarUrl), (request, response) =>
+                new HTTPRequest(new Uri(imageUrl), (request, response) =>
                 {
                     if (response == null)
                         return;
@@ -594,9 +594,9 @@ public class GH_LeaderBoard : MonoBehaviour
             }
             else if (objAction["type"].Value.Equals("redemption"))
             {
-                string avatarUrl = objAction["discount"]["image1"];
+                string imageUrl = objAction["discount"]["image1"];
                 txtCheckIn.text = string.Format(INFO_REDEMTION, objAction["discount"]["title"], strTime);
-                new HTTPRequest(new Uri(avatarUrl), (request, response) =>
+                new HTTPRequest(new Uri(imageUrl), (request, response) =>
                 {
                     if (response != null)
                     {
