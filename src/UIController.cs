@@ -226,8 +226,8 @@ public class UIController : MonoBehaviour
         // are not created.
         if (Time.timeScale == 0) return;
         objPause.gameObject.SetActive(true);
-        RectTransform tempCloud = Instantiate(cloudPuffEffect, new Vector3(0, 0, 0), Quaternion.identity);
-        tempCloud.SetParent(objPause, false);
+        RectTransform cloudPuff = Instantiate(cloudPuffEffect, new Vector3(0, 0, 0), Quaternion.identity);
+        cloudPuff.SetParent(objPause, false);
 
         Color colorClear = new Color(1f, 1f, 1f, 0f);
         btnMusic.color = colorClear;
@@ -551,7 +551,7 @@ public class UIController : MonoBehaviour
         // At most 30 coins are spawned; above that each coin stands for amount / 30 credits, e.g.
         // 95 credits give 30 coins of 3 and the counter ends at 0 rather than 5.
         float coinAmount = amount > 30 ? 30 : amount;
-        int tempNumber = amount > 30 ? amount / 30 : 1;
+        int creditsPerCoin = amount > 30 ? amount / 30 : 1;
         Vector3 endValue = imgHighScore.GetComponent<RectTransform>().anchoredPosition;
         for (int i = 0; i < coinAmount; i++)
         {
@@ -562,9 +562,9 @@ public class UIController : MonoBehaviour
             coin.transform.localScale = Vector3.one;
             StartCoroutine(MoveCoin(coin, endValue));
 
-            // Counts down in steps of tempNumber; integer division can leave a remainder, so the
+            // Counts down in steps of creditsPerCoin; integer division can leave a remainder, so the
             // last coin forces the text to 0.
-            txtCoinNumber.text = (amount - i * tempNumber - 1).ToString();
+            txtCoinNumber.text = (amount - i * creditsPerCoin - 1).ToString();
             PersistentSingleton<SoundController>.Instance.PlaySound("CoinOne");
             if (i == coinAmount - 1)
             {
@@ -878,10 +878,10 @@ public class UIController : MonoBehaviour
         tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.width), 0, 0); //First param is the target coordinates and the second param contains the source coordinates
         tex.Apply();
 
-        byte[] scren = tex.EncodeToPNG();
+        byte[] screenshotPng = tex.EncodeToPNG();
 
         var wwwForm = new WWWForm();
-        wwwForm.AddBinaryData("image", scren, "galnotor.png");
+        wwwForm.AddBinaryData("image", screenshotPng, "galnotor.png");
         wwwForm.AddField("name", "Oh La lah");
 #pragma warning disable CS0618 // Type or member is obsolete
         FB.API("me/photos", HttpMethod.POST, HandleResult, wwwForm);
@@ -1054,13 +1054,13 @@ public class UIController : MonoBehaviour
             PersistentSingleton<SoundController>.Instance.PlaySound("Btn");
             PersistentSingleton<GlobalManager>.Instance.CurrentResId = json["outlet"]["outlet_id"].AsInt;
             popupNearest.gameObject.SetActive(true);
-            string imgString = json["outlet"]["image1"];
+            string imageUrl = json["outlet"]["image1"];
             string outletName = json["outlet"]["outlet_name"];
             currentOutletId = json["outlet"]["outlet_id"].AsInt;
             Uri url = null;
             // The image is loaded only for a valid absolute URL; otherwise the popup is not shown
             // and the nearest button is released.
-            if (Uri.TryCreate(imgString, UriKind.Absolute, out url) && null != url)
+            if (Uri.TryCreate(imageUrl, UriKind.Absolute, out url) && null != url)
             {
                 StartCoroutine(GetOutletImage(url, outletName));
             }
