@@ -75,10 +75,10 @@ public class Jelly : MonoBehaviour {
         // itself to the pool.
         if (player.isFreezeEnemy)
         {
-            GameObject obj = objPool.GetObjectFromPool("IceEffect");
-            obj.transform.localScale = Vector3.one;
-            obj.transform.position = transform.position;
-            obj.GetComponent<Ice>().Shake();
+            GameObject ice = objPool.GetObjectFromPool("IceEffect");
+            ice.transform.localScale = Vector3.one;
+            ice.transform.position = transform.position;
+            ice.GetComponent<Ice>().Shake();
         }
     }
 
