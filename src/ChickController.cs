@@ -31,7 +31,7 @@ public class ChickController : MonoBehaviour {
 	private bool isCollideTop;
 	private bool isCollideLeft;
 	private bool isCollideRight;
-	private bool topFlag;
+	private bool sidestepChosen;
 	private Vector3 moveDirection;
 	private StateMachine stateMachine;
 	private PlayerController player;
@@ -174,7 +174,7 @@ public class ChickController : MonoBehaviour {
 			}
 			else
 			{
-				topFlag = false;
+				sidestepChosen = false;
 				isCollideTop = false;
 
 				hitLeft = Physics2D.Raycast(transform.position, Vector3.left, 1f);
@@ -204,18 +204,18 @@ public class ChickController : MonoBehaviour {
 
 
 			// While blocked above, the side is chosen on the first frame (left on the right half of
-			// the screen, else right) and topFlag keeps it on later frames.
+			// the screen, else right) and sidestepChosen keeps it on later frames.
 			if (isCollideTop)
 			{
-				if (Camera.main.WorldToScreenPoint(transform.position).x >(Screen.width / 2) && !topFlag)
+				if (Camera.main.WorldToScreenPoint(transform.position).x >(Screen.width / 2) && !sidestepChosen)
 				{
 					moveDirection = Vector3.left;
-					topFlag = true;
+					sidestepChosen = true;
 				}
-				else if (!topFlag)
+				else if (!sidestepChosen)
 				{
 					moveDirection = Vector3.right;
-					topFlag = true;
+					sidestepChosen = true;
 				}
 				transform.position = Vector2.MoveTowards(transform.position, transform.position + moveDirection, speed*Time.deltaTime);
 			}

@@ -13,7 +13,7 @@ public class EnemyAI : MonoBehaviour
     private bool isCollideTop;      //collisions initializers
     private bool isCollideLeft;
     private bool isCollideRight;
-    private bool topFlag;           //makes sure we don't move left, right when hitting top of sceen
+    private bool sidestepChosen;    //makes sure we don't move left, right when hitting top of sceen
     private Vector3 moveDirection;  //which direction to move when colliding top
 
     void Start()
@@ -33,8 +33,8 @@ public class EnemyAI : MonoBehaviour
         }
         else
         {
-            // Clearing topFlag lets the next overhead hit choose a fresh sidestep direction.
-            topFlag = false;
+            // Clearing sidestepChosen lets the next overhead hit choose a fresh sidestep direction.
+            sidestepChosen = false;
             isCollideTop = false;
             hitLeft = Physics2D.Raycast(transform.position, Vector3.left, 1f);
             hitRight = Physics2D.Raycast(transform.position, Vector3.right, 1f);
@@ -68,7 +68,7 @@ public class EnemyAI : MonoBehaviour
         {
             // Direction is chosen once per overhead hit so the enemy does not jitter as it crosses
             // mid-screen.
-            if (!topFlag)
+            if (!sidestepChosen)
             {
                 // Heads toward the nearer screen centre: on the right half it moves left,
                 // otherwise right.
@@ -80,7 +80,7 @@ public class EnemyAI : MonoBehaviour
                 {
                     moveDirection = Vector3.right;
                 }
-                topFlag = true;
+                sidestepChosen = true;
             }
             // Stepping toward position plus a unit vector moves speed times deltaTime along it,
             // e.g. 3 × 0.02 = 0.06 units.
