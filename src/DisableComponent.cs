@@ -37,7 +37,7 @@ public class DisableComponent : MonoBehaviour {
 			return;
 		} else {
 
-			StartCoroutine (MyCoroutine ());
+			StartCoroutine (DisablePanelHeroLater ());
 		}
 			
 	}
@@ -48,7 +48,7 @@ public class DisableComponent : MonoBehaviour {
 		panelHero.enabled = true;
 	}
 		
-	IEnumerator MyCoroutine()
+	IEnumerator DisablePanelHeroLater()
 	{
 		yield return new WaitForSeconds (0.5f);
 		panelHero.enabled = false;
