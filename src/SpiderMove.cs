@@ -51,8 +51,7 @@ public class SpiderMove : MonoBehaviour {
 	public void generatSpider(){
 		// Random.Range with int arguments excludes the upper bound, so indexes 0 to 6 are all
 		// reachable.
-		int temp = spider[UnityEngine.Random.Range(0,spider.Length)];
-		GetSpider(temp);
+		GetSpider(spider[UnityEngine.Random.Range(0,spider.Length)]);
 
 	}
 	
