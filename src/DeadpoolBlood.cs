@@ -28,7 +28,7 @@ public class DeadpoolBlood : MonoBehaviour {
 		objLightning.transform.position = light1.transform.position;
 		objLightning.GetComponent<ParticleSystem>().Play();
 
-		StartCoroutine(DestroyStarUpEffect(objLightning));
+		StartCoroutine(DestroyLightning(objLightning));
 	}
 
 	public void MoveOut1(){
@@ -38,24 +38,24 @@ public class DeadpoolBlood : MonoBehaviour {
 		objLightning.transform.position = light2.transform.position;
 		objLightning.GetComponent<ParticleSystem>().Play();
 		
-		StartCoroutine(DestroyStarUpEffect1(objLightning));
+		StartCoroutine(DestroyLightning1(objLightning));
 	}
 
 	/// <summary>
 	/// The light2 burst is started from here, 1s in, so light1 and light2 overlap for about 2s.
 	/// </summary>
-	IEnumerator DestroyStarUpEffect(GameObject objStarUp)
+	IEnumerator DestroyLightning(GameObject objLightning)
 	{
 		yield return new WaitForSeconds(1.0f);
 		MoveOut1();
 		yield return new WaitForSeconds(2);
-		objPool.ReturnObjectToPool(objStarUp);
+		objPool.ReturnObjectToPool(objLightning);
 	}
 
-	IEnumerator DestroyStarUpEffect1(GameObject objStarUp)
+	IEnumerator DestroyLightning1(GameObject objLightning)
 	{
 		yield return new WaitForSeconds(1.0f);
-		objPool.ReturnObjectToPool(objStarUp);
+		objPool.ReturnObjectToPool(objLightning);
 		// The 4s wait before restarting is what keeps the loop from firing bursts back to back.
 		yield return new WaitForSeconds(4);
 

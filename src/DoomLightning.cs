@@ -31,7 +31,7 @@ public class DoomLightning : MonoBehaviour {
 		// light2 fires from here rather than from a coroutine, so both bursts stay in sync.
 		MoveOut1();
 		
-		StartCoroutine(DestroyStarUpEffect(objLightning));
+		StartCoroutine(DestroyLightning(objLightning));
 	}
 	
 	public void MoveOut1(){
@@ -41,13 +41,13 @@ public class DoomLightning : MonoBehaviour {
 		objLightning.transform.position = light2.transform.position;
 		objLightning.GetComponent<ParticleSystem>().Play();
 		
-		StartCoroutine(DestroyStarUpEffect1(objLightning));
+		StartCoroutine(DestroyLightning1(objLightning));
 	}
 	
-	IEnumerator DestroyStarUpEffect(GameObject objStarUp)
+	IEnumerator DestroyLightning(GameObject objLightning)
 	{
 		yield return new WaitForSeconds(2f);
-		objPool.ReturnObjectToPool(objStarUp);
+		objPool.ReturnObjectToPool(objLightning);
 		
 		yield return new WaitForSeconds(4);
 		MoveOut();
@@ -57,9 +57,9 @@ public class DoomLightning : MonoBehaviour {
 	/// Only returns the object; the restart is driven by the light1 coroutine alone, so no second
 	/// loop is created.
 	/// </summary>
-	IEnumerator DestroyStarUpEffect1(GameObject objStarUp)
+	IEnumerator DestroyLightning1(GameObject objLightning)
 	{
 		yield return new WaitForSeconds(2f);
-		objPool.ReturnObjectToPool(objStarUp);
+		objPool.ReturnObjectToPool(objLightning);
 	}
 }

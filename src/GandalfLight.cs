@@ -26,15 +26,15 @@ public class GandalfLight : MonoBehaviour {
 		objLightning.transform.position = light1.transform.position;
 		objLightning.GetComponent<ParticleSystem>().Play();
 		
-		StartCoroutine(DestroyStarUpEffect(objLightning));
+		StartCoroutine(DestroyLightning(objLightning));
 	}
 	
-	IEnumerator DestroyStarUpEffect(GameObject objStarUp)
+	IEnumerator DestroyLightning(GameObject objLightning)
 	{
 		// If time is 0, a new burst starts every frame, because WaitForSeconds(0) yields only one
 		// frame.
 		yield return new WaitForSeconds(time);
-		objPool.ReturnObjectToPool(objStarUp);
+		objPool.ReturnObjectToPool(objLightning);
 		
 		MoveOut();
 	}
