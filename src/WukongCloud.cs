@@ -23,28 +23,28 @@ public class WukongCloud : MonoBehaviour {
     /// </summary>
     public void MoveOut() {
 
-        GameObject eyeRay = objPool.GetObjectFromPool("Gandalf");
+        GameObject objLightning = objPool.GetObjectFromPool("Gandalf");
  
 
-        eyeRay.transform.localScale = Vector3.one;
+        objLightning.transform.localScale = Vector3.one;
  
 
-        eyeRay.transform.position = light1.transform.position;
+        objLightning.transform.position = light1.transform.position;
 
-        eyeRay.GetComponent<ParticleSystem>().Play();
+        objLightning.GetComponent<ParticleSystem>().Play();
 
-        StartCoroutine(DestroyStarUpEffect(eyeRay));
+        StartCoroutine(DestroyLightning(objLightning));
     }
 
     /// <summary>
     /// One particle is live at a time. It stays 12 s, is returned, and a new one starts straight
     /// away.
     /// </summary>
-    private IEnumerator DestroyStarUpEffect(GameObject objStarUp)
+    private IEnumerator DestroyLightning(GameObject objLightning)
     {
         yield return new WaitForSeconds(12f);
 
-        objPool.ReturnObjectToPool(objStarUp);
+        objPool.ReturnObjectToPool(objLightning);
         
         MoveOut();
     }
