@@ -137,23 +137,23 @@ public class SupermanEye : MonoBehaviour
     /// </summary>
     public void destroyEye()
     {
-        StartCoroutine(DestroyStarUpEffect(eyeRay1,eyeRay2,eyeRay3,eyeRay4,eyeRay5,eyeRay6,eyeRay7,eyeRay8));
+        StartCoroutine(ReturnEyeRays(eyeRay1,eyeRay2,eyeRay3,eyeRay4,eyeRay5,eyeRay6,eyeRay7,eyeRay8));
     }
 
     /// <summary>
     /// The objects are returned right away, and only the next cycle waits 4 s. A full loop is about
     /// 5.5 s of play plus 4 s of rest, repeated for as long as this object lives.
     /// </summary>
-    private IEnumerator DestroyStarUpEffect(GameObject objStarUp,GameObject objStarUp1,GameObject objStarUp2,GameObject objStarUp3,GameObject objStarUp4,GameObject objStarUp5,GameObject objStarUp6,GameObject objStarUp7)
+    private IEnumerator ReturnEyeRays(GameObject ray1,GameObject ray2,GameObject ray3,GameObject ray4,GameObject ray5,GameObject ray6,GameObject ray7,GameObject ray8)
     {
-        objPool.ReturnObjectToPool(objStarUp);
-        objPool.ReturnObjectToPool(objStarUp1);
-        objPool.ReturnObjectToPool(objStarUp2);
-        objPool.ReturnObjectToPool(objStarUp3);
-        objPool.ReturnObjectToPool(objStarUp4);
-        objPool.ReturnObjectToPool(objStarUp5);
-        objPool.ReturnObjectToPool(objStarUp6);
-        objPool.ReturnObjectToPool(objStarUp7);
+        objPool.ReturnObjectToPool(ray1);
+        objPool.ReturnObjectToPool(ray2);
+        objPool.ReturnObjectToPool(ray3);
+        objPool.ReturnObjectToPool(ray4);
+        objPool.ReturnObjectToPool(ray5);
+        objPool.ReturnObjectToPool(ray6);
+        objPool.ReturnObjectToPool(ray7);
+        objPool.ReturnObjectToPool(ray8);
 
         yield return new WaitForSeconds(4f);
         MoveOut();
