@@ -201,11 +201,11 @@ public class LeaderBoard : MonoBehaviour {
 			galnotors[i].gameObject.SetActive(false);
 		// galnotor_type is used directly as an index into galnotors, so it must lie between 0 and
 		// galnotors.Length - 1.
-		int tempGalnotorType = json["galnotor_type"].AsInt;
-		galnotors[tempGalnotorType].gameObject.SetActive(true);
-		galnotorHand 	= galnotors[tempGalnotorType].FindChild("Hand").GetComponent<RectTransform>();
-		galnotorHead 	= galnotors[tempGalnotorType].FindChild("Head").GetComponent<RectTransform>();
-		galnotorBehind 	= galnotors[tempGalnotorType].FindChild("Behind").GetComponent<RectTransform>();
+		int galnotorType = json["galnotor_type"].AsInt;
+		galnotors[galnotorType].gameObject.SetActive(true);
+		galnotorHand 	= galnotors[galnotorType].FindChild("Hand").GetComponent<RectTransform>();
+		galnotorHead 	= galnotors[galnotorType].FindChild("Head").GetComponent<RectTransform>();
+		galnotorBehind 	= galnotors[galnotorType].FindChild("Behind").GetComponent<RectTransform>();
 
 		// Old equipment is removed from the mascot's Head, Hand and Behind anchors before new
 		// items are attached.
@@ -245,7 +245,7 @@ public class LeaderBoard : MonoBehaviour {
 		}
 		// One trophy icon per entry; an empty array leaves the row empty.
 		for (int i = 0; i < trophesArr.Count; i++){
-			RectTransform trophyInstance	= Instantiate(prefabTrophy, Vector3.zero, Quaternion.identity) as RectTransform;
+			RectTransform trophyInstance	= Instantiate(prefabTrophy, Vector3.zero, Quaternion.identity);
 			trophyInstance.gameObject.SetActive(true);
 			trophyInstance.SetParent(parentTrophy, false);
 			trophyInstance.GetComponent<Image>().sprite 	= itemPanelManager.GetSpriteTrophy(trophesArr[i]["trophy_id"].AsInt-1);
@@ -263,7 +263,7 @@ public class LeaderBoard : MonoBehaviour {
 		// item_type 0 goes on the head and 1 in the hand; if several share a type the last one's
 		// sprite wins, though every instance is attached.
 		for (int i = 0; i < itemsArr.Count; i++){
-			int tempId	= itemsArr[i]["item_id"].AsInt;
+			int itemId	= itemsArr[i]["item_id"].AsInt;
 			if (itemsArr[i]["item_type"].AsInt == 0){
 				itemHeadBorder.gameObject.SetActive(true);
 				// Category 0 and 1 pick a frame directly; category 2 picks by rarity, and other
@@ -283,10 +283,10 @@ public class LeaderBoard : MonoBehaviour {
 				}
 				txtNoItem.gameObject.SetActive(false);
 
-				itemHead.sprite 						= itemPanelManager.GetSpriteItem(tempId);
+				itemHead.sprite 						= itemPanelManager.GetSpriteItem(itemId);
 				// item_id indexes itemPanelManager.Items directly, so it must be within that
 				// array.
-				GameObject itemHeadInstance 			= Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject itemHeadInstance 			= Instantiate(itemPanelManager.Items[itemId], Vector3.zero, Quaternion.identity);
 				itemHeadInstance.transform.SetParent(galnotorHead, false);
 				itemHeadInstance.gameObject.SetActive(true);
 				itemHeadInstance.transform.localPosition	= new Vector3(0, 0, 0);
@@ -309,8 +309,8 @@ public class LeaderBoard : MonoBehaviour {
 				}
 				txtNoItem.gameObject.SetActive(false);		
 	
-				itemHand.sprite 						= itemPanelManager.GetSpriteItem(tempId);
-				GameObject itemHanddInstance 			= Instantiate(itemPanelManager.Items[tempId], Vector3.zero, Quaternion.identity) as GameObject;
+				itemHand.sprite 						= itemPanelManager.GetSpriteItem(itemId);
+				GameObject itemHanddInstance 			= Instantiate(itemPanelManager.Items[itemId], Vector3.zero, Quaternion.identity);
 				itemHanddInstance.transform.SetParent(galnotorHand, false);
 				itemHanddInstance.gameObject.SetActive(true);
 				itemHanddInstance.transform.localPosition	= new Vector3(0, 0, 0);
@@ -319,13 +319,13 @@ public class LeaderBoard : MonoBehaviour {
 
 			// A back item id of 0 or more attaches an extra piece behind the mascot for any item
 			// type.
-			int tempBackId	= itemPanelManager.GetBackItemId(tempId);
-			if (tempBackId >= 0){
-				GameObject zeusBackInstance 			= Instantiate(itemPanelManager.ItemBacks[tempBackId], Vector3.zero, Quaternion.identity) as GameObject;
-				zeusBackInstance.transform.SetParent(galnotorBehind, false);
-				zeusBackInstance.gameObject.SetActive(true);
-				zeusBackInstance.transform.localPosition	= new Vector3(0, 0, 0);
-				zeusBackInstance.transform.localScale		= Vector3.one;			
+			int backItemId	= itemPanelManager.GetBackItemId(itemId);
+			if (backItemId >= 0){
+				GameObject itemBackInstance 			= Instantiate(itemPanelManager.ItemBacks[backItemId], Vector3.zero, Quaternion.identity);
+				itemBackInstance.transform.SetParent(galnotorBehind, false);
+				itemBackInstance.gameObject.SetActive(true);
+				itemBackInstance.transform.localPosition	= new Vector3(0, 0, 0);
+				itemBackInstance.transform.localScale		= Vector3.one;			
 			}
 		}
 		
@@ -341,16 +341,16 @@ public class LeaderBoard : MonoBehaviour {
 			txtCheckIn.gameObject.SetActive(true);		
 			txtNoAction.gameObject.SetActive(false);
 			// Elapsed time since the action, formatted as a string for the "ago" text.
-			System.TimeSpan tempTime	= PersistentSingleton<UIUtility>.Instance.CountingEndTime(objAction["time"], false);
-			string strTime	= PersistentSingleton<UIUtility>.Instance.ConvertTimeInTicks (tempTime);
+			System.TimeSpan elapsed	= PersistentSingleton<UIUtility>.Instance.CountingEndTime(objAction["time"], false);
+			string strTime	= PersistentSingleton<UIUtility>.Instance.ConvertTimeInTicks (elapsed);
 						
 			if (objAction["type"].Value.Equals("checkin")) {
 				currentOutletId = objAction["outlet"]["outlet_id"].AsInt;
 
-				string avatarUrl = objAction["outlet"]["image1"];
+				string imageUrl = objAction["outlet"]["image1"];
 		        System.Uri uri = null; 
 		        // A missing or relative image URL skips the download and leaves the image empty.
-		        if (System.Uri.TryCreate (avatarUrl, UriKind.Absolute, out uri) && null != uri) {
+		        if (System.Uri.TryCreate (imageUrl, UriKind.Absolute, out uri) && null != uri) {
 			        new HTTPRequest(uri, (request, response) => {
 				        if (response == null) return;
 				        // The texture is cropped to a square of the shorter side from the
@@ -370,9 +370,9 @@ public class LeaderBoard : MonoBehaviour {
 			}else if (objAction["type"].Value.Equals("redemption")) {
 				currentOutletId = objAction["outlet"]["outlet_id"].AsInt;
 
-				string avatarUrl = objAction["discount"]["image1"].Value;
+				string imageUrl = objAction["discount"]["image1"].Value;
 		        System.Uri uri = null; 
-		        if (System.Uri.TryCreate (avatarUrl, UriKind.Absolute, out uri) && null != uri) {
+		        if (System.Uri.TryCreate (imageUrl, UriKind.Absolute, out uri) && null != uri) {
 			        new HTTPRequest(uri, (request, response) => {
 			            if (response != null) {
 				            int width = request.Response.DataAsTexture2D.width > request.Response.DataAsTexture2D.height ? request.Response.DataAsTexture2D.height : request.Response.DataAsTexture2D.width;

@@ -170,7 +170,7 @@ public class ObjFriend : MonoBehaviour
 
 		// galnotorType indexes galnotorPrefabs directly; each prefab must have children named Hand,
 		// Head and Behind.
-		RectTransform galnotorInstance = Instantiate(galnotorPrefabs[galnotorType], Vector3.zero, Quaternion.identity) as RectTransform;
+		RectTransform galnotorInstance = Instantiate(galnotorPrefabs[galnotorType], Vector3.zero, Quaternion.identity);
 		galnotorInstance.transform.SetParent(galnotorParent, false);
 		galnotorInstance.gameObject.SetActive(true);
 		galnotorInstance.transform.localPosition = new Vector3(0, 0f, 0);
@@ -184,7 +184,7 @@ public class ObjFriend : MonoBehaviour
 		if( currentHeadItem != -1)
 		{
 			galnotorHead.gameObject.SetActive(true);
-			GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[currentHeadItem], Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[currentHeadItem], Vector3.zero, Quaternion.identity);
 			itemHeadInstance.transform.SetParent(galnotorHead, false);
 			itemHeadInstance.gameObject.SetActive(true);
 			itemHeadInstance.transform.localPosition = new Vector3(0, 0f, 0);
@@ -193,7 +193,7 @@ public class ObjFriend : MonoBehaviour
 
 		if( currentHandItem != -1)
 		{
-			GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[currentHandItem], Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[currentHandItem], Vector3.zero, Quaternion.identity);
 			itemHanddInstance.transform.SetParent(galnotorHand, false);
 			itemHanddInstance.gameObject.SetActive(true);
 			itemHanddInstance.transform.localPosition = new Vector3(0, 0f, 0);
@@ -202,20 +202,20 @@ public class ObjFriend : MonoBehaviour
 
 		// A back piece comes from the head item first, and from the hand item only when the head
 		// gives -1.
-		int tempBackId = itemPanelManager.GetBackItemId(currentHeadItem);
-		if (tempBackId == -1)
+		int backItemId = itemPanelManager.GetBackItemId(currentHeadItem);
+		if (backItemId == -1)
 		{
-			tempBackId = itemPanelManager.GetBackItemId(currentHandItem);
+			backItemId = itemPanelManager.GetBackItemId(currentHandItem);
 		} 
 
-		if( tempBackId >= 0 )
+		if( backItemId >= 0 )
 		{
 
-			GameObject zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[tempBackId], Vector3.zero, Quaternion.identity) as GameObject;
-			zeusBackInstance.transform.SetParent(galnotorBehind, false);
-			zeusBackInstance.gameObject.SetActive(true);
-			zeusBackInstance.transform.localPosition = new Vector3(0, 0f, 0);
-			zeusBackInstance.transform.localScale = Vector3.one;
+			GameObject itemBackInstance = Instantiate(itemPanelManager.ItemBacks[backItemId], Vector3.zero, Quaternion.identity);
+			itemBackInstance.transform.SetParent(galnotorBehind, false);
+			itemBackInstance.gameObject.SetActive(true);
+			itemBackInstance.transform.localPosition = new Vector3(0, 0f, 0);
+			itemBackInstance.transform.localScale = Vector3.one;
 		}
 
 
@@ -356,7 +356,7 @@ public class ObjFriend : MonoBehaviour
 				Destroy(galnotorParent.GetChild(i).gameObject);
 			}
 		}
-		RectTransform galnotorInstance = Instantiate(galnotorPrefabs[galnotorType], Vector3.zero, Quaternion.identity) as RectTransform;
+		RectTransform galnotorInstance = Instantiate(galnotorPrefabs[galnotorType], Vector3.zero, Quaternion.identity);
 		galnotorInstance.transform.SetParent(galnotorParent, false);
 		galnotorInstance.gameObject.SetActive(true);
 		galnotorInstance.transform.localPosition = new Vector3(0, 0f, 0);
@@ -369,7 +369,7 @@ public class ObjFriend : MonoBehaviour
 		if( currentHeadItem != -1)
 		{
 			galnotorHead.gameObject.SetActive(true);
-			GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[currentHeadItem], Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject itemHeadInstance = Instantiate(itemPanelManager.Items[currentHeadItem], Vector3.zero, Quaternion.identity);
 			itemHeadInstance.transform.SetParent(galnotorHead, false);
 			itemHeadInstance.gameObject.SetActive(true);
 			itemHeadInstance.transform.localPosition = new Vector3(0, 0f, 0);
@@ -378,26 +378,26 @@ public class ObjFriend : MonoBehaviour
 
 		if( currentHandItem != -1)
 		{
-			GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[currentHandItem], Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject itemHanddInstance = Instantiate(itemPanelManager.Items[currentHandItem], Vector3.zero, Quaternion.identity);
 			itemHanddInstance.transform.SetParent(galnotorHand, false);
 			itemHanddInstance.gameObject.SetActive(true);
 			itemHanddInstance.transform.localPosition = new Vector3(0, 0f, 0);
 			itemHanddInstance.transform.localScale = Vector3.one;
 		}
-		int tempBackId = itemPanelManager.GetBackItemId(currentHeadItem);
-		if (tempBackId == -1)
+		int backItemId = itemPanelManager.GetBackItemId(currentHeadItem);
+		if (backItemId == -1)
 		{
-			tempBackId = itemPanelManager.GetBackItemId(currentHandItem);
+			backItemId = itemPanelManager.GetBackItemId(currentHandItem);
 		} 
 
-		if( tempBackId >= 0 )
+		if( backItemId >= 0 )
 		{
 
-			GameObject zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[tempBackId], Vector3.zero, Quaternion.identity) as GameObject;
-			zeusBackInstance.transform.SetParent(galnotorBehind, false);
-			zeusBackInstance.gameObject.SetActive(true);
-			zeusBackInstance.transform.localPosition = new Vector3(0, 0f, 0);
-			zeusBackInstance.transform.localScale = Vector3.one;
+			GameObject itemBackInstance = Instantiate(itemPanelManager.ItemBacks[backItemId], Vector3.zero, Quaternion.identity);
+			itemBackInstance.transform.SetParent(galnotorBehind, false);
+			itemBackInstance.gameObject.SetActive(true);
+			itemBackInstance.transform.localPosition = new Vector3(0, 0f, 0);
+			itemBackInstance.transform.localScale = Vector3.one;
 		}
 	}
 

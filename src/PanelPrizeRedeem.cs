@@ -650,7 +650,7 @@ public class PanelPrizeRedeem : MonoBehaviour
         if(!instantiateGalnotor)
         {
             // Instantiated only once, from the type the customer has at that moment.
-            galnotorCharacter = Instantiate(galnotors[PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType], Vector3.zero, Quaternion.identity) as RectTransform;
+            galnotorCharacter = Instantiate(galnotors[PersistentSingleton<GlobalManager>.Instance.Customer.GalnotorType], Vector3.zero, Quaternion.identity);
             instantiateGalnotor = true;
         }
         galnotorCharacter.transform.SetParent(galnotorParent, false);
@@ -703,7 +703,7 @@ public class PanelPrizeRedeem : MonoBehaviour
                 Destroy(Behind.transform.GetChild(0).gameObject);
             }
 
-            zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity) as GameObject;
+            zeusBackInstance = Instantiate(itemPanelManager.ItemBacks[backId], Vector3.zero, Quaternion.identity);
             zeusBackInstance.transform.SetParent(Behind.transform, false);
             zeusBackInstance.gameObject.SetActive(true);
             zeusBackInstance.transform.localPosition = new Vector3(0, 0, 0);
